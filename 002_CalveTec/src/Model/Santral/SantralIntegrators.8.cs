@@ -1,0 +1,6 @@
+namespace CalveTec.Model.Santral
+{
+    public partial class SantralIntegrators
+    {
+    }
+}

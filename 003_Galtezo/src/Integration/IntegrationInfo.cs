@@ -1,0 +1,6 @@
+namespace Galtezo.Integration;
+
+public static class IntegrationInfo
+{
+    public static readonly string versionTagOfApp = "GaltezoPlus";
+}

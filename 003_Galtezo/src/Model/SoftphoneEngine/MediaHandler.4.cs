@@ -1,0 +1,1066 @@
+using System;
+using System.Collections.Generic;
+using System.Linq;
+using System.Runtime.ExceptionServices;
+using System.Runtime.Remoting.Lifetime;
+using System.Security;
+using System.Threading.Tasks;
+using Galtezo.Environment.MediaHandlers;
+using Galtezo.Environment.VoIP;
+using Galtezo.Logger.Log4Net;
+using Galtezo.Model.CallQualityManagement;
+using Galtezo.ViewModel.Windows;
+using Ozeki.Common;
+using Ozeki.Media;
+using Ozeki.VoIP;
+using static Galtezo.Logger.Log4Net.log4galtezo;
+
+namespace Galtezo.Model.SoftphoneEngine
+{
+    public partial class MediaHandler
+    {
+        #region Voice Media Devices
+
+        /// <summary>
+        /// Four line slots filled in order by CreateCall. Only this first slot also has its
+        /// incoming media routed to the call-quality monitor (see SubscribeToCallEvents).
+        /// </summary>
+        public IPhoneCall call { get; set; }
+        public IPhoneCall call2 { get; set; }
+        public IPhoneCall call3 { get; set; }
+        public IPhoneCall call4 { get; set; }
+
+
+        //Softphone'yu sadece bir kez initiliaze etmek icin lock kullanan obje
+        public static object lockOfSoftphone { get; set; }
+
+        /// <summary>
+        /// 
+        /// MediaConnector is an object that is able to process and transmit a stream of audio. Audio Transmission happens by
+        /// assigning one or more media senders and receivers to the connector
+        /// and setting up connections between them.
+        /// MediaConnector, bir ses akışını işleyebilen ve ileten bir nesnedir. Ses Girdisi, bir veya birden fazla medya gönderici ve alıcı atanarak ve aralarında bağlantılar kurarak gerçekleşir.
+        /// </summary>
+        public MediaConnector connector { get; set; }
+
+        /// <summary>
+        /// AÇIKLAMA: Bu nesne ile ses göndermesi yaptım.
+        /// PhoneCallAudioSender is an object that represents the audio transmission from our client to the other party. In order to
+        /// transmit any audio, it is necessary to assign a MediaSender
+        /// object to a PhoneCall object. MediaSender (and the descendants of this class) objects are
+        /// connected to a specific configured codec. The codec is responsible
+        /// for encoding the audio stream. For more information about codecs please check the
+        /// MediaConnector class documentation or the tutorials.
+        /// PhoneCallAudioSender, istemci tarafımızdan ses alıcı karşı tarafa ses gönderme olayını temsil eden bir nesnedir. Bir ses gönderebilmek için,
+        ///  PhoneCallAudioSender nesnesini bir PhoneCall nesnesine atamak gerekir.
+        ///  MediaSender (bu sınıfın soyundan gelenler) nesneleri belirli bir kodlayıcıya bağlanır. Codec ses akışının kodlama işlemini yapar.
+        /// </summary>
+        public PhoneCallAudioSender mediaSender { get; set; }
+
+        /// <summary>
+        /// AÇIKLAMA: Bu nesne ile ses yakalama yapacağız.
+        /// PhoneCallAudioReceiver is an object that represents the audio delivery from the other party. In order to send and
+        /// receive audio and establish a successful connection, two way
+        /// audio communication has to be ensured. The PhoneCallAudioReceiver object is
+        /// responsible for receiving the audio from the remote party and forwarding it to
+        ///another object in order to establish a complete communication session between the two parties. 
+        /// PhoneCallAudioReceiver, diğer taraftan gelen ses teslimatını temsil eden bir nesnedir. 
+        /// Ses göndermek ve yakalamak ve başarılı bir bağlantı kurmak için iki yönlü ses iletişimini sağlamak gerekir. Çift Yönlü Ses 
+        /// PhoneCallAudioReceiver nesnesi, 
+        /// uzak taraftan sesi alma ve her iki taraf arasında eksiksiz bir iletişim oturumu oluşturmak üzere başka bir nesneye iletme bölümünden sorumludur.
+        /// </summary>
+        public PhoneCallAudioReceiver mediaReceiver { get; set; }
+
+        /// <summary>
+        /// AÇIKLAMA: Bu nesneyi, sistemimizde kullandığımız hoparlörü başka alandan kullananlar olursa diye ihtimalini düşünerek AudioMixer olarak kullandım.
+        /// AudioMixerMediaHandler is an object that is able to mix various different audio sources into a single media stream. This object allows you to add different audio sources together in real-time.
+        /// AudioMixerMediaHandler çok işlevli ses bağlantı aracımızdır, Pencere üzerinden giden sesleri, mikrofondan gelen sesleri
+        ///  aynı anda birleştirip tek işlemde kullanmaya yardımcı olur.
+        /// </summary>
+        public AudioMixerMediaHandler Micaudiomixermediahandler { get; set; }
+
+        /// <summary>
+        /// AÇIKLAMA: Bu nesneyi, sistemimizde kullandığımız hoparlörü başka alandan kullananlar olursa diye ihtimalini düşünerek AudioMixer olarak kullandım.
+        /// AudioMixerMediaHandler is an object that is able to mix various different audio sources into a single media stream. This object allows you to add different audio sources together in real-time.
+        /// AudioMixerMediaHandler çok işlevli ses bağlantı aracımızdır, Pencere üzerinden giden sesleri, mikrofondan gelen sesleri
+        ///  aynı anda birleştirip tek işlemde kullanmaya yardımcı olur.
+        /// </summary>
+        public AudioMixerMediaHandler Speakeraudiomixermediahandler { get; set; }
+        public AudioMixerMediaHandler RingSpeakeraudiomixermediahandler { get; set; }
+
+        /// <summary>
+        /// AÇIKLAMA: Bu nesneyi, sistemimizde kullandığımız hoparlörü başka alandan kullananlar olursa diye ihtimalini düşünerek AudioMixer olarak kullandım.
+        /// AudioMixerMediaHandler is an object that is able to mix various different audio sources into a single media stream. This object allows you to add different audio sources together in real-time.
+        /// AudioMixerMediaHandler çok işlevli ses bağlantı aracımızdır, Pencere üzerinden giden sesleri, mikrofondan gelen sesleri
+        ///  aynı anda birleştirip tek işlemde kullanmaya yardımcı olur.
+        /// </summary>
+        public AudioMixerMediaHandler MP3Playermixermediahandler { get; set; }
+
+
+        /// <summary>
+        /// AÇIKLAMA: Yönlendirici oluyor.
+        /// The AudioForwarder class takes in one audio input and pushes the received audio to one or more audio outputs (In softphone engine:PhoneCallAudioReceiver). 
+        /// AudioForwarder sınıfı bir ses girişi alır ve alınan sesi bir veya daha fazla ses çıkışına (Softphone'da PhoneCallAudioReceiver) iletir.
+        /// </summary>
+        public AudioForwarder audioforwarder { get; set; }
+
+        /// <summary>
+        /// AÇIKLAMA: Windows platformu için bir mikrofondur. microphone nesnesi, ses akışlarını ileten sınıfları başlatma ve durdurma ve ses için bir dinleme noktası oluşturma yöntemleri sağlar.
+        /// Microphone class is a Windows platform specific microphone. 
+        /// The microphone object provides methods for starting and stopping
+        /// classes that are streaming audio, and for creating a listen point for audio.
+        /// Mikrofon sınıfı, Windows platformuna özel bir mikrofondur. 
+        /// microphone nesnesi, ses akışlarını ileten sınıfları başlatma ve durdurma ve sesin dinleme noktasını oluşturma yöntemleri sağlar.
+        /// </summary>
+        public Microphone microphone { get; set; }
+
+        /// <summary>
+        /// AÇIKLAMA: Windows platformu için bir hoparlördür, Ozeki Play for Windows SDK'yı kullanır. Speaker, ses akışlarını iletenleri başlatma ve durdurma yöntemleri sağlar.
+        /// Speaker class is a Windows platform specific speaker that uses Ozeki Play for Windows SDK.
+        /// Speaker provides methods for starting and stopping classes that are streaming audio.
+        /// Hoparlör sınıfı, Ozeki Play for Windows SDK'sını kullanan Windows platformuna özgü bir hoparlördür. 
+        /// Hoparlör, ses akışlarını iletenleri başlatma ve durdurma yöntemleri sağlar.
+        /// </summary>
+        public Speaker speaker { get; set; }
+        public Speaker speaker4ring { get; set; }
+
+        /// <summary>
+        /// AÇIKLAMA: Microphone üzerinden gelen akış seslerini filtreleyip netleştiriyor.
+        /// AudioQualityEnhancer class is a media sender and receiver in one, and is capable of improving sound quality using such features as noise reduction and gain control,together with high-pass filtering. It enhances your sound stream in real-time.
+        /// AudioQualityEnhancer class'ı, bir medya göndericisi ve alıcısı olarak tek bir sınıftır ve gürültü azaltma ve kazanç kontrolü gibi özelliklerin yüksek geçiş filtrelemesiyle birlikte ses kalitesini artırabilir. AudioQualityEnhancer class'ı tüm bunları anlık gerçeklestiriyor.
+        /// </summary>
+        public AudioQualityEnhancer MicaudioProcessor { get; set; }
+
+        /// <summary>
+        /// AÇIKLAMA: Hoparlör üzerinden gelen akış seslerini filtreleyip netleştiriyor.
+        /// AudioQualityEnhancer class is a media sender and receiver in one, and is capable of improving sound quality using such features as noise reduction and gain control,together with high-pass filtering. It enhances your sound stream in real-time.
+        /// AudioQualityEnhancer class'ı, bir medya göndericisi ve alıcısı olarak tek bir sınıftır ve gürültü azaltma ve kazanç kontrolü gibi özelliklerin yüksek geçiş filtrelemesiyle birlikte ses kalitesini artırabilir. AudioQualityEnhancer class'ı tüm bunları anlık gerçeklestiriyor.
+        /// </summary>
+        public AudioQualityEnhancer SpeakeraudioProcessor { get; set; }
+
+        /// <summary>
+        /// AÇIKLAMA: Kayıt için gelen akış seslerini filtreleyip netleştiriyor.
+        /// AudioQualityEnhancer class is a media sender and receiver in one, and is capable of improving sound quality using such features as noise reduction and gain control,together with high-pass filtering. It enhances your sound stream in real-time.
+        /// AudioQualityEnhancer class'ı, bir medya göndericisi ve alıcısı olarak tek bir sınıftır ve gürültü azaltma ve kazanç kontrolü gibi özelliklerin yüksek geçiş filtrelemesiyle birlikte ses kalitesini artırabilir. AudioQualityEnhancer class'ı tüm bunları anlık gerçeklestiriyor.
+        /// </summary>
+        public AudioQualityEnhancer RecaudioProcessor { get; set; }
+
+        /// <summary>
+        /// AÇIKLAMA: DTMF Player nesnesi, açılan Wav dosyalarını darbeleri keserek veya uzunlukları belirleyerek dtmf tonu şeklinde göndermek için kullanıyoruz. (* ve # sinyallerini wave dosyaları yoluyla çağrı durumu içinde gerçekleştiriyoruz.)
+        /// DTMF Player object is used to send WAV files as dtmf tones by pulsing or by specifying lengths. (We generate * and # signals via wave files in call state)
+        /// </summary>
+        public DtmfEventWavePlayer dtmfPlayer { get; set; }
+
+        /// <summary>
+        /// AÇIKLAMA: Wav formatındaki dosyaları yakalayıp düzenleyip göndermemizi sağlıyor.
+        /// The WaveStreamPlayback class takes in one or more WAV audio files and stream the received audio to one
+        /// or more audio outputs (In softphone:speaker/call). With this class, it is possible to mix the microphone signal together with sounds (such as: background noise) from a WAV file.
+        /// WaveStreamPlayback class'ı bir veya daha fazla WAV ses dosyası alır ve bir veya daha fazla ses çıkışına alınan sesi akıtır (Softphone'da: hoparlör / çağrı). 
+        /// Bu sınıf ile mikrofon sinyalini bir WAV dosyasındaki seslerle (örneğin: arkaplan sesi) birleştirmek mümkün.
+        /// </summary>
+        public WaveStreamPlayback incomingringingplayer { get; set; }
+        public WaveStreamPlayback autoanswertoneplayer { get; set; }
+        public WaveStreamPlayback outgoingringingplayer { get; set; }
+        public WaveStreamPlayback hanguptoneplayer { get; set; }
+
+        public MP3StreamPlayback mp3player { get; set; }
+
+        /// <summary>
+        /// AÇIKLAMA: Gelen RTP paketlerini çağrı kalitesi takibi için alan nesnemiz.
+        /// CallQualityManager class, that receives the RTP packets of the call.
+        /// </summary>
+        public CallQualityManager callQualityManager { get; set; }
+
+        /// <summary>
+        /// AÇIKLAMA: Ses kaydı alma nesnesi
+        /// WaveStreamRecorder is an object that accepts an incoming audio stream and saves it into a
+        /// WAV file. The object must be connected to any PhoneCall that we want to
+        /// The recording contains both directions (in and out) of the audio stream. If you would like to
+        /// record both directions separately, you should use MP3StreamRecorder and PhoneCallAudioSender classes!
+        /// Wherever you record the call, don't forget to  Dispose that the file is released.
+        /// WaveStreamRecorder class'ı gelen bir ses akışını kabul eden ve bunu bir WAV dosyasına kaydeden bir nesnedir. 
+        /// Nesne, ses akışlarımızı kaydetmek istediğimiz (Mikrofon,Hoparlör) tüm Çağrı Nesnelerine bağlanması gerekir.
+        /// Kayıt, Ses akışının her iki yönünü de (gelen ve gönderilen) içerir. Her iki yönü de ayrı ayrı kaydetmek istiyorsanız,
+        /// MP3StreamRecorder ve PhoneCallAudioSender sınıflarını kullanmanız gerekir!
+        /// Çağrıyı nerede kaydederseniz kaydedin, dosyanın serbest bırakıldığından emin olmak için Dispose etmeyi unutmayın.
+        /// </summary>
+        public WaveStreamRecorder recorder { get; set; }
+
+        #endregion
+
+        /// <summary>
+        /// In .NET Framework 4 and later, a catch (Exception) only sees corrupted-state exceptions
+        /// such as access violations from native audio code when the method has this attribute
+        /// together with SecurityCritical. Removing either one lets such faults end the process
+        /// instead of being logged.
+        /// </summary>
+        [HandleProcessCorruptedStateExceptions]
+        [SecurityCritical]
+        //Burada hoparlör ve mikrofon dahil olmak üzere tüm medya cihazları yok ediliyor.
+        public void DisposeAudio()
+        {
+            // Runs under the shared lock so no Stop or Detach method can touch a device while it
+            // is being disposed and nulled here.
+            lock (lockOfSoftphone)//önemli
+            {
+                try
+                {
+                    // Medya aracılarının imhası 
+                    // Dispose the media devices
+                    if (connector != null) //önemli
+                    {
+                        log4galtezo.Debug("Dispose metodu içerisinde connector yok edildi");
+                        // The connector is disposed first, before the senders, mixers and devices
+                        // it links, so no route is still pushing audio into an object that is
+                        // being disposed.
+                        connector.Dispose();
+                        // Setting each field to null after Dispose is what lets the null checks
+                        // skip it on a repeated call and stops later Stop methods from using a
+                        // disposed object.
+                        connector = null; //önemli
+                                          // Medya doldurma ve alma aygıtlarının imhası
+                                          // Dispose the media sender and receiver objects
+                        if (mediaSender != null)//önemli
+                        {
+                            log4galtezo.Debug("Dispose metodu içerisinde mediaSender yok edildi");
+                            mediaSender.Dispose();
+
+                            mediaSender = null; //önemli
+                        }
+
+                        if (mediaReceiver != null)//önemli
+                        {
+                            log4galtezo.Debug("Dispose metodu içerisinde mediaReceiver yok edildi");
+                            mediaReceiver.Dispose();
+
+                            mediaReceiver = null; //önemli
+                        }
+
+                        // Dispose the Mixer objects
+                        if (Speakeraudiomixermediahandler != null)//önemli
+                        {
+                            log4galtezo.Debug("Dispose metodu içerisinde Speakeraudiomixermediahandler yok edildi");
+                            Speakeraudiomixermediahandler.Dispose();
+                            Speakeraudiomixermediahandler = null; //önemli
+                        }
+
+
+                        if (RingSpeakeraudiomixermediahandler != null)//önemli
+                        {
+                            log4galtezo.Debug("Dispose metodu içerisinde RingSpeakeraudiomixermediahandler yok edildi");
+                            RingSpeakeraudiomixermediahandler.Dispose();
+                            RingSpeakeraudiomixermediahandler = null; //önemli
+                        }
+
+                        if (Micaudiomixermediahandler != null)//önemli
+                        {
+                            log4galtezo.Debug("Dispose metodu içerisinde Micaudiomixermediahandler yok edildi");
+                            Micaudiomixermediahandler.Dispose();
+
+                            Micaudiomixermediahandler = null; //önemli
+                        }
+
+                        if (MP3Playermixermediahandler != null)//önemli
+                        {
+                            log4galtezo.Debug("Dispose metodu içerisinde MP3Playermixermediahandler yok edildi");
+                            MP3Playermixermediahandler.Dispose();
+
+                            MP3Playermixermediahandler = null; //önemli
+                        }
+
+                        if (audioforwarder != null)//önemli
+                        {
+                            log4galtezo.Debug("Dispose metodu içerisinde audioforwarder yok edildi");
+                            audioforwarder.Dispose();
+
+                            audioforwarder = null; //önemli
+                        }
+
+                        // Medya işlemcilerinin imhası
+                        //Mikrofon ve Hoparlör için yapılan ses efektlerini dispose ederiz.
+                        // Dispose the media processors
+                        if (SpeakeraudioProcessor != null)//önemli
+                        {
+                            log4galtezo.Debug("Dispose metodu içerisinde SpeakeraudioProcessor yok edildi");
+                            // Processors, speakers, recorder and players are stopped before
+                            // Dispose so their streaming is halted before their resources are
+                            // freed.
+                            SpeakeraudioProcessor.Stop();
+
+                            SpeakeraudioProcessor.Dispose();
+                            SpeakeraudioProcessor = null; //önemli
+                        }
+
+                        if (MicaudioProcessor != null)//önemli
+                        {
+                            log4galtezo.Debug("Dispose metodu içerisinde MicaudioProcessor yok edildi");
+                            MicaudioProcessor.Stop();
+
+                            MicaudioProcessor.Dispose();
+                            MicaudioProcessor = null; //önemli
+                        }
+
+                        if (RecaudioProcessor != null)//önemli
+                        {
+                            log4galtezo.Debug("Dispose metodu içerisinde RecaudioProcessor yok edildi");
+                            RecaudioProcessor.Stop();
+                            RecaudioProcessor.Dispose();
+
+                            RecaudioProcessor = null; //önemli
+                        }
+
+                        //Sesin girdi alanını durdururuz. - Mikrofon
+                        if (microphone != null)
+                        {
+                            log4galtezo.Debug("Dispose metodu içerisinde microphone durduruldu");
+                            microphone.Stop();
+                        }
+
+                        // Medya cihazlarının imhası
+                        // Windows platformuna özel hoparlörde kullanılan nesneleri imha ederiz
+                        // Dispose the Windows specific speaker objects
+                        if (speaker != null)//önemli
+                        {
+                            log4galtezo.Debug("Dispose metodu içerisinde speaker yok edildi");
+                            speaker.Stop();
+
+                            speaker.Dispose();
+                            speaker = null;
+                        }
+
+                        if (recorder != null)
+                        {
+                            log4galtezo.Debug("Dispose metodu içerisinde recorder yok edildi");
+                            recorder.Stop();
+                            recorder.Dispose();
+                            recorder = null;
+                        }
+
+                        if (speaker4ring != null)//önemli
+                        {
+                            log4galtezo.Debug("Dispose metodu içerisinde speaker4ring yok edildi");
+                            speaker4ring.Stop();
+
+                            speaker4ring.Dispose();
+                            speaker4ring = null;
+                        }
+
+                        if (outgoingringingplayer != null)
+                        {
+                            log4galtezo.Debug("Dispose metodu içerisinde outgoingringingplayer yok edildi");
+                            outgoingringingplayer.Stop();
+                            outgoingringingplayer.Dispose();
+                            outgoingringingplayer = null;
+                        }
+
+                        if (incomingringingplayer != null)
+                        {
+                            log4galtezo.Debug("Dispose metodu içerisinde incomingringingplayer yok edildi");
+                            incomingringingplayer.Stop();
+                            incomingringingplayer.Dispose();
+                            incomingringingplayer = null;
+                        }
+                        if (hanguptoneplayer != null)
+                        {
+                            log4galtezo.Debug("Dispose metodu içerisinde hanguptoneplayer yok edildi");
+                            hanguptoneplayer.Stop();
+                            hanguptoneplayer.Dispose();
+                            hanguptoneplayer = null;
+                        }
+                        if (autoanswertoneplayer != null)
+                        {
+                            log4galtezo.Debug("Dispose metodu içerisinde autoanswertoneplayer yok edildi");
+                            autoanswertoneplayer.Stop();
+                            autoanswertoneplayer.Dispose();
+                            autoanswertoneplayer = null;
+                        }
+
+                        if (dtmfPlayer != null)
+                        {
+                            log4galtezo.Debug("Dispose metodu içerisinde dtmfplayer yok edildi.");
+                            dtmfPlayer.Stop();
+                            dtmfPlayer.Dispose();
+                            dtmfPlayer = null;
+                        }
+
+
+
+                        if (mp3player != null)
+                        {
+                            log4galtezo.Debug("Dispose metodu içerisinde mp3player yok edildi.");
+                            mp3player.Stop();
+                            mp3player.Dispose();
+                            mp3player = null;
+                        }
+
+                        // Wrapped in its own try so a failure in the global device release is
+                        // logged on its own and does not mask the per-object disposals above,
+                        // which have already completed by this point.
+                        try
+                        {
+                            //Ozeki Play for Windows SDK'da kullandığınız Speaker'ı disposeetmemize yarar
+                            Speaker.DisposeDevices();
+                        }
+                        catch (Exception ex)
+                        {
+                            log4galtezo.Error("Tüm Speakerları dispose ederken hata ile karşılaşıldı " + ex.ToString());
+                        }
+                    }
+                }
+                catch (Exception ex)
+                {
+                    // Any exception part-way through leaves the remaining fields not disposed and
+                    // still non-null. A later call can try again for those, but only while
+                    // connector is still set.
+                    log4galtezo.Error("Medya elemanlarını Dispose etme işlemi yapılırken hata ile karşılaşıldı " + ex.ToString());
+                }
+            }
+        }
+
+        /// <summary>
+        /// Stops the call speaker and microphone without disposing them, so the same objects can be
+        /// restarted for the next call. triggercall is used only for logging.
+        /// </summary>
+        [HandleProcessCorruptedStateExceptions]
+        [SecurityCritical]
+        public void StopMediaDevices(string triggercall)
+        {
+
+            lock (lockOfSoftphone)//önemli
+            {
+                try
+                {
+                    log4galtezo.Debug("Medya aletlerini durdururken bunu tetikleyen çağrı " + triggercall);
+                    ////Speaker'ı null olarak atamamız bizi hataya düşürüyordu bu sebep ile onu bırakıyorum
+                    if (speaker != null)
+                    {
+                        log4galtezo.Debug("Hoparlör durumu: " + this.speaker.State.ToString().ToLower());
+
+                        speaker.Stop();
+                        log4galtezo.Debug("Hoparlör durduruluyor.");
+                    }
+
+
+                    // Sesin girdi alanını durdururuz - Mikrofon
+                    if (microphone != null)
+                    {
+                        log4galtezo.Debug("Mikrofon durumu: " + this.microphone.State.ToString().ToLower());
+                        microphone.Stop();
+                        log4galtezo.Debug("Mikrofon durduruluyor.");
+                    }
+                }
+                catch (MediaException med)
+                {
+                    log4galtezo.Error("Medya cihazları durdurulurken hata ile karşıladıldı,Kütüphane kaynaklı " + med.ToString());
+                }
+                catch (Exception ex)
+                {
+                    log4galtezo.Error("Medya cihazları durdurulurken hata ile karşıladıldı " + ex.ToString());
+                }
+            }
+
+        }
+
+        /// <summary>
+        /// Stops but keeps the recorder, so DisposeAudio still finds it and disposes it. The two
+        /// log lines record IsStreaming before and after Stop.
+        /// </summary>
+        [HandleProcessCorruptedStateExceptions]
+        [SecurityCritical]
+        public void StopRecording(string triggercall)
+        {
+
+            lock (lockOfSoftphone)//önemli
+            {
+                //Ses Kaydediciyi durdururuz
+                try
+                {
+                    // A null recorder means no recording was set up; nothing happens.
+                    if (recorder != null)
+                    {
+
+                        log4galtezo.Debug("Recorder durumu: " + recorder.IsStreaming.ToString());
+                        recorder.Stop();
+                        log4galtezo.Debug("Recorder durumu: " + recorder.IsStreaming.ToString());
+
+                    }
+                }
+                catch (Exception ex)
+                {
+                    log4galtezo.Error("Stop recording hata:" + ex.Message);
+                }
+            }
+        }
+
+        /// <summary>
+        /// Stops the MP3 playback only while it is streaming; an idle or null player is left
+        /// untouched. The player is not disposed.
+        /// </summary>
+        [HandleProcessCorruptedStateExceptions]
+        [SecurityCritical]
+        public void StopMP3Player(string triggercall)
+        {
+
+            lock (lockOfSoftphone)//önemli
+            {
+                //MP3 çaları durdururuz
+                try
+                {
+                    if (mp3player != null && mp3player.IsStreaming)
+                    {
+
+                        log4galtezo.Debug("mp3player durumu: " + mp3player.IsStreaming.ToString());
+                        mp3player.Stop();
+                        log4galtezo.Debug("mp3player durumu: " + mp3player.IsStreaming.ToString());
+
+                    }
+                }
+                catch (Exception ex)
+                {
+                    log4galtezo.Error("Stop mp3player hata:" + ex.Message);
+                }
+            }
+
+        }
+
+
+
+
+        /// <summary>
+        /// Releases the call's audio sender and receiver from the call without disposing them, so
+        /// they can be attached to another call later.
+        /// </summary>
+        [HandleProcessCorruptedStateExceptions]
+        [SecurityCritical]
+        public void DetachMediaToCall(string triggerline)
+        {
+            lock (lockOfSoftphone)
+            {
+                try
+                {
+                    log4galtezo.Debug("Medya akışı çağrıdan çıkarıldı,Tetikleyen " + triggerline);
+
+                    //Hataya düşmemek için müsaitlik durumu kontrol ediliyor
+                    if (mediaSender != null && mediaReceiver != null)
+                    {
+                        //Burada atılan Detach işlemleri ile medyayı çağrıdan bırakıyoruz
+                        mediaReceiver.Detach();
+                        // The receiver is detached before the sender.
+                        mediaSender.Detach();
+                    }
+                }
+                catch (Exception ex)
+                {
+                    log4galtezo.Error("Medya elemanları detach edilirken hata oldu." + ex.Message);
+                }
+            }
+        }
+
+        /// <summary>
+        /// Stops the auto-answer tone but keeps the player assigned, so it can be replayed and is
+        /// still disposed by DisposeAudio.
+        /// </summary>
+        [HandleProcessCorruptedStateExceptions]
+        [SecurityCritical]
+        public void StopAutoAnswerTone()
+        {
+            lock (lockOfSoftphone)//önemli
+            {
+                try
+                {
+                    //Item ses durdurma zincirini tetikliyoruz
+                    if (autoanswertoneplayer != null)
+                    {
+                        //Connector: Electricial connector - Elektrik Konnektörü ie ifade edildiği için bu şekilde kullandım
+                        //Bağlayıcının boş olmaması
+                        if (connector != null && speaker != null)
+                        {
+                            connector.Disconnect(autoanswertoneplayer, speaker);
+                        }
+                        autoanswertoneplayer.Stop();
+                        log4galtezo.Debug("Auto Answer Tone durduruldu");
+                    }
+                }
+                catch (Exception ex)
+                {
+                    log4galtezo.Error("Auto Answer Tone durdurulurken hata ile karşılaşıldı " + ex.ToString());
+                }
+            }
+
+        }
+
+        /// <summary>
+        /// Unlike the auto-answer and hang-up tones, this player is cleared after Stop without
+        /// being disposed. A new outgoing ringing player must be assigned before the next ringing,
+        /// and DisposeAudio will not find this one anymore.
+        /// </summary>
+        [HandleProcessCorruptedStateExceptions]
+        [SecurityCritical]
+        public void StopOutgoingRinging()
+        {
+            lock (lockOfSoftphone)//önemli
+            {
+                try
+                {
+                    if (outgoingringingplayer != null)
+                    {
+                        if (connector != null && speaker != null)
+                        {
+                            connector.Disconnect(outgoingringingplayer, speaker);
+                        }
+                        outgoingringingplayer.Stop();
+                        // After this line, StopOutgoingRinging is a no-op until a new player is
+                        // assigned.
+                        outgoingringingplayer = null;
+                        log4galtezo.Debug("outgoingringingplayer durduruldu");
+                    }
+                }
+                catch (Exception ex)
+                {
+                    log4galtezo.Error("outgoingringingplayer tone durdurulurken hata ile karşılaşıldı " + ex.ToString());
+                }
+            }
+
+        }
+        [HandleProcessCorruptedStateExceptions]
+        [SecurityCritical]
+        public void StopIncomingRinging()
+        {
+            lock (lockOfSoftphone)//önemli
+            {
+                try
+                {
+                    if (incomingringingplayer != null)
+                    {
+                        if (connector != null && speaker != null)
+                        {
+                            connector.Disconnect(incomingringingplayer, speaker);
+                        }
+                        incomingringingplayer.Stop();
+                        incomingringingplayer = null;
+                        log4galtezo.Debug("incomingringingplayer durduruldu");
+                    }
+                }
+                catch (Exception ex)
+                {
+                    log4galtezo.Error("incomingringingplayer durdurulurken hata ile karşılaşıldı " + ex.ToString());
+                }
+            }
+
+        }
+
+        /// <summary>
+        /// Stops only the separate ring speaker, leaving the call speaker running. The object is
+        /// kept so ringing can start again on the next incoming call.
+        /// </summary>
+        [HandleProcessCorruptedStateExceptions]
+        [SecurityCritical]
+        public void StopRingDevice(string triggercall)
+        {
+
+            lock (lockOfSoftphone)//önemli
+            {
+                try
+                {
+                    ////Speaker'ı null olarak atamamız bizi hataya düşürüyordu bu sebep ile onu bırakıyorum
+                    if (speaker4ring != null)
+                    {
+                        // triggercall is optional and only decides whether the trigger is logged;
+                        // null or empty is accepted.
+                        if (!string.IsNullOrEmpty(triggercall))
+                        {
+                            log4galtezo.Debug("Çalma cihazını durdururken bunu tetikleyen çağrı " + triggercall);
+                        }
+
+                        log4galtezo.Debug("Hoparlör4Ring durumu: " + this.speaker4ring.State.ToString().ToLower());
+
+                        speaker4ring.Stop();
+                        log4galtezo.Debug("Hoparlör4Ring durduruluyor.");
+                    }
+                }
+                catch (MediaException med)
+                {
+                    log4galtezo.Error("Hoparlör4Ring durdurulurken hata ile karşıladıldı,Kütüphane kaynaklı " + med.ToString());
+                }
+                catch (Exception ex)
+                {
+                    log4galtezo.Error("Medya cihazları durdurulurken hata ile karşıladıldı " + ex.ToString());
+                }
+            }
+
+        }
+
+        /// <summary>
+        /// Stops the hang-up tone and keeps the player for reuse. DisposeHangupTone is the variant
+        /// that also releases it.
+        /// </summary>
+        [HandleProcessCorruptedStateExceptions]
+        [SecurityCritical]
+        public void StopHangupTone()
+        {
+            lock (lockOfSoftphone)//önemli
+            {
+                try
+                {
+                    //Item ses durdurma zincirini tetikliyoruz
+                    if (hanguptoneplayer != null)
+                    {
+                        //Connector: Electricial connector - Elektrik Konnektörü ie ifade edildiği için bu şekilde kullandım
+                        //Bağlayıcının boş olmaması
+                        if (connector != null && speaker != null)
+                        {
+                            connector.Disconnect(hanguptoneplayer, speaker);
+                        }
+                        hanguptoneplayer.Stop();
+                        log4galtezo.Debug("Hangup tone durduruldu");
+                    }
+                }
+                catch (Exception ex)
+                {
+                    log4galtezo.Error("Hangup tone durdurulurken hata ile karşılaşıldı " + ex.ToString());
+                }
+            }
+
+        }
+
+        /// <summary>
+        /// Stops, disposes and clears only the hang-up tone player. It has no corrupted-state
+        /// attributes, so only ordinary exceptions reach its catch.
+        /// </summary>
+        public void DisposeHangupTone()
+        {
+            lock (lockOfSoftphone)
+            {
+                try
+                {
+                    if (hanguptoneplayer != null)
+                    {
+                        log4galtezo.Debug("DisposeHangupTone metodu içerisinde hanguptoneplayer yok edildi");
+                        hanguptoneplayer.Stop();
+                        hanguptoneplayer.Dispose();
+                        hanguptoneplayer = null;
+                    }
+                }
+                catch (Exception ex)
+                {
+                    log4galtezo.Error("DisposeHangupTone:" + ex.Message);
+                }
+            }
+
+        }
+
+        //Verilen dtmf player'ın null kontrolünü yapar ve 
+        //150ms sonra dtmf player'ı durdurur
+        [HandleProcessCorruptedStateExceptions]
+        public void Stopdtmfwithoutline(DtmfEventWavePlayer dtmfplayerinside)
+        {
+            lock (lockOfSoftphone)
+            {
+
+                //Hataya düşmemek için dtmf player'ın boş olmadığından emin oluyoruz
+                try
+                {
+                    // A null player is ignored, so callers may pass dtmfPlayer even before it is
+                    // created.
+                    if (dtmfplayerinside != null)
+                    {
+                        //UI donmaması için durdurma işlemini başka thread'te yapıyoruz 
+                        Task.Delay(150).ContinueWith(_ =>
+                        {
+                            dtmfplayerinside.Stop();
+                        });
+                    }
+                }
+                catch (Exception ex)
+                {
+                    log4galtezo.Error("stopdtmf DTMF Sinyal durdurulurken hata ile karşılaşıldı " + ex.ToString());
+                }
+            }
+
+        }
+
+        /// <summary>
+        /// AÇIKLAMA: Çağrıyı yapıyoruz
+        /// Telefonu arıyoruz ve IPhoneCall (Softphone ve Device'ı arasındaki iletişimi ilk başlatan nesne) nesnesi üretiyoruz.
+        /// The IPhoneCall interface represents a phone call, which in its turn is capable of transferring media streams
+        /// </summary>
+        [HandleProcessCorruptedStateExceptions]
+        [SecurityCritical]
+        public void CreateCall(string phonenumber2dial, string lastnum4enterdial)
+        {
+            try
+            {
+                if (!string.IsNullOrEmpty(phonenumber2dial))
+                {
+                    if (SoftphoneHandler.phoneLine!=null)
+                    {
+                        if (SoftphoneHandler.softphone!=null)
+                        {
+                            string temp2 = phonenumber2dial;
+
+                            // Service codes pass through unchanged: any number containing * or #,
+                            // or starting with uppercase A to D, is kept as typed. The check is
+                            // case-sensitive, so a leading lowercase "a" goes to the digit filter.
+                            if (phonenumber2dial.Contains("*") || phonenumber2dial.Contains("#")
+                        || phonenumber2dial.StartsWith("A") || phonenumber2dial.StartsWith("B")
+                        || phonenumber2dial.StartsWith("C") || phonenumber2dial.StartsWith("D"))
+                            {
+                                temp2 = phonenumber2dial;
+                            }
+                            else
+                            {
+                                // Every other input is reduced to its digits, for example "0 (212)
+                                // 555-01" becomes "021255501". Input with no digits becomes empty,
+                                // and the empty check further down then skips dialling.
+                                temp2 = new string(phonenumber2dial.Where(char.IsDigit).ToArray());
+                            }
+
+                            // Only the first free slot is tried. If that slot's inner checks fail,
+                            // for example an empty number, the later slots are not tried.
+                            if (call == null)
+                            {
+                                if (SoftphoneHandler.phoneLine != null)
+                                {
+                                    if (SoftphoneHandler.softphone != null)
+                                    {
+                                        if (!string.IsNullOrEmpty(temp2))
+                                        {
+                                            //Son arama numarasını tablette basılan tüm numarası son arama numarası ekranında gösterilsin
+                                            if (!string.IsNullOrEmpty(phonenumber2dial))
+                                            {
+                                                lastnum4enterdial = phonenumber2dial;
+                                            }
+                                            else if (!string.IsNullOrEmpty(temp2))
+                                            {
+                                                lastnum4enterdial = temp2;
+                                            }
+
+                                            call = null;
+                                            // The call object is stored before subscribing and
+                                            // starting, so state-change handlers that look at this
+                                            // field already see it when the first event arrives.
+                                            call = SoftphoneHandler.softphone.CreateCallObject(SoftphoneHandler.phoneLine, temp2);
+                                            // Handlers are attached before Start so no early state
+                                            // change is missed.
+                                            this.SubscribeToCallEvents(call, "line1");
+                                            log4galtezo.Info("Hat-1'de çağrı başlatılacak-Aranacak numara " + temp2);
+                                            call.Start();
+
+                                        }
+                                    }
+
+                                }
+
+                            }
+                            else if (call2 == null)
+                            {
+                                if (SoftphoneHandler.phoneLine != null)
+                                {
+                                    if (SoftphoneHandler.softphone != null)
+                                    {
+                                        if (!string.IsNullOrEmpty(temp2))
+                                        {
+                                            //Son arama numarasını tablette basılan tüm numarası son arama numarası ekranında gösterilsin
+                                            if (!string.IsNullOrEmpty(phonenumber2dial))
+                                            {
+                                                lastnum4enterdial = phonenumber2dial;
+                                            }
+                                            else if (!string.IsNullOrEmpty(temp2))
+                                            {
+                                                lastnum4enterdial = temp2;
+                                            }
+
+                                            call2 = null;
+                                            call2 = SoftphoneHandler.softphone.CreateCallObject(SoftphoneHandler.phoneLine, temp2);
+                                            this.SubscribeToCallEvents(call2, "line2");
+                                            log4galtezo.Info("Hat-2'de çağrı başlatılacak-Aranacak numara " + temp2);
+                                            call2.Start();
+
+                                        }
+                                    }
+
+                                }
+
+
+                            }
+                            else if (call3 == null)
+                            {
+                                if (SoftphoneHandler.phoneLine != null)
+                                {
+                                    if (SoftphoneHandler.softphone != null)
+                                    {
+                                        if (!string.IsNullOrEmpty(temp2))
+                                        {
+                                            //Son arama numarasını tablette basılan tüm numarası son arama numarası ekranında gösterilsin
+                                            if (!string.IsNullOrEmpty(phonenumber2dial))
+                                            {
+                                                lastnum4enterdial = phonenumber2dial;
+                                            }
+                                            else if (!string.IsNullOrEmpty(temp2))
+                                            {
+                                                lastnum4enterdial = temp2;
+                                            }
+
+                                            call3 = null;
+                                            call3 = SoftphoneHandler.softphone.CreateCallObject(SoftphoneHandler.phoneLine, temp2);
+                                            this.SubscribeToCallEvents(call3, "line3");
+                                            log4galtezo.Info("Hat-3'de çağrı başlatılacak-Aranacak numara " + temp2);
+                                            call3.Start();
+
+                                        }
+                                    }
+
+                                }
+
+                            }
+                            else if (call4 == null)
+                            {
+                                if (SoftphoneHandler.phoneLine != null)
+                                {
+                                    if (SoftphoneHandler.softphone != null)
+                                    {
+                                        if (!string.IsNullOrEmpty(temp2))
+                                        {
+                                            //Son arama numarasını tablette basılan tüm numarası son arama numarası ekranında gösterilsin
+                                            if (!string.IsNullOrEmpty(phonenumber2dial))
+                                            {
+                                                lastnum4enterdial = phonenumber2dial;
+                                            }
+                                            else if (!string.IsNullOrEmpty(temp2))
+                                            {
+                                                lastnum4enterdial = temp2;
+                                            }
+
+                                            call4 = null;
+                                            call4 = SoftphoneHandler.softphone.CreateCallObject(SoftphoneHandler.phoneLine, temp2);
+                                            this.SubscribeToCallEvents(call4, "line4");
+                                            log4galtezo.Info("Hat-4'de çağrı başlatılacak-Aranacak numara " + temp2);
+                                            call4.Start();
+
+                                        }
+                                    }
+
+                                }
+
+
+                            }
+                        }
+
+                    }
+
+
+                }
+            }
+            catch (Exception ex)
+            {
+                log4galtezo.Error("Çağrı başlatırken hata oldu." + ex.ToString());
+            }
+        }
+        /// <summary>
+        /// Attaches the per-line state handler. The line tag must match "line1" to "line4" exactly,
+        /// including case. Any other value attaches nothing, and a null tag throws and is only
+        /// logged. Media packets are only hooked for line1.
+        /// </summary>
+        [HandleProcessCorruptedStateExceptions]
+        [SecurityCritical]
+        public void SubscribeToCallEvents(IPhoneCall callsubscribe, string line)
+        {
+            try
+            {
+                    // The subscription is skipped when there is no phone line, even if the call
+                    // object exists.
+                    if (callsubscribe != null && SoftphoneHandler.phoneLine != null)
+                    {
+                        if (line.Equals("line1"))
+                        {
+                            callsubscribe.CallStateChanged += call_callstatechanged;
+                            // Only line1 feeds RTP packets to the quality monitor; calls on lines
+                            // 2 to 4 are not measured.
+                            callsubscribe.Media.MediaDataReceived += call_media_received;
+                        }
+                        else if (line.Equals("line2"))
+                        {
+                            callsubscribe.CallStateChanged += call2_callstatechanged;
+                        }
+                        else if (line.Equals("line3"))
+                        {
+                            callsubscribe.CallStateChanged += call3_callstatechanged;
+                        }
+                        else if (line.Equals("line4"))
+                        {
+                            callsubscribe.CallStateChanged += call4_callstatechanged;
+                        }
+                    }
+                
+            }
+            catch (Exception ex)
+            {
+                log4galtezo.Error("Gelen çağrı alınma olayında hata ile karşılaşıldı " + ex.ToString());
+            }
+
+        }
+
+        /// <summary>
+        /// Called by the SDK for every media chunk received on the line1 call. callQualityManager
+        /// must be assigned before such a call starts; when it is null, each chunk throws and is
+        /// only logged.
+        /// </summary>
+        private void call_media_received(object sender, MediaData ex)
+        {
+            //Galtezo: RTP Paketlemeyi burada kontrol ediyoruz
+            //call_mediareceived bize gelen bütün veriyi sunuyor
+            //aşağıda ise gelen RTP paketleri tek tek vermektedir
+            //bu veri üzerinde çalışilir.
+            try
+            {
+                foreach (var packet in ex.GetRtpPackets())
+                {
+                    callQualityManager.OnRtpPacket(packet);
+                }
+            }
+            catch (MediaException mexc)
+            {
+                log4galtezo.Error("Media MediaException hata görüldü " + mexc.ToString());
+            }
+            catch (Exception ex2)
+            {
+                log4galtezo.Error("Media Received'de hata görüldü " + ex2.ToString());
+            }
+        }
+        /// <summary>
+        /// Keyed by a sequence index, with the value being a time in seconds as passed by the
+        /// caller. It must be created before LastMediaReceived is used.
+        /// </summary>
+        public Dictionary<int, int> mediaArray { get; set; }
+        /// <summary>
+        /// Records the arrival time for index i and compares it with index i-1. An error is logged
+        /// when two entries exist and the gap is under 10, equal times included: i=5 at sec 12
+        /// after i=4 at sec 5 gives 7 and is logged.
+        /// </summary>
+        public void LastMediaReceived(int i, int sec)
+        {
+            try
+            {
+                // Dictionary.Add throws on a repeated index, and a null dictionary throws too.
+                // Both are swallowed by the empty catch, so nothing is compared and nothing is
+                // logged for that call.
+                mediaArray.Add(i, sec);
+                mediaArray.TryGetValue(i, out var value);
+                // A missing i-1 leaves value2 at 0, so with any two entries present, a sec below
+                // 10 is also reported as too close.
+                mediaArray.TryGetValue(i - 1, out var value2);
+
+                if (mediaArray.Count >= 2 && (value == value2 || (value - value2) < 10))
+                {
+                    // Reads mediaReceiver.ID, so this path throws, and stays silent through the
+                    // empty catch, when the receiver has already been disposed and nulled.
+                    log4galtezo.Error("Medya Verisini Gonderen MediaReceiver(HAT1) : " + this.mediaReceiver.ID + " Medya paketlemede zaman aralığı birbiriyle aynı geldi - HAT1 " + DateTime.Now.ToString());
+                }
+            }
+            catch (Exception)
+            {
+            }
+
+        }
+    }
+}

@@ -1,0 +1,6 @@
+namespace TorriTec.Model.Santral
+{
+    public partial class SantralIntegrators
+    {
+    }
+}
