@@ -1,6 +1,6 @@
 // Stand-in for Hardcodet.Wpf.TaskbarNotification.TaskbarIcon: a tray icon declared in XAML, shown
 // through Windows Forms' NotifyIcon. Double click runs DoubleClickCommand; right click opens the
-// element's ContextMenu.
+// element's ContextMenu with the element's DataContext.
 using System;
 using System.Drawing;
 using System.Windows;
@@ -30,7 +30,10 @@ namespace Hardcodet.Wpf.TaskbarNotification
             _icon.MouseUp += (s, e) =>
             {
                 if (e.Button == Forms.MouseButtons.Right && ContextMenu != null)
+                {
+                    ContextMenu.DataContext = DataContext;
                     ContextMenu.IsOpen = true;
+                }
             };
         }
 

@@ -22,7 +22,7 @@ namespace CalveTec.Commands
         /// <summary>
         /// canExecuteCache is accepted but has no effect.
         /// </summary>
-        public RelayCommandGeneral(Action<object> execute, Predicate<object> canExecute, bool canExecuteCache)
+        public RelayCommandGeneral(Action<object> execute, Predicate<object> canExecute, bool canExecuteCache = false)
         {
             // A null action is only logged; the command is still built and Execute will throw on
             // use.

@@ -1352,7 +1352,7 @@ namespace CalveTec.ViewModel
                                         Log4Net.log4galtezo.Info("Altavel molaya alamamış tekrar denenicek.");
                                         // The saved BreakName from the last local start is the
                                         // value sent here.
-                                        var breakOperation = await santralintegrators.AgentPauseOrContinue("https://portal.callcenter.example/napi/mola/esitle", Settings.Default.BreakName);
+                                        var breakOperation = await santralintegrators.AgentPauseOrContinue("https://portal.callcenter.example/napi/mola/esitle", Newtonsoft.Json.JsonConvert.SerializeObject(Settings.Default.BreakName));
                                         if (!string.IsNullOrEmpty(breakOperation) && breakOperation.ToString().Equals("Success"))
                                         {
                                             Log4Net.log4galtezo.Info("Altavel Dahili molası alındı.");
@@ -1843,7 +1843,7 @@ namespace CalveTec.ViewModel
                                     if (string.IsNullOrEmpty(queuesofagent))
                                     {
                                         Log4Net.log4galtezo.Info("Altavel molaya alamamış tekrar denenicek.");
-                                        var breakOperation = await santralintegrators.AgentPauseOrContinue("https://portal.callcenter.example/napi/mola/esitle", Settings.Default.BreakName);
+                                        var breakOperation = await santralintegrators.AgentPauseOrContinue("https://portal.callcenter.example/napi/mola/esitle", Newtonsoft.Json.JsonConvert.SerializeObject(Settings.Default.BreakName));
                                         if (!string.IsNullOrEmpty(breakOperation) && breakOperation.ToString().Equals("Success"))
                                         {
                                             Log4Net.log4galtezo.Info("Altavel Dahili molası alındı.");
@@ -2795,9 +2795,6 @@ namespace CalveTec.ViewModel
                         Log4Net.log4galtezo.Debug("Sisteme kaydedilecek yenileme mola tipi " + item.ToString());
                         Application.Current.Dispatcher.Invoke(System.Windows.Threading.DispatcherPriority.Background, new Action(() => BreakTypesOfCrm.Add(mola)));
                     }
-                    // The raw list is emptied after its names have been copied into
-                    // BreakTypesOfCrm.
-                    _breakypesconstructorofcrm.Clear();
 
                 }
                 else

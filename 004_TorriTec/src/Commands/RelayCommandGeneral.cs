@@ -35,7 +35,7 @@ namespace TorriTec.Commands
         /// <param name="canExecute"></param>
         /// <param name="canExecuteCache"> Paylaşma Belleği Compilation taraflında olmadığından ihtiyaç kalmadı </param>
         [System.Security.SecurityCritical]
-        public RelayCommandGeneral(Action<object> execute, Predicate<object> canExecute, bool canExecuteCache)
+        public RelayCommandGeneral(Action<object> execute, Predicate<object> canExecute, bool canExecuteCache = false)
         {
             if (execute == null)
             {

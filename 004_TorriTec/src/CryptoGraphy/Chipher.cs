@@ -7,7 +7,7 @@ namespace TorriTec.CryptoGraphy
 {
     public static class Chipher
     {
-        public static string chipherkey { get; set; } = "CHANGE-ME-KEY-16";
+        public static string chipherkey { get; set; } = "PLACEHOLDER-KEY1";
 
 
 

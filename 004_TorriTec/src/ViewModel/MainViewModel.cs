@@ -937,6 +937,7 @@ namespace TorriTec.ViewModel
 
 
                                                 Callbreak4screen = "Mola Durumu Aktif";
+                                                breakCheck = true;
                                                 Showbreak = "☕";
                                                 BreakColor = "#FF000D";
                                                 // Local clock time, e.g. "05/03/2024 - 14:07:09"
@@ -953,10 +954,9 @@ namespace TorriTec.ViewModel
 
                                                 Log4Net.log4galtezo.Info("Oto answer molaya girişte otomatik kapatıldı.");
                                                 // The softphone reads its break state from this
-                                                // current-user registry value. If the key is
-                                                // missing, the early return also skips the status
-                                                // refresh scheduled below.
-                                                using (Microsoft.Win32.RegistryKey keyynet = Microsoft.Win32.Registry.CurrentUser.OpenSubKey("galtezo\\netsippbreakparameter", true))
+                                                // current-user registry value. The key is created
+                                                // if it is missing.
+                                                using (Microsoft.Win32.RegistryKey keyynet = Microsoft.Win32.Registry.CurrentUser.CreateSubKey("galtezo\\netsippbreakparameter"))
                                                 {
                                                     if (keyynet is not null)
                                                     {
@@ -1014,9 +1014,9 @@ namespace TorriTec.ViewModel
                 }
                 else if (((string)sender).Equals("StopBreakParameter"))
                 {
-                    // The registry flag is cleared before the exchange is asked. A missing key
-                    // returns here, and no stop request is sent.
-                    using (Microsoft.Win32.RegistryKey keyynet = Microsoft.Win32.Registry.CurrentUser.OpenSubKey("galtezo\\netsippbreakparameter", true))
+                    // The registry flag is cleared before the exchange is asked. The key is
+                    // created if it is missing.
+                    using (Microsoft.Win32.RegistryKey keyynet = Microsoft.Win32.Registry.CurrentUser.CreateSubKey("galtezo\\netsippbreakparameter"))
                     {
                         if (keyynet is not null)
                         {
@@ -1070,6 +1070,7 @@ namespace TorriTec.ViewModel
                                         durationofbreak = 0;
                                         BreakDurationTime = "00:00:00";
                                         Callbreak4screen = "Mola Durumu Pasif";
+                                        breakCheck = false;
                                         Showbreak = "";
                                         BreakColor = "#ffffff";
 
@@ -1150,6 +1151,7 @@ namespace TorriTec.ViewModel
 
 
                             Callbreak4screen = "Mola Durumu Aktif";
+                            breakCheck = true;
                             Showbreak = "☕";
                             BreakColor = "#FF000D";
                             string time = DateTime.Now.ToString("HH:mm:ss");
@@ -1157,7 +1159,7 @@ namespace TorriTec.ViewModel
                             LastBreakDate = day + " - " + time;
 
                             Log4Net.log4galtezo.Info("Oto answer molaya girişte otomatik kapatıldı.");
-                            using (Microsoft.Win32.RegistryKey keyynet = Microsoft.Win32.Registry.CurrentUser.OpenSubKey("galtezo\\netsippbreakparameter", true))
+                            using (Microsoft.Win32.RegistryKey keyynet = Microsoft.Win32.Registry.CurrentUser.CreateSubKey("galtezo\\netsippbreakparameter"))
                             {
                                 if (keyynet is not null)
                                 {
@@ -1181,6 +1183,7 @@ namespace TorriTec.ViewModel
                     durationofbreak = 0;
                     BreakDurationTime = "00:00:00";
                     Callbreak4screen = "Mola Durumu Pasif";
+                    breakCheck = false;
                     Showbreak = "";
                     BreakColor = "#ffffff";
 
@@ -1193,8 +1196,8 @@ namespace TorriTec.ViewModel
 
                     Log4Net.log4galtezo.Info("Moladan çıkma isteği kurallar uygun");
 
-                    // A missing key returns here, and the status refresh below is then skipped.
-                    using (Microsoft.Win32.RegistryKey keyynet = Microsoft.Win32.Registry.CurrentUser.OpenSubKey("galtezo\\netsippbreakparameter", true))
+                    // The key is created if it is missing.
+                    using (Microsoft.Win32.RegistryKey keyynet = Microsoft.Win32.Registry.CurrentUser.CreateSubKey("galtezo\\netsippbreakparameter"))
                     {
                         if (keyynet is not null)
                         {
@@ -1343,12 +1346,11 @@ namespace TorriTec.ViewModel
                         }
 
                         List<string> selectedandexistqueue = Selectedqueuetype.Intersect(agentinkuyrukesitlisti).ToList();
-                        // Every selected queue gets a logoff request, whether or not the agent is
-                        // in it.
-                        List<string> lastinsertqueuelist = Selectedqueuetype.ToList();
+                        // Only the selected queues the agent is in get a logoff request.
+                        List<string> lastinsertqueuelist = selectedandexistqueue;
 
 
-                        for (int i = 0; i < Selectedqueuetype.Count; i++)
+                        for (int i = 0; i < lastinsertqueuelist.Count; i++)
                         {
                             await santralintegrators.AgentLoginOrLogoff("http://" + Settings.Default.Domain.ToString() + ":9111", "agentlogoff", "", "", "", Settings.Default.RegisterName.ToString(), "1", lastinsertqueuelist[i],"1");
                             Log4Net.log4galtezo.Info("Kuyruk çıkışı yapılan kuyruklar: " + lastinsertqueuelist[i]);
@@ -1563,7 +1565,7 @@ namespace TorriTec.ViewModel
                 if (((string)sender).Equals("Table1Line1") && LastSelectedQueue4Transfer is not null && LastSelectedQueue4Transfer["Kuyruk"] is not null && !string.IsNullOrEmpty(LastSelectedQueue4Transfer["Kuyruk"].ToString()))
                 {
                     Log4Net.log4galtezo.Error("HAT 1 deki çağrı kuyruk gosterme paneli vasıtasıyla kuyruğa transfer edilecektir " + _queuetypes4queuenum[LastSelectedQueue4Transfer["Kuyruk"].ToString()]);
-                    using (Microsoft.Win32.RegistryKey keyynet = Microsoft.Win32.Registry.CurrentUser.OpenSubKey("galtezo\\netsipptransferparameter", true))
+                    using (Microsoft.Win32.RegistryKey keyynet = Microsoft.Win32.Registry.CurrentUser.CreateSubKey("galtezo\\netsipptransferparameter"))
                     {
                         if (keyynet is not null)
                         {

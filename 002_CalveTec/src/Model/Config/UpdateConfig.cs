@@ -3,7 +3,6 @@ using System.IO;
 using System.Xml;
 
 using Sipp = CalveTec.Properties.Settings;
-using Fixed = CalveTec.Properties.Resources;
 
 
 using GlobalManager = CalveTec.Properties.Settings;

@@ -1,15 +1,9 @@
 using Newtonsoft.Json;
 using Newtonsoft.Json.Linq;
-using CalveTec.Helper;
 using CalveTec.Logger;
 using CalveTec.Model;
-using CalveTec.Model.Announcement;
-using CalveTec.Model.AuthenticationProviders;
-using CalveTec.Model.Notification;
 using CalveTec.Model.Santral;
 using CalveTec.Properties;
-using CalveTec.Viewmodel;
-using CalveTec.Viewmodel.Auth;
 using Notifications.Wpf;
 using System;
 using System.Collections.Generic;

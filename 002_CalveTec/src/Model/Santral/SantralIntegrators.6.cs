@@ -180,6 +180,8 @@ namespace CalveTec.Model.Santral
                         await BreakAsistan(responsefromsocket);
                         await GetQueueInfo(responsefromsocket);
                         await GetExtensionInfo(responsefromsocket);
+                        await ReadStatusAnnouncedFromSocket(responsefromsocket);
+                        await ReadQueueStatusFromSocket(responsefromsocket);
                         await ShutdownAsistan(responsefromsocket);
                     });
                 }
@@ -390,10 +392,19 @@ namespace CalveTec.Model.Santral
         }
         public async Task GetExtensionInfo(string responsefromsocket)
         {
-            // A payload that is not a JSON array throws here, outside the per-item try. The
-            // exception leaves this method, so the handlers after it in the message callback do
-            // not run.
-            foreach (var item in JArray.Parse(responsefromsocket).Children<JObject>())
+            // A payload that is not a JSON array is logged and skipped, so the handlers after it
+            // in the message callback still run.
+            JArray items;
+            try
+            {
+                items = JArray.Parse(responsefromsocket);
+            }
+            catch (Exception ex)
+            {
+                Logger.Log4Net.log4galtezo.Error("Soketten gelen agent mesajı okunamadı: " + ex.Message);
+                return;
+            }
+            foreach (var item in items.Children<JObject>())
             {
                 try
                 {
@@ -436,7 +447,17 @@ namespace CalveTec.Model.Santral
 
         public async Task GetQueueInfo(string responsefromsocket)
         {
-            foreach (var item in JArray.Parse(responsefromsocket).Children<JObject>())
+            JArray items;
+            try
+            {
+                items = JArray.Parse(responsefromsocket);
+            }
+            catch (Exception ex)
+            {
+                BitlyURLShortener.LogHandling("Soketten gelen kuyruk mesajı okunamadı: " + ex.Message);
+                return;
+            }
+            foreach (var item in items.Children<JObject>())
             {
 
                 try

@@ -1,6 +1,5 @@
 using Newtonsoft.Json.Linq;
 using CalveTec.Logger;
-using CalveTec.Model.MvvmLight;
 using CalveTec.Properties;
 using System;
 using System.Runtime.CompilerServices;
@@ -8,7 +7,7 @@ using System.Threading.Tasks;
 
 namespace CalveTec.Model.Santral
 {
-    public class SantralIntegrators
+    public partial class SantralIntegrators
     {
         /// <summary>
         /// Nothing here is awaited, so the method runs synchronously and returns an already

@@ -1,10 +1,7 @@
 using Hardcodet.Wpf.TaskbarNotification;
 using Microsoft.Toolkit.Uwp.Notifications;
 using CalveTec.Logger;
-using CalveTec.Model.Helper;
-using CalveTec.Model.Service;
 using CalveTec.ViewModel;
-using CalveTec.ViewModel.SantralIntegration;
 using CalveTec.Views;
 using Newtonsoft.Json;
 using Newtonsoft.Json.Linq;
@@ -23,7 +20,6 @@ using System.Text;
 using System.Threading.Tasks;
 using System.Windows;
 using System.Windows.Controls;
-using ToastNotifications;
 
 namespace CalveTec.Model.Santral
 {
@@ -191,6 +187,8 @@ namespace CalveTec.Model.Santral
 
                                 var breaks = JObject.Parse(s.ToString());
                                 Newtonsoft.Json.Linq.JObject obj = Newtonsoft.Json.Linq.JObject.Parse(s);
+                                molaidlist.Clear();
+                                molalist.Clear();
                                 int i = 0;
                                 while (i < obj.Count - 1)
                                 {

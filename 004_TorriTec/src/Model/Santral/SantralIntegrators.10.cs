@@ -6,7 +6,7 @@ using TorriTec.Properties;
 
 namespace TorriTec.Model.Santral
 {
-    public class SantralIntegrators
+    public partial class SantralIntegrators
     {
 
         /// <summary>

@@ -1,4 +1,3 @@
-using CommonServiceLocator;
 using log4net;
 using Newtonsoft.Json;
 using Newtonsoft.Json.Linq;
@@ -10,8 +9,6 @@ using System.Net.Http;
 using System.Net.Http.Headers;
 using System.Net.NetworkInformation;
 using System.Windows;
-using TorriTec.Model.Santral.RenravelEvents;
-using TorriTec.Repository.Interfaces;
 using TorriTec.ViewModel;
 using TorriTec.Views;
 using MessageBox = System.Windows.MessageBox;

@@ -13,7 +13,7 @@ namespace TorriTec.Model.Santral
     /// Wraps the exchange's web interface for agent shift and queue actions; each call returns the
     /// exchange's status text, or an empty string on failure or an empty reply.
     /// </summary>
-    public class SantralIntegrators
+    public partial class SantralIntegrators
     {
         [HandleProcessCorruptedStateExceptions]
 

@@ -13,7 +13,7 @@ using System.Net;
 
 namespace TorriTec.Model.Santral
 {
-    public class SantralIntegrators
+    public partial class SantralIntegrators
     {
         [System.Runtime.ExceptionServices.HandleProcessCorruptedStateExceptions]
         public async Task<string> GetQueueSituation4OperationsAsync(string URL, string username, string password, string crmid, string queriedqueuename, string extenname)

@@ -8,7 +8,7 @@ using System.Threading.Tasks;
 
 namespace TorriTec.Model.Santral
 {
-    public class SantralIntegrators
+    public partial class SantralIntegrators
     {
 
         [System.Runtime.ExceptionServices.HandleProcessCorruptedStateExceptions]

@@ -6,13 +6,13 @@ using System.Net;
 using System.Net.Http;
 using System.Runtime.ExceptionServices;
 using Newtonsoft.Json.Linq;
-using TorriTec.Logger.Log4Net;
+using static TorriTec.Logger.Log4Net;
 
 #endregion
 
 namespace TorriTec.Model.Santral
 {
-    public class SantralIntegrators
+    public partial class SantralIntegrators
     {
         #region Methods
 

@@ -10,11 +10,8 @@ using System.Threading.Tasks;
 using System.Timers;
 using System.Windows;
 using System.Windows.Threading;
-using TorriTec.Helpers;
 using TorriTec.Logger;
-using TorriTec.Login;
 using TorriTec.Model;
-using TorriTec.Util;
 
 
 namespace TorriTec.Model.Santral
@@ -23,7 +20,7 @@ namespace TorriTec.Model.Santral
     /// Looks up which queue an agent extension is listed in, using the queue-statistics endpoint.
     /// Only the first queue entry that lists the extension counts.
     /// </summary>
-    public class SantralIntegrators
+    public partial class SantralIntegrators
     {
         /// <summary>
         /// Lets the catch blocks below also receive corrupted-state exceptions, so they get logged

@@ -14,10 +14,8 @@ using System.Threading.Tasks;
 using System.Timers;
 using System.Net.NetworkInformation;
 using TorriTec.Logger;
-using TorriTec.Model.Login.GlobalBalance;
 using TorriTec.Properties;
 using TorriTec.ViewModel;
-using TorriTec.ViewModel.AgentDesktopFramesViewModel;
 
 namespace TorriTec.Model.Santral
 {

@@ -1,5 +1,3 @@
-using CommonServiceLocator;
-using GalaSoft.MvvmLight;
 using Hardcodet.Wpf.TaskbarNotification;
 using log4net;
 using Microsoft.Toolkit.Uwp.Notifications;

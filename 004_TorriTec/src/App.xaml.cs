@@ -1,0 +1,8 @@
+using System.Windows;
+
+namespace TorriTec
+{
+    public partial class App : Application
+    {
+    }
+}
