@@ -1,5 +1,4 @@
 using Galtezo.Logger;
-using Galtezo.Model.Helpers;
 using Galtezo.Model.NotificationService;
 using Galtezo.Model.SoftphoneEngine;
 using Ozeki.VoIP;
@@ -13,8 +12,6 @@ using System.IO;
 using Galtezo.Properties.Languages;
 using System.Windows;
 using Ozeki.Network;
-using Windows.Devices.WiFi;
-using Windows.Devices.Bluetooth.Rfcomm;
 using System.Runtime.ExceptionServices;
 using System.Security;
 using static Galtezo.Logger.Log4Net;

@@ -13,7 +13,7 @@ namespace Galtezo.Commands
 		[System.Security.SecurityCritical]
 		public RelayCommandGeneral(Action<object?> execute) : this(execute, null!, false) { }
 		[System.Security.SecurityCritical]
-		public RelayCommandGeneral(Action<object?> execute, Predicate<object?> canExecute, bool canExecuteCache)
+		public RelayCommandGeneral(Action<object?> execute, Predicate<object?> canExecute, bool canExecuteCache = false)
         {
             if(execute == null)
             {

@@ -4,7 +4,6 @@ using System.Linq;
 using System.Runtime.ExceptionServices;
 using System.Security.Permissions;
 using System.Windows.Data;
-using Ozeki.VoIP;
 
 namespace Galtezo.Converters
 {

@@ -11,9 +11,9 @@ namespace Galtezo.Converters
         {
             if (value == null)
                 return Visibility.Hidden;
-            // Only the string "true" shows the element. A boxed bool true is not equal to it and
-            // gives Hidden. Hidden keeps the element's layout space.
-            if ("true".Equals(value))
+            // The string "true" or a bool true shows the element. Hidden keeps the element's
+            // layout space.
+            if ("true".Equals(value) || true.Equals(value))
             {
                 return Visibility.Visible;
             }

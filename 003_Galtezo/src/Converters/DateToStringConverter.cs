@@ -13,8 +13,8 @@ namespace Galtezo.Converters
         [System.Security.SecurityCritical]
         public object Convert(object value, Type targetType, object parameter, CultureInfo culture)
         {
-            // The value must be a DateTime, or the cast throws.
-            DateTime val = (DateTime)value;
+            // A DateTime, or the history's "yyyy-MM-dd" text, which is read as one.
+            DateTime val = System.Convert.ToDateTime(value, CultureInfo.InvariantCulture);
             // The culture argument is ignored. The current thread culture supplies the month
             // abbreviation, and "/" becomes its date separator.
             return val.ToString("dd/MMM/yyyy");

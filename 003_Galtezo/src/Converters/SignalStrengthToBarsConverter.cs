@@ -17,9 +17,9 @@ namespace Galtezo.Converters
             int rule = int.Parse(parameter.ToString()); // XAML'de ConverterParameter üzerinden bir parametre alınıyor.
 
             if (val < rule)
-                return System.Drawing.Brushes.Gray;
+                return System.Windows.Media.Brushes.Gray;
             else
-                return System.Drawing.Brushes.LimeGreen;
+                return System.Windows.Media.Brushes.LimeGreen;
         }
 
         public object ConvertBack(object value, Type targetType, object parameter, CultureInfo culture)

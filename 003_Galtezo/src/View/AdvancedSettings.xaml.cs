@@ -424,6 +424,43 @@ namespace Galtezo.View
                 }
             }
         }
+        /// <summary>
+        /// Opens the call-event sender settings (URL, POST/GET, events, parameter names) beside
+        /// this window, once.
+        /// </summary>
+        private void OpenEventSender(object sender, RoutedEventArgs e)
+        {
+            try
+            {
+                if (!MainWindow.IsWindowOpen<Window>("EventSender"))
+                {
+                    new EventSenderWindow { Left = this.Left + this.ActualWidth + 5, Top = this.Top, Topmost = true }.Show();
+                }
+            }
+            catch (Exception ex)
+            {
+                Log4Net.log4galtezo.Error("Entegrasyon Paneli açılırken hata oldu. " + ex);
+            }
+        }
+
+        /// <summary>
+        /// Opens the settings for opening call events in the browser beside this window, once.
+        /// </summary>
+        private void OpenURLEventTrigger(object sender, RoutedEventArgs e)
+        {
+            try
+            {
+                if (!MainWindow.IsWindowOpen<Window>("URLEventTrigger"))
+                {
+                    new URLEventTriggerWindow { Left = this.Left + this.ActualWidth + 5, Top = this.Top, Topmost = true }.Show();
+                }
+            }
+            catch (Exception ex)
+            {
+                Log4Net.log4galtezo.Error("Entegrasyon Paneli açılırken hata oldu. " + ex);
+            }
+        }
+
         private void autonatbox_Checked(object sender, RoutedEventArgs e)
         {
             // Checked can fire during InitializeComponent, before the other named controls are

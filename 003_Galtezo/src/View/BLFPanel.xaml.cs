@@ -5,6 +5,7 @@ using System.Linq;
 using System.Security;
 using System.Windows;
 using System.Windows.Controls;
+using System.Windows.Data;
 
 namespace Galtezo.View
 {
@@ -13,10 +14,41 @@ namespace Galtezo.View
         public BLFPanel()
         {
             InitializeComponent();
+            AddSlots();
             // Both handlers receive every NotificationMessage and filter on the text themselves.
             // The registrations use this control as the recipient.
             Messenger.Default.Register<NotificationMessage>(this, OpenBLFEditor);
             Messenger.Default.Register<NotificationMessage>(this, CloseBLFEditor);
+        }
+
+        /// <summary>
+        /// One button per lamp n (1..34): its name, number and state from BLFn, BLFnToolTip,
+        /// BLFnColorToolTip and BLFnColor; a click dials it, the menu edits or deletes it.
+        /// </summary>
+        private void AddSlots()
+        {
+            var colour = (IValueConverter)FindResource("BLFToColorBrushConverter");
+            for (int i = 1; i <= 34; i++)
+            {
+                string n = i.ToString();
+                var tip = new StackPanel();
+                tip.Children.Add(Bound(new TextBlock(), TextBlock.TextProperty, "BLF" + n + "ToolTip"));
+                tip.Children.Add(Bound(new TextBlock(), TextBlock.TextProperty, "BLF" + n + "ColorToolTip"));
+                var menu = new ContextMenu();
+                menu.Items.Add(Bound(Bound(new MenuItem { CommandParameter = n }, HeaderedItemsControl.HeaderProperty, "BLF" + n + "Header"), MenuItem.CommandProperty, "OpenEditBLFCommand"));
+                menu.Items.Add(Bound(new MenuItem { Header = Properties.Languages.Lang.Deletecontact, CommandParameter = n }, MenuItem.CommandProperty, "DeleteBLFCommand"));
+                var slot = new Button { Margin = new Thickness(2), MinHeight = 24, CommandParameter = n, ToolTip = tip, ContextMenu = menu };
+                Bound(slot, ContentControl.ContentProperty, "BLF" + n);
+                Bound(slot, Button.CommandProperty, "DialFromBLFCommand");
+                slot.SetBinding(Control.BackgroundProperty, new Binding("BLF" + n + "Color") { Converter = colour });
+                blfSlots.Children.Add(slot);
+            }
+        }
+
+        private static T Bound<T>(T element, DependencyProperty property, string path) where T : FrameworkElement
+        {
+            element.SetBinding(property, path);
+            return element;
         }
 
         [System.Runtime.ExceptionServices.HandleProcessCorruptedStateExceptions]

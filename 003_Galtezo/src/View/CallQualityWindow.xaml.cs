@@ -17,8 +17,6 @@ namespace Galtezo.View
 
             // DataContext'i ViewModel'e bağla
             viewModel = this.DataContext as CallQualityViewModel;
-            // DataContext is read only once, before this check; a view model assigned later is not
-            // picked up, so viewModel can stay null.
             if (viewModel == null)
             {
                 Logger.Log4Net.log4galtezo.Warn("CallQualityWindow: ViewModel bulunamadı.");
@@ -38,7 +36,8 @@ namespace Galtezo.View
         // Her 1 saniyede bir ViewModel üzerinden istatistikleri güncelle
         private void StatsTimer_Tick(object sender, EventArgs e)
         {
-            // With no view model found at construction, each tick does nothing.
+            // The view model is read again on each tick, so one set or inherited later is used.
+            viewModel = this.DataContext as CallQualityViewModel;
             viewModel?.getStats();
         }
 

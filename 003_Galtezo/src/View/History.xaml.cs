@@ -1,5 +1,3 @@
-using Dapper;
-using Microsoft.Toolkit.Uwp.Notifications;
 using Galtezo.Logger;
 using Galtezo.Properties;
 using System.Data.SQLite;

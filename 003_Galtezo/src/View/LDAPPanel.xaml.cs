@@ -57,6 +57,11 @@ namespace Galtezo.View
             ldapsearch.IsEnabled = true;
         }
 
+        private void tbPassword_PasswordChanged(object sender, RoutedEventArgs e)
+        {
+            ((ViewModel.ContactBookViewModel)DataContext).Ldappassword = tbPassword.Password;
+        }
+
         private void SearchFilter_SelectionChanged(object sender, SelectionChangedEventArgs e)
         {
             // The items are plain strings, so SelectedValue is compared with the exact text in

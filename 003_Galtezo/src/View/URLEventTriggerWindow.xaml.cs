@@ -5,19 +5,10 @@ using System.Windows.Controls;
 using System.Windows.Input;
 using System.Runtime.ExceptionServices;
 using Galtezo.Logger;
-using GaltezoServices;
-using Dapper;
-using static Galtezo.ObjectModel.GaltezoConfigs;
 using System.Net.Http;
 using System.Net.Http.Headers;
 using Galtezo.ViewModel;
 using System.Security.Cryptography;
-using OzetiTools;
-using Newtonsoft.Json;
-using Galtezo.ObjectModel;
-using GaltezoCommon.ObjectModel;
-using static Galtezo.View.Page_5_OpenInc;
-using RestSharp;
 
 
 namespace Galtezo.View

@@ -37,6 +37,11 @@ namespace Galtezo.View
             this.Close();
         }
 
+        private void PasswordHidden_PasswordChanged(object sender, RoutedEventArgs e)
+        {
+            ((ViewModel.LicenseViewModel)DataContext).CloudPassword = PasswordHidden.Password;
+        }
+
         private void Window_MouseLeftButtonDown(object sender, MouseButtonEventArgs e)
         {
             if (e.LeftButton == MouseButtonState.Pressed)

@@ -6,7 +6,7 @@ namespace Galtezo.View {
     /// <summary>
     /// Settings
     /// </summary>
-    public class Settings : System.Windows.Controls.UserControl, System.Windows.Markup.IComponentConnector {
+    public class SettingsView : System.Windows.Controls.UserControl, System.Windows.Markup.IComponentConnector {
         
         
         #line 20 "..\..\..\..\..\Netsipp_Component_Library\View\settings_Window.xaml"
@@ -95,9 +95,11 @@ namespace Galtezo.View {
                 return locator.SettingsViewModel;
             }
         }
-        public Settings()
+        public SettingsView()
         {
             InitializeComponent();
+            tbPassword.Password = settingsvmxaml.Password;
+            tbPassword.PasswordChanged += (sender, e) => settingsvmxaml.Password = tbPassword.Password;
             if (CryptoGraphy.Chipher.Decrypt(Properties.Settings.Default.PowerMode) == "Altavel")
             { 
                 tbUserName.IsEnabled = false;

@@ -19,7 +19,6 @@ using Microsoft.Toolkit.Uwp.Notifications;
 using Galtezo.Commands;
 using Galtezo.Integration;
 using Galtezo.Logger;
-using Galtezo.MessageToSwitchBoard;
 using Galtezo.Model.AdvancedSettings;
 using Galtezo.Model.NotificationService;
 using Galtezo.Model.Network;
@@ -28,16 +27,13 @@ using Galtezo.Properties.Languages;
 using Newtonsoft.Json;
 using Newtonsoft.Json.Linq;
 using Ozeki.Media;
-using Quartz.Util;
 using Xceed.Wpf.Toolkit;
 using MessageBox = System.Windows.Forms.MessageBox;
 using MessageBoxButtons = System.Windows.Forms.MessageBoxButtons;
 using Galtezo.Model;
 using Galtezo.Properties;
 using Ozeki.Common;
-using Ozeki.Media;
 using Ozeki.VoIP;
-using Ozeki.VoIP.SDK;
 using Microsoft.Win32;
 using System.Runtime.ExceptionServices;
 using System.Security;
@@ -965,7 +961,7 @@ namespace Galtezo.ViewModel
                     }
                 }
 
-                if (mediaHandler.call == null || mediaHandler.call2 == null || mediaHandler.call3 == null || mediaHandler.call4 == null)
+                if (mediaHandler.call == null && mediaHandler.call2 == null && mediaHandler.call3 == null && mediaHandler.call4 == null)
                 {
                     if (SelectedCodecs != null && SelectedCodecs.Count != 0)
                     {

@@ -3599,7 +3599,7 @@ namespace Galtezo.ViewModel
                             {
                                 SubmitExecuteBLFOperation("remove", convertednum.ToString(), tonameandnumrefreshall.ToString());
                                 this.blfnameandnumpair.TryRemove(tonameandnumrefreshall.ToString(), out convertednum);
-                                SubmitExecuteBLFOperation("add", this.blfnameandnumpair[tonameandnumrefreshall.ToString()].ToString(), tonameandnumrefreshall.ToString());
+                                SubmitExecuteBLFOperation("add", convertednum.ToString(), tonameandnumrefreshall.ToString());
                                 log4galtezo.Debug("BLF Panelinden dahili silinecek,silinecek dahili(tüm dahililer arasında) : " + convertednum.ToString());
                             }
                         }
@@ -4604,21 +4604,21 @@ namespace Galtezo.ViewModel
                 {
                     log4galtezo.Debug("BLF panelinden çağrı başlatılacak,aranacak numara : " + convertednum.ToString());
                     if (mediaHandler.call != null && mediaHandler.call2 == null &&
-                        mediaHandler.call.CallState == CallState.Connected)
+                        mediaHandler.call.CallState == CallState.InCall)
                     {
                         mediaHandler.HoldTheCall(mediaHandler.call);
                     }
                     if (mediaHandler.call == null && mediaHandler.call2 != null &&
-                                                    mediaHandler.call2.CallState == CallState.Connected)
+                                                    mediaHandler.call2.CallState == CallState.InCall)
                     {
                         mediaHandler.HoldTheCall(mediaHandler.call2);
                     }
                     // No new call is placed while either call is still initiating or ringing.
                     if ((mediaHandler.call != null &&
-                        (mediaHandler.call.CallState == CallState.Initiating ||
+                        (mediaHandler.call.CallState == CallState.Setup ||
                          mediaHandler.call.CallState == CallState.Ringing)) ||
                         (mediaHandler.call2 != null &&
-                        (mediaHandler.call2.CallState == CallState.Initiating ||
+                        (mediaHandler.call2.CallState == CallState.Setup ||
                          mediaHandler.call2.CallState == CallState.Ringing)))
                     {
                         return;

@@ -2,7 +2,6 @@ using Microsoft.Win32;
 using Galtezo.Logger;
 using Galtezo.Model;
 using Galtezo.Model.CallQualityManagement;
-using Galtezo.Model.DBModel;
 using Galtezo.Model.ProtocolHandler;
 using Galtezo.Model.SoftphoneEngine;
 using Newtonsoft.Json;
@@ -10,10 +9,8 @@ using Ozeki.Common;
 using System.ComponentModel;
 using System.Runtime.CompilerServices;
 using System.Security.Cryptography;
-using Galtezo.Resources;
 using System.Windows;
 using System.Windows.Resources;
-using Galtezo.Model.Provisioning;
 using static Galtezo.Logger.Log4Net;
 
 namespace Galtezo.ViewModel

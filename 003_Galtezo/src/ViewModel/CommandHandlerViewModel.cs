@@ -1,11 +1,9 @@
 using Microsoft.Win32;
 using Newtonsoft.Json;
 using Ozeki;
-using Ozeki.Camera;
 using Ozeki.Common;
 using Ozeki.Media;
 using Ozeki.VoIP;
-using Ozeki.VoIP.SDK;
 using System;
 using System.Collections.Concurrent;
 using System.ComponentModel;
@@ -24,16 +22,10 @@ using System.Threading;
 using System.Threading.Tasks;
 using Galtezo.Logger;
 using Galtezo.Model;
-using Galtezo.Model.Blue_Tooth;
-using Galtezo.Model.Connection;
-using Galtezo.Model.DBModel;
 using Galtezo.Model.SoftphoneEngine;
-using Log = Ozeki.VoIP.SDK.Log;
 using MessageBox = System.Windows.MessageBox;
-using Mouse = Ozeki.Media.Mouse;
 using Galtezo.Model.ProtocolHandler;
 using System.Windows.Controls;
-using Galtezo.Model.Provisioning;
 using static Galtezo.Logger.Log4Net;
 
 namespace Galtezo.ViewModel

@@ -11,7 +11,7 @@ using Galtezo.Model.NotificationService;
 using Galtezo.Migrator;
 using Galtezo.Model.SoftphoneEngine;
 using Galtezo.Properties.Languages;
-using Galtezo.Logger.Log4Net;
+using static Galtezo.Logger.Log4Net;
 using Ozeki.Common;
 using Ozeki.VoIP;
 using System;
@@ -70,6 +70,8 @@ namespace Galtezo.ViewModel
                 //Dosya güncelleme altyapısının objesinin oluşturulması
                 this.migrateFiles = new MigrateFiles();
             }
+            // Contacts of the older XML contact book move into the database once.
+            migrateFiles.MigrateContacts();
 
 
             /// <summary>

@@ -512,6 +512,8 @@ namespace Galtezo.ViewModel
             {
                 migrateFiles = new Migrator.MigrateFiles();
             }
+            // Calls of the older XML history move into the database once.
+            migrateFiles.MigrateHistory();
             
             mediaHandler = MediaHandler.Instance;
             

@@ -1036,7 +1036,7 @@ namespace Galtezo.ViewModel
             // matches.
             if (!string.IsNullOrEmpty(Settings.Default.Parameters2OpenBrowser))
             {
-                List<string> settingParameters2OpenBrowser = Settings.Default.Parameters2OpenBrowser.Split(',').Reverse().ToList();
+                List<string> settingParameters2OpenBrowser = Enumerable.Reverse(Settings.Default.Parameters2OpenBrowser.Split(',')).ToList();
                 if (Settings.Default.Parameters2OpenBrowser.Contains("Caller"))
                 {
                     // The value after the first '@' is taken. An entry without '@' would throw
@@ -1113,7 +1113,7 @@ namespace Galtezo.ViewModel
             {
                 // Same parsing rules as the browser parameters. Example: "Caller@from,Called@to"
                 // reversed is ["Called@to","Caller@from"].
-                List<string> settingParameters2Send = Settings.Default.Parameters2Send.Split(',').Reverse().ToList();
+                List<string> settingParameters2Send = Enumerable.Reverse(Settings.Default.Parameters2Send.Split(',')).ToList();
                 if (Settings.Default.Parameters2Send.Contains("Caller"))
                 {
                     string _caller2send = settingParameters2Send.FirstOrDefault(stringToCheck => stringToCheck.Contains("Caller")).Split('@')[1];

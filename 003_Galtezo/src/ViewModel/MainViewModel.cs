@@ -26,7 +26,6 @@ using Galtezo.Model.AfterUpdate;
 using Galtezo.Model.Altavel;
 using Galtezo.Model.NotificationService;
 using Galtezo.Model.SIPAndSDP;
-using Galtezo.Model.SlidingNotify;
 using Galtezo.Model.SoftphoneEngine;
 using Galtezo.Model.Renravel;
 using Galtezo.Properties.Languages;
@@ -1190,7 +1189,7 @@ namespace Galtezo.ViewModel
                         {
                             mediaHandler.call3.AttendedTransfer(mediaHandler.call2);
                             if (IsLine1ActiveColor != null) { IsLine1ActiveColor = "false"; }
-                            if (IsLine2ActiveColor != null) { IsLine2ActiveColor = "false"; }
+                            if (IsLine4ActiveColor != null) { IsLine4ActiveColor = "false"; }
                         }
                         else if (PressedLineForTransfer == "line4")
                         {

@@ -31,6 +31,7 @@ using Galtezo.Model.Altavel;
 using Galtezo.Model.SIPAndSDP;
 using Galtezo.Model.SoftphoneEngine;
 using Galtezo.Model.Renravel;
+using Galtezo.Model.Scheduler;
 using Galtezo.Model.WinCommands;
 using Galtezo.Properties.Languages;
 using Galtezo.View;
@@ -259,7 +260,7 @@ namespace Galtezo.ViewModel
                 if (_SelectedSpeaker4Ring != value)
                 {
                     _SelectedSpeaker4Ring = value;
-                    if (PropertyChanged != null)
+                    if (mediaHandler != null)
                     {
                         OnPropertyChanged("SelectedSpeaker4Ring");
                         if (mediaHandler != null)
@@ -295,7 +296,7 @@ namespace Galtezo.ViewModel
                 if (_SelectedSpeaker != value)
                 {
                     _SelectedSpeaker = value;
-                    if (PropertyChanged != null)
+                    if (mediaHandler != null)
                     {
                         OnPropertyChanged("SelectedSpeaker");
                         if (mediaHandler != null)
@@ -331,7 +332,7 @@ namespace Galtezo.ViewModel
                 if (_SelectedMicrophone != value)
                 {
                     _SelectedMicrophone = value;
-                    if (PropertyChanged != null)
+                    if (mediaHandler != null)
                     {
                         OnPropertyChanged("SelectedMicrophone");
                         if (mediaHandler != null)
@@ -380,7 +381,7 @@ namespace Galtezo.ViewModel
                 if (_SelectedRingTone != value)
                 {
                     _SelectedRingTone = value;
-                    if (PropertyChanged != null)
+                    if (mediaHandler != null)
                     {
                         OnPropertyChanged("SelectedRingTone");
                         Properties.Settings.Default.SelectedRingTone = SelectedRingTone;

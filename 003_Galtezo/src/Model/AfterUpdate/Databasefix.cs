@@ -24,14 +24,68 @@ namespace Galtezo.Model.AfterUpdate
             connectionString = "Data Source=" + databaseFilePath + "galtezodb.db";
         }
         /// <summary>
-        /// Both steps can run again safely: phonebook columns are added only when missing, and
-        /// History is rebuilt only while Duration is still INTEGER. A failure in the phonebook step
-        /// does not stop the history step.
+        /// All steps can run again safely: the tables are created only when missing, phonebook
+        /// columns are added only when missing, and History is rebuilt only while Duration is
+        /// still INTEGER. A failure in the phonebook step does not stop the history step.
         /// </summary>
         public void Fixer()
         {
+            CreateTables();
             FixPhonebook();
             FixHistory();
+        }
+        /// <summary>
+        /// On a first start there is no database yet: creates its folder and the History and
+        /// Phonebook tables in their current shape. Existing tables are left to the steps below.
+        /// </summary>
+        private void CreateTables()
+        {
+            try
+            {
+                Directory.CreateDirectory(databaseFilePath);
+                using (var connection = new SQLiteConnection(connectionString))
+                {
+                    connection.Open();
+                    string createTablesQuery = @"
+                    CREATE TABLE IF NOT EXISTS History (
+                        Id INTEGER NOT NULL UNIQUE,
+                        Caller TEXT,
+                        Called TEXT,
+                        Date TEXT,
+                        Hour TEXT,
+                        CallState TEXT,
+                        ReasonOfState TEXT,
+                        Direction TEXT,
+                        Duration TEXT,
+                        IsCheckedHistory TEXT DEFAULT 'False',
+                        RemoteCaller TEXT,
+                        Line TEXT,
+                        IsCompleted TEXT,
+                        UniqueId TEXT,
+                        endDate TEXT,
+                        endHour TEXT,
+                        CallStateForXAML TEXT,
+                        PRIMARY KEY (Id AUTOINCREMENT)
+                    );
+                    CREATE TABLE IF NOT EXISTS Phonebook (
+                        Id INTEGER PRIMARY KEY AUTOINCREMENT,
+                        Ad TEXT,
+                        Soyad TEXT,
+                        Telefon TEXT,
+                        Groups TEXT DEFAULT 0,
+                        Netsantral TEXT DEFAULT 0
+                    );
+                ";
+                    using (var command = new SQLiteCommand(createTablesQuery, connection))
+                    {
+                        command.ExecuteNonQuery();
+                    }
+                }
+            }
+            catch (Exception ex)
+            {
+                Log4Net.log4galtezo.Error("Veritabanı tabloları oluşturulurken hata oldu. " + ex);
+            }
         }
         private void FixPhonebook()
         {

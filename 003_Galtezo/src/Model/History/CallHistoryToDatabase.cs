@@ -4,6 +4,7 @@ using System.Data.SQLite;
 using System.IO;
 using System.Threading.Tasks;
 using Galtezo.Logger;
+using Galtezo.Properties.Languages;
 
 
 namespace Galtezo.Model.History
@@ -151,8 +152,8 @@ namespace Galtezo.Model.History
         }
 
         /// <summary>
-        /// Incoming calls only: rows whose Direction is exactly 'Gelen', newest 200 by Id. It
-        /// returns null on error.
+        /// Incoming calls only: rows whose Direction is exactly Lang.Incoming, the text the calls
+        /// are stored with, newest 200 by Id. It returns null on error.
         /// </summary>
         public List<CallHistory> SelectFromHistoryGelen()
         {
@@ -169,7 +170,8 @@ namespace Galtezo.Model.History
                         command.Connection = connection;
                         // The Direction text must match exactly what the insert stored for
                         // incoming calls.
-                        command.CommandText = "SELECT Caller, Called, Date, Hour, CallState, ReasonOfState, Direction, Duration, IsCheckedHistory, RemoteCaller, Line, IsCompleted, UniqueId, endDate, endHour, CallStateForXAML FROM History WHERE Direction = 'Gelen' ORDER BY Id DESC limit 200";
+                        command.CommandText = "SELECT Caller, Called, Date, Hour, CallState, ReasonOfState, Direction, Duration, IsCheckedHistory, RemoteCaller, Line, IsCompleted, UniqueId, endDate, endHour, CallStateForXAML FROM History WHERE Direction = @Direction ORDER BY Id DESC limit 200";
+                        command.Parameters.Add(new SQLiteParameter("@Direction", Lang.Incoming));
                         using (SQLiteDataReader reader = command.ExecuteReader())
                         {
                             while (reader.Read())
@@ -210,7 +212,7 @@ namespace Galtezo.Model.History
         }
 
         /// <summary>
-        /// Outgoing calls only: rows whose Direction is exactly 'Giden', newest 200 by Id. It
+        /// Outgoing calls only: rows whose Direction is exactly Lang.Outgoing, newest 200 by Id. It
         /// returns null on error.
         /// </summary>
         public List<CallHistory> SelectFromHistoryGiden()
@@ -226,7 +228,8 @@ namespace Galtezo.Model.History
                     using (SQLiteCommand command = new SQLiteCommand())
                     {
                         command.Connection = connection;
-                        command.CommandText = "SELECT Caller, Called, Date, Hour, CallState, ReasonOfState, Direction, Duration, IsCheckedHistory, RemoteCaller, Line, IsCompleted, UniqueId, endDate, endHour, CallStateForXAML FROM History WHERE Direction = 'Giden' ORDER BY Id DESC limit 200";
+                        command.CommandText = "SELECT Caller, Called, Date, Hour, CallState, ReasonOfState, Direction, Duration, IsCheckedHistory, RemoteCaller, Line, IsCompleted, UniqueId, endDate, endHour, CallStateForXAML FROM History WHERE Direction = @Direction ORDER BY Id DESC limit 200";
+                        command.Parameters.Add(new SQLiteParameter("@Direction", Lang.Outgoing));
                         using (SQLiteDataReader reader = command.ExecuteReader())
                         {
                             while (reader.Read())
@@ -340,17 +343,17 @@ namespace Galtezo.Model.History
                     using (SQLiteCommand command = new SQLiteCommand())
                     {
 
-                        // Maps the UI filter label to a WHERE clause. The labels must match the
-                        // callers' strings exactly, including the Turkish characters.
-                        if (filter == "Arayan")
+                        // Maps the UI filter label (Lang.Caller, Lang.Called or Lang.All, as the
+                        // history view offers them) to a WHERE clause.
+                        if (filter == Lang.Caller)
                         {
                             filter = "Caller like @SearchText ";
                         }
-                        else if (filter == "Aranan")
+                        else if (filter == Lang.Called)
                         {
                             filter = "Called like @SearchText ";
                         }
-                        else if (filter == "Tümü")
+                        else if (filter == Lang.All)
                         {
                             // The one parameter is used twice, so a row matches if either the
                             // caller or the callee contains the text.
@@ -527,14 +530,11 @@ namespace Galtezo.Model.History
                         command.Parameters.Add(new SQLiteParameter("@Value6", reasonfstate));
                         command.Parameters.Add(new SQLiteParameter("@Value7", direction));
                         command.Parameters.Add(new SQLiteParameter("@Value8", callduration));
-                        // Passed as a bool, unlike IsCompleted.
-                        command.Parameters.Add(new SQLiteParameter("@Value9", ischeckedhistory));
+                        command.Parameters.Add(new SQLiteParameter("@Value9", ischeckedhistory.ToString()));
                         command.Parameters.Add(new SQLiteParameter("@Value10", remotepartyid));
                         command.Parameters.Add(new SQLiteParameter("@Value11", line));
                         // IsCompleted is stored as the text "True" or "False" from
-                        // bool.ToString(). IsCheckedHistory above is passed as a bool, so the two
-                        // flags may be stored in different forms. Readers get both back as
-                        // strings.
+                        // bool.ToString(), the same form as IsCheckedHistory above.
                         command.Parameters.Add(new SQLiteParameter("@Value12", isCompleted.ToString()));
                         command.Parameters.Add(new SQLiteParameter("@Value13", uniqueid));
                         command.Parameters.Add(new SQLiteParameter("@Value14", endDate));
@@ -587,7 +587,7 @@ namespace Galtezo.Model.History
                         command.Parameters.Add(new SQLiteParameter("@Value6", reasonfstate));
                         command.Parameters.Add(new SQLiteParameter("@Value7", direction));
                         command.Parameters.Add(new SQLiteParameter("@Value8", callduration));
-                        command.Parameters.Add(new SQLiteParameter("@Value9", ischeckedhistory));
+                        command.Parameters.Add(new SQLiteParameter("@Value9", ischeckedhistory.ToString()));
                         command.Parameters.Add(new SQLiteParameter("@Value10", remotepartyid));
                         command.Parameters.Add(new SQLiteParameter("@Value11", line));
                         command.Parameters.Add(new SQLiteParameter("@Value12", isCompleted.ToString()));
@@ -643,8 +643,7 @@ namespace Galtezo.Model.History
                         command.Parameters.Add(new SQLiteParameter("@Value4", reasonfstate));
                         command.Parameters.Add(new SQLiteParameter("@Value5", direction));
                         command.Parameters.Add(new SQLiteParameter("@Value6", callduration));
-                        // Bound as a bool, while IsCompleted below is bound as text.
-                        command.Parameters.Add(new SQLiteParameter("@Value7", ischeckedhistory));
+                        command.Parameters.Add(new SQLiteParameter("@Value7", ischeckedhistory.ToString()));
                         command.Parameters.Add(new SQLiteParameter("@Value8", remotepartyid));
                         command.Parameters.Add(new SQLiteParameter("@Value9", line));
                         command.Parameters.Add(new SQLiteParameter("@Value10", isCompleted.ToString()));
@@ -700,7 +699,7 @@ namespace Galtezo.Model.History
                         command.Parameters.Add(new SQLiteParameter("@Value4", reasonfstate));
                         command.Parameters.Add(new SQLiteParameter("@Value5", direction));
                         command.Parameters.Add(new SQLiteParameter("@Value6", callduration));
-                        command.Parameters.Add(new SQLiteParameter("@Value7", ischeckedhistory));
+                        command.Parameters.Add(new SQLiteParameter("@Value7", ischeckedhistory.ToString()));
                         command.Parameters.Add(new SQLiteParameter("@Value8", remotepartyid));
                         command.Parameters.Add(new SQLiteParameter("@Value9", line));
                         command.Parameters.Add(new SQLiteParameter("@Value10", isCompleted.ToString()));

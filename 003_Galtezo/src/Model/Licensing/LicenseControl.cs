@@ -4,8 +4,6 @@ using System.Net;
 using RestSharp;
 using Newtonsoft.Json;
 using Newtonsoft.Json.Linq;
-using Galtezo.UserControls;
-using Galtezo.ViewModel;
 using Galtezo.Model.SoftphoneEngine;
 using Galtezo.Logger;
 using Galtezo.Properties;

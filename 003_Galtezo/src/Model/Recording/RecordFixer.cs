@@ -28,10 +28,10 @@ namespace Galtezo.Model.Recording
         /// One list per line collects that call's fragment paths. It is emptied after a successful
         /// join.
         /// </summary>
-        public List<string> recordfilesline1 { get; private set; }
-        public List<string> recordfilesline2 { get; private set; }
-        public List<string> recordfilesline3 { get; private set; }
-        public List<string> recordfilesline4 { get; private set; }
+        public List<string> recordfilesline1 { get; private set; } = new List<string>();
+        public List<string> recordfilesline2 { get; private set; } = new List<string>();
+        public List<string> recordfilesline3 { get; private set; } = new List<string>();
+        public List<string> recordfilesline4 { get; private set; } = new List<string>();
 
         /// <summary>
         /// src must be exactly "line1" to "line4"; any other value does nothing. id is matched as a

@@ -28,6 +28,7 @@ namespace Galtezo.Model.Renravel
             try
             {
                 string TargetFilePath = Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.ApplicationData), @"Evbenex\Galtezo\RenravelConfig\user.config");
+                Directory.CreateDirectory(Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.ApplicationData), @"Evbenex\Galtezo\RenravelConfig"));
                 if (File.Exists(configfileLocation()))
                 {
                     File.Copy(configfileLocation(), TargetFilePath, true);
@@ -85,6 +86,7 @@ namespace Galtezo.Model.Renravel
             try
             {
                 string TargetFilePath = Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.ApplicationData), @"Evbenex\Galtezo\RenravelConfig\user.config");
+                Directory.CreateDirectory(Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.ApplicationData), @"Evbenex\Galtezo\RenravelConfig"));
                 if (File.Exists(staticconfigfileLocation()))
                 {
                     File.Copy(staticconfigfileLocation(), TargetFilePath, true);

@@ -31,19 +31,18 @@ namespace Galtezo.Model.SIPAndSDP
                 // Only the most recent message is kept; each new incoming SDP replaces the
                 // previous one.
                 incomingMessageInfoRealSdp = incomingMessageInfo;
-                // The incoming body is passed through unchanged; a failure returns an empty string
-                // to the stack instead.
+                // The incoming body is passed through unchanged.
                 return incomingMessageInfo.Message;
             }
             catch (NullReferenceException nullexp)
             {
                 Galtezo.Logger.Log4Net.log4galtezo.Error("Gelen Sdp mesajını düzenlerken nullreference hatası ile karşılaşıldı  " + nullexp.ToString());
-                return string.Empty;
+                return incomingMessageInfo?.Message;
             }
             catch (Exception exp)
             {
                 Galtezo.Logger.Log4Net.log4galtezo.Error("Gelen Sdp mesajını düzenlerken hata ile karşılaşıldı " + exp.ToString());
-                return string.Empty;
+                return incomingMessageInfo?.Message;
             }
         }
         /// <summary>
@@ -77,12 +76,12 @@ namespace Galtezo.Model.SIPAndSDP
             catch (NullReferenceException nullexp)
             {
                 Galtezo.Logger.Log4Net.log4galtezo.Error("Giden SDP Mesajı modifiye ederken nullreference hatası ile karşılaşıldı  " + nullexp.ToString());
-                return string.Empty;
+                return outgoingMessageInfo?.Message;
             }
             catch (Exception exp)
             {
                 Galtezo.Logger.Log4Net.log4galtezo.Error("Giden SDP Mesajı modifiye ederken hata ile karşılaşıldı " + exp.ToString());
-                return string.Empty;
+                return outgoingMessageInfo?.Message;
             }
         }
         /// <summary>

@@ -145,7 +145,7 @@ namespace Galtezo.Model.SIPAndSDP
                                 {
                                     // Takes the text after the first "sip:"; when the line
                                     // contains "sip" but not "sip:", indexing [1] throws and the
-                                    // whole message gets an empty-string result.
+                                    // message is passed on unchanged.
                                     var step1 = line.Split(new[] { "sip:" }, StringSplitOptions.None)[1]; 
                                     var output = step1.Split(new[] { '>' })[0].Trim();
                                     if (output != null && output.Length > 0)
@@ -189,12 +189,12 @@ namespace Galtezo.Model.SIPAndSDP
             catch (NullReferenceException nullexp)
             {
                 Galtezo.Logger.Log4Net.log4galtezo.Error("Gelen Sip mesajını düzenlerken nullreference hatası ile karşılaşıldı " + nullexp.ToString());
-                return string.Empty;
+                return incomingMessageInfo?.Message;
             }
             catch (Exception exp)
             {
                 Galtezo.Logger.Log4Net.log4galtezo.Error("Gelen Sip mesajını düzenlerken hata ile karşılaşıldı " + exp.ToString());
-                return string.Empty;
+                return incomingMessageInfo?.Message;
             }
         }
         /// <summary>
@@ -224,20 +224,19 @@ namespace Galtezo.Model.SIPAndSDP
            
                 else
                 {
-                    // Messages without "Linksys" return an empty string here, not the original
-                    // message.
-                    return string.Empty;
+                    // Messages without "Linksys" go out unchanged.
+                    return outgoingMessageInfo.Message;
                 }
             }
             catch (NullReferenceException nullexp)
             {
                 Galtezo.Logger.Log4Net.log4galtezo.Error("SIP mesajı user agent için edilirken nullreference hatası ile karşılaşıldı " + nullexp.ToString());
-                return string.Empty;
+                return outgoingMessageInfo?.Message;
             }
             catch (Exception exp)
             {
                 Galtezo.Logger.Log4Net.log4galtezo.Error("SIP mesajı user agent için edilirken hata ile karşılaşıldı " + exp.ToString());
-                return string.Empty;
+                return outgoingMessageInfo?.Message;
             }
 
         }

@@ -1,6 +1,5 @@
 using System;
 using System.Windows;
-using Galtezo.Core;
 
 namespace Galtezo.Model.SoftphoneEngine
 {

@@ -1,5 +1,4 @@
 using System;
-using Galtezo.Core;
 
 namespace Galtezo.Model.SoftphoneEngine
 {

@@ -1,7 +1,7 @@
 using System;
 using System.IO;
 using Ozeki.VoIP;
-using Galtezo.Logger.Log4Net;
+using static Galtezo.Logger.Log4Net;
 using System.Threading;
 using System.Threading.Tasks;
 using System.Security;
@@ -13,7 +13,6 @@ using Galtezo.Model.NotificationService;
 using Microsoft.Toolkit.Uwp.Notifications;
 using Galtezo.Properties;
 using Galtezo.Properties.Languages;
-using Galtezo.Core;
 
 namespace Galtezo.Model.SoftphoneEngine
 {
@@ -26,8 +25,7 @@ namespace Galtezo.Model.SoftphoneEngine
 
         public static event EventHandler<RegistrationStateChangedEventArgs> RegistrationStateChanged;
         /// <summary>
-        /// This retry counter is shared by both error kinds and is never reset in the code shown
-        /// here, including on success.
+        /// This retry counter is shared by both error kinds; a successful registration resets it.
         /// </summary>
         static int count { get; set; }
 
@@ -250,6 +248,7 @@ namespace Galtezo.Model.SoftphoneEngine
                 }
                 if (e.State == RegState.RegistrationSucceeded)
                 {
+                    count = 0;
                     BoolRegStateChanged(true);
                     Settings.Default.RegState = "Registered";
                     ToastNotificationManagerCompat.History.Clear();

@@ -1,26 +1,15 @@
 using GalaSoft.MvvmLight.Messaging;
 using log4net.Repository.Hierarchy;
-using Galtezo.AppInfo.Firebase;
-using Galtezo.CollectionClassServices.CallServicesAndControllers;
-using Galtezo.CollectionClassServices.NotifyiconService;
-using Galtezo.Logger.Log4Net;
-using Galtezo.Model.Device;
+using static Galtezo.Logger.Log4Net;
 using Galtezo.Model.History;
-using Galtezo.Model.HttpRequestService;
-using Galtezo.Model.Microsip;
 using Galtezo.Model.NotificationService;
 using Galtezo.Model.Recording;
-using Galtezo.Model.ScreenpopupHandler;
-using Galtezo.Model.Storage.KeyValueMapperModel;
-using Galtezo.Model.XMLConfig;
 using Galtezo.Properties;
 using Galtezo.View;
 using Galtezo.ViewModel;
 using Newtonsoft.Json;
 using Ozeki.Media;
 using Ozeki.VoIP;
-using Quartz;
-using Quartz.Impl;
 using System;
 using System.Globalization;
 using System.Linq;
@@ -31,6 +20,8 @@ using System.Windows;
 
 namespace Galtezo.Model.SoftphoneEngine
 {
+    using Settings = Galtezo.Properties.Settings;
+
     public partial class MediaHandler 
     {
         /// <summary>
@@ -48,6 +39,7 @@ namespace Galtezo.Model.SoftphoneEngine
 
                 try
                 {
+                    semaphore4calls.Wait();
                     // This is set only when the hang-up tone actually played. The full media
                     // teardown further down depends on it.
                     bool hanguptonebool = false;
@@ -64,7 +56,7 @@ namespace Galtezo.Model.SoftphoneEngine
 
                             // A failed incoming call counts as missed. It shows a toast with the
                             // caller's number and name, and the blinker is set.
-                            if (call2.CallState == CallState.CallFailed)
+                            if (call2.CallState == CallState.Cancelled)
                             {
                                 NotificationServiceFactory.CreateNotificationService().ShowToast(Properties.Languages.Lang.Toastcancelledcall2 + call2.DialInfo.CallerID + "-" + call2.DialInfo.CallerDisplay, iconFilePath + "toastIcons\\redwhite.png");
                                 UpdateBlinker(true, true, 1);
@@ -102,7 +94,7 @@ namespace Galtezo.Model.SoftphoneEngine
 
                         // If line 1 is on hold, the shared call panel is left alone so the held
                         // call stays on screen.
-                        if (call != null && call.CallState == CallState.OnHold)
+                        if (call != null && call.CallState == CallState.LocalHeld)
                         {
                             if (log4galtezo.IsDebugEnabled)
                             {
@@ -126,7 +118,7 @@ namespace Galtezo.Model.SoftphoneEngine
 
                         // The tone is only considered for a call that got past ringing and is not
                         // already marked ended.
-                        if (call2 != null && (call2.CallState != CallState.Ringing && call2.CallState != CallState.CallEnded))
+                        if (call2 != null && (call2.CallState != CallState.Ringing && call2.CallState != CallState.Completed))
                         {
 
 
@@ -137,7 +129,7 @@ namespace Galtezo.Model.SoftphoneEngine
 
                             // The tone is skipped while any other line is on hold, so it does not
                             // sound over a call the user is about to resume.
-                            if ((call != null && call.CallState == CallState.OnHold) || (call3 != null && call3.CallState == CallState.OnHold) || (call4 != null && call4.CallState == CallState.OnHold))
+                            if ((call != null && call.CallState == CallState.LocalHeld) || (call3 != null && call3.CallState == CallState.LocalHeld) || (call4 != null && call4.CallState == CallState.LocalHeld))
                             {
                                 if (log4galtezo.IsDebugEnabled)
                                 {
@@ -148,9 +140,9 @@ namespace Galtezo.Model.SoftphoneEngine
                             {
                                 // If the transfer flag is present, the tone plays only when the
                                 // flag is not "yes". A transferred call ends without a tone.
-                                if (call2.CustomProperties.Get("iscalltransferred") != null)
+                                if (call2.CustomProperties.Get("iscalltransferred2") != null)
                                 {
-                                    if (!call2.CustomProperties.Get("iscalltransferred").Equals("yes"))
+                                    if (!call2.CustomProperties.Get("iscalltransferred2").Equals("yes"))
                                     {
                                         hanguptonebool = true;
                                         InitHangupTone();
@@ -165,7 +157,7 @@ namespace Galtezo.Model.SoftphoneEngine
                                     }
 
                                 }
-                                else if (call2 != null && call2.CallState == CallState.CallFailed)
+                                else if (call2 != null && call2.CallState == CallState.Cancelled)
                                 {
                                     hanguptonebool = true;
                                     InitHangupTone();
@@ -490,6 +482,7 @@ namespace Galtezo.Model.SoftphoneEngine
 
                 try
                 {
+                    semaphore4calls.Wait();
                     bool hanguptonebool = false;
 
                     if (call3 != null)
@@ -501,7 +494,7 @@ namespace Galtezo.Model.SoftphoneEngine
                             Messenger.Default.Send(m);
 
 
-                            if (call3.CallState == CallState.CallFailed)
+                            if (call3.CallState == CallState.Cancelled)
                             {
                                 NotificationServiceFactory.CreateNotificationService().ShowToast(Properties.Languages.Lang.Toastcancelledcall3 + call3.DialInfo.CallerID + "-" + call3.DialInfo.CallerDisplay, iconFilePath + "toastIcons\\redwhite.png");
                                 UpdateBlinker(true, true, 1);
@@ -538,7 +531,7 @@ namespace Galtezo.Model.SoftphoneEngine
                         UpdateShowCallTimer(null, null, false, null);
 
                         // Holding on line 1, 2 or 4 keeps the shared panel unchanged.
-                        if ((call != null && call.CallState == CallState.OnHold) || (call2 != null && call2.CallState == CallState.OnHold) || (call4 != null && call4.CallState == CallState.OnHold))
+                        if ((call != null && call.CallState == CallState.LocalHeld) || (call2 != null && call2.CallState == CallState.LocalHeld) || (call4 != null && call4.CallState == CallState.LocalHeld))
                         {
                             if (log4galtezo.IsDebugEnabled)
                             {
@@ -562,7 +555,7 @@ namespace Galtezo.Model.SoftphoneEngine
 
 
 
-                        if (call3 != null && (call3.CallState != CallState.Ringing && call3.CallState != CallState.CallEnded))
+                        if (call3 != null && (call3.CallState != CallState.Ringing && call3.CallState != CallState.Completed))
                         {
 
 
@@ -572,7 +565,7 @@ namespace Galtezo.Model.SoftphoneEngine
 
 
                             // The tone is skipped while any other line is on hold.
-                            if ((call != null && call.CallState == CallState.OnHold) || (call2 != null && call2.CallState == CallState.OnHold) || (call4 != null && call4.CallState == CallState.OnHold))
+                            if ((call != null && call.CallState == CallState.LocalHeld) || (call2 != null && call2.CallState == CallState.LocalHeld) || (call4 != null && call4.CallState == CallState.LocalHeld))
                             {
                                 if (log4galtezo.IsDebugEnabled)
                                 {
@@ -582,9 +575,9 @@ namespace Galtezo.Model.SoftphoneEngine
                             else
                             {
                                 // As on line 2, a call flagged as transferred ends without a tone.
-                                if (call3.CustomProperties.Get("iscalltransferred") != null)
+                                if (call3.CustomProperties.Get("iscalltransferred3") != null)
                                 {
-                                    if (!call3.CustomProperties.Get("iscalltransferred").Equals("yes"))
+                                    if (!call3.CustomProperties.Get("iscalltransferred3").Equals("yes"))
                                     {
                                         hanguptonebool = true;
                                         InitHangupTone();
@@ -599,7 +592,7 @@ namespace Galtezo.Model.SoftphoneEngine
                                     }
 
                                 }
-                                else if (call3 != null && call3.CallState == CallState.CallFailed)
+                                else if (call3 != null && call3.CallState == CallState.Cancelled)
                                 {
                                     hanguptonebool = true;
                                     InitHangupTone();

@@ -1,11 +1,8 @@
-using Galtezo.Core;
-using Galtezo.Logger.Log4Net;
-using Galtezo.Model.Api;
+using static Galtezo.Logger.Log4Net;
 using Galtezo.Model.History;
 using Galtezo.Model.NotificationService;
 using Galtezo.Model.Recording;
 using Galtezo.Model.Renravel;
-using Galtezo.Model.Utilities;
 using Galtezo.Properties;
 using Galtezo.Properties.Languages;
 using Newtonsoft.Json;
@@ -17,8 +14,6 @@ using System.Threading;
 using System.Threading.Tasks;
 using System.Windows;
 using GalaSoft.MvvmLight.Messaging;
-using ClosedXML.Excel;
-using CsvHelper;
 
 namespace Galtezo.Model.SoftphoneEngine
 {
@@ -33,6 +28,7 @@ namespace Galtezo.Model.SoftphoneEngine
             {
                 try
                 {
+                    semaphore4calls.Wait();
                     // Set only when the hang-up tone path runs, and it gates the media teardown
                     // further down. If it stays false, the devices are left attached.
                     bool hertarafteydiler4 = false;
@@ -118,9 +114,9 @@ namespace Galtezo.Model.SoftphoneEngine
                             {
                                 // A transferred call, marked "yes", ends without the tone. Any
                                 // other marker value plays it.
-                                if (call4.CustomProperties.Get("iscalltransferred") != null)
+                                if (call4.CustomProperties.Get("iscalltransferred4") != null)
                                 {
-                                    if (!call4.CustomProperties.Get("iscalltransferred").Equals("yes"))
+                                    if (!call4.CustomProperties.Get("iscalltransferred4").Equals("yes"))
                                     {
                                         hertarafteydiler4 = true;
 
@@ -265,7 +261,7 @@ namespace Galtezo.Model.SoftphoneEngine
                                     {
                                         // eğer varsa verinin güncellenmesi yapılır
                                         await historyToDatabase.UpdateHistoryAsync(Callerid4 + "-" + CallerDisplay4, Settings.Default.DisplayName, Lang.Incoming, Callstate4,
-                                                                                    Reasonofstate4, duration, false, "",
+                                                                                    Reasonofstate4, duration4, false, "",
                                                                                     Lang.Line4Incoming, true, CallID4, DateTime.Now.ToString("yyyy-MM-dd"), DateTime.Now.ToString("HH:mm:ss"), state);
                                         UpdateHistory(true);
                                     });
@@ -275,7 +271,7 @@ namespace Galtezo.Model.SoftphoneEngine
                                     Task.Run(async () =>
                                     {
                                         await historyToDatabase.InsertHistoryAsync(Callerid4 + "-" + CallerDisplay4, Settings.Default.DisplayName, Lang.Incoming, DateTime.Now.ToString("yyyy-MM-dd"), CallHour4, Callstate4,
-                                                                                    Reasonofstate4, duration, false, "",
+                                                                                    Reasonofstate4, duration4, false, "",
                                                                                     Lang.Line4Incoming, true, CallID4, "", "", state);
                                         UpdateHistory(true);
                                     }); // verinin bulunmaması durumunda veri ekleme yapıyoruz
@@ -314,7 +310,7 @@ namespace Galtezo.Model.SoftphoneEngine
                                     {
                                         // eğer varsa verinin güncellenmesi yapılır
                                         await historyToDatabase.UpdateHistoryAsync(Settings.Default.DisplayName, DialedNumber4, Lang.Outgoing, Callstate4,
-                                                                                    Reasonofstate4, duration, false, "",
+                                                                                    Reasonofstate4, duration4, false, "",
                                                                                     Lang.Line4Outgoing, true, CallID4, DateTime.Now.ToString("yyyy-MM-dd"), DateTime.Now.ToString("HH:mm:ss"), state);
                                         UpdateHistory(true);
                                     });
@@ -324,7 +320,7 @@ namespace Galtezo.Model.SoftphoneEngine
                                     Task.Run(async () =>
                                     {
                                         await historyToDatabase.InsertHistoryAsync(Settings.Default.DisplayName, DialedNumber4, Lang.Outgoing, DateTime.Now.ToString("yyyy-MM-dd"), CallHour4, Callstate4,
-                                                                                    Reasonofstate4, duration, false, "",
+                                                                                    Reasonofstate4, duration4, false, "",
                                                                                     Lang.Line4Outgoing, true, CallID4, "", "", state);
                                         UpdateHistory(true);
                                     }); // verinin bulunmaması durumunda veri ekleme yapıyoruz
@@ -392,9 +388,8 @@ namespace Galtezo.Model.SoftphoneEngine
                 }
                 finally
                 {
-                    // The finally block always unsubscribes and releases semaphore4calls, even on
-                    // error, so the line can take another call. Each completion must match exactly
-                    // one wait, or Release throws or over-counts.
+                    // The finally block always unsubscribes and releases the semaphore4calls slot
+                    // it took, even on error, so the line can take another call.
                     UnsubscribeFromCallEvents("line4");
 
                     log4galtezo.Info("Hat4 deki çağrı tamamlandı.");

@@ -675,7 +675,7 @@ namespace Galtezo.Model.SoftphoneEngine
                 // goes in UpdateConfInfo's second argument and the first is left empty.
                 durationofconf = durationofconf += 1;
                 TimerTextConf = string.Format("{0:hh\\:mm\\:ss}", TimeSpan.FromSeconds(durationofconf).Duration());
-                UpdateConfInfo("", TimerTextConf);
+                UpdateConfInfo("", TimerTextConf, null);
 
 
             }
@@ -866,7 +866,7 @@ namespace Galtezo.Model.SoftphoneEngine
                         // failing that, line 2; lines 3 and 4 never receive DTMF from here.
                         if (activecall)
                         {
-                            if (call != null && call.CallState == CallState.Connected)
+                            if (call != null && call.CallState == CallState.InCall)
                             {
                                 // Start and stop are called back to back, so each key press
                                 // produces the shortest tone the helpers allow rather than one
@@ -876,7 +876,7 @@ namespace Galtezo.Model.SoftphoneEngine
                             }
                             else
                             {
-                                if (call2 != null && call2.CallState == CallState.Connected)
+                                if (call2 != null && call2.CallState == CallState.InCall)
                                 {
                                     Startdtmf(call2, signal);
                                     Stopdtmf(call2, signal);

@@ -1,23 +1,9 @@
-using Hardcodet.Wpf.TaskbarNotification;
 using Galtezo.CryptoGraphy;
-using Galtezo.GLDialer;
-using Galtezo.GLDialer.LDAP;
-using Galtezo.History;
 using Galtezo.Logger;
-using Galtezo.Model.CallDialogEngine;
-using Galtezo.Model.HistoryEngine;
 using Galtezo.Model.NotificationService;
-using Galtezo.Model.PhoneSettingsEngine;
-using Galtezo.Model.People;
-using Galtezo.Model.SendHasbError;
 using Galtezo.Properties;
-using Galtezo.Sounds;
-using Galtezo.Utility;
 using Galtezo.ViewModel;
-using Galtezo.WPFPhone;
 using Galtezo.View;
-using Galtezo.Windows;
-using Galtezo.Model.NotifyIconWpfServiceEngine;
 using Galtezo.Model.History;
 using System;
 using System.Linq;
@@ -25,15 +11,11 @@ using System.Threading;
 using System.Threading.Tasks;
 using System.Windows;
 using System.Windows.Threading;
-using CallState = Ozeki.Media.CallState;
 using Application = System.Windows.Application;
 using Ozeki.Media;
 using Ozeki.VoIP;
-using Galtezo.Model.CallCenterEngine;
 using System.Diagnostics;
-using Xceed.Wpf.Toolkit;
 using System.Windows.Controls;
-using Galtezo.Model.PowerServiceEngine;
 using Microsoft.Toolkit.Uwp.Notifications;
 using System.Runtime.ExceptionServices;
 using System.Security.Principal;
@@ -41,6 +23,8 @@ using System.Security;
 
 namespace Galtezo.Model.SoftphoneEngine
 {
+    using Settings = Galtezo.Properties.Settings;
+
     public partial class MediaHandler
     {
         [HandleProcessCorruptedStateExceptions]
@@ -300,7 +284,7 @@ namespace Galtezo.Model.SoftphoneEngine
                     call.Answer();
                     CallHour = DateTime.Now.ToString("HH:mm:ss");
                     //Özel durum çağrı otomatik açıldığında arayan reddederse hatası
-                    if (call.CallState == Ozeki.Media.CallState.Canceled)
+                    if (call.CallState == CallState.Cancelled)
                     {
                         call = null;
                         Logger.Log4Net.log4galtezo.Debug("Auto answeda çağrı iptal edildi.");
@@ -759,6 +743,7 @@ namespace Galtezo.Model.SoftphoneEngine
                             // catch below then logs the error and recorder stays null. Only the
                             // first 30 characters go into the file name.
                             CallidChar = call.CallID.Substring(0, 30);
+                            Uniqueid = CallidChar;
                             // The file name is RecordLocation followed by the call id prefix,
                             // caller, dialed number, date and time, with no zero padding. For
                             // example, a call at 09:05:03 on 7 March 2024 ends in

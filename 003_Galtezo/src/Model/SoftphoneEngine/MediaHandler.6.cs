@@ -1,4 +1,3 @@
-using NAudio.Wave;
 using static Galtezo.Logger.Log4Net;
 using Galtezo.Model;
 using Galtezo.Model.SoftphoneEngine;
@@ -253,7 +252,7 @@ namespace Galtezo.Model.SoftphoneEngine
                     // All three hold variants share one handler, whether the hold is local, remote
                     // or both.
                     case CallState.LocalHeld:
-                    case CallState.BothHeld:
+                    case CallState.InactiveHeld:
                     case CallState.RemoteHeld:
                     
                         try
@@ -452,7 +451,7 @@ namespace Galtezo.Model.SoftphoneEngine
                         }
                         break;
                     case CallState.LocalHeld:
-                    case CallState.BothHeld:
+                    case CallState.InactiveHeld:
                     case CallState.RemoteHeld:
                         try
                         {
@@ -643,7 +642,7 @@ namespace Galtezo.Model.SoftphoneEngine
                     // All hold variants go to Line3Hold, and the transfer flag keeps its earlier
                     // value.
                     case CallState.LocalHeld:
-                    case CallState.BothHeld:
+                    case CallState.InactiveHeld:
                     case CallState.RemoteHeld:
                         try
                         {

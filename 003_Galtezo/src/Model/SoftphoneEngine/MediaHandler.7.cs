@@ -1,15 +1,7 @@
 using GalaSoft.MvvmLight.Messaging;
-using Hardcodet.Wpf.TaskbarNotification.Interop;
 using log4net;
-using Galtezo.Model.Macro;
-using Galtezo.Model.Object;
-using Galtezo.Model.Peripheral;
-using Galtezo.Model.Vending;
 using Galtezo.Properties;
 using Galtezo.View;
-using Galtezo.View.CallCenterModule;
-using Galtezo.View.PhormaFileModule;
-using Galtezo.ViewModel.PhormaFileModule;
 using Ozeki.Common;
 using Ozeki.Media;
 using Ozeki.VoIP;
@@ -24,46 +16,26 @@ using System.Threading.Tasks;
 using System.Windows;
 using System.Windows.Forms;
 using System.Windows.Threading;
-using static Galtezo.Model.Macro.MacroMethods;
 using static Galtezo.Logger.Log4Net;
 using Application = System.Windows.Application;
 using Message = GalaSoft.MvvmLight.Messaging.Messenger;
 using NotificationMessage = GalaSoft.MvvmLight.Messaging.NotificationMessage;
 using System.Threading;
-using Windows.UI.Notifications;
 using Microsoft.Toolkit.Uwp.Notifications;
-using Quartz.Impl;
-using Quartz;
-using Quartz.Impl.Calendar;
 using System.Data.OleDb;
-using Windows.ApplicationModel.Contacts;
-using static Galtezo.Model.SoftphoneEngine.LineHelper;
-using static Galtezo.Model.SoftphoneEngine.IncomingCall;
 using static Galtezo.Model.SoftphoneEngine.EventController;
-using CsvHelper.Configuration;
-using CsvHelper.Configuration.Attributes;
-using CsvHelper;
-using InTheHand.Net.Sockets;
 using System.Data.SqlClient;
 using System.Net.Http;
 using System.Net.Http.Headers;
 
 using System.Windows.Ink;
-using static Galtezo.Model.SoftphoneEngine.MovementHandler;
 using System.Runtime.Remoting.Messaging;
 using System.Security.Cryptography;
-using RestSharp;
 using System.Windows.Media.Media3D;
-using InTheHand.Net;
-using Galtezo.Model.SoftphoneEngine.EventControllerNameSpace;
-using Galtezo.Model.Object.ProgressHandler;
 using Galtezo.ViewModel;
-using LDAPClient;
 using Newtonsoft.Json;
-using Galtezo.Controller;
 using Galtezo.Model.CallEventBrowserOpen;
 using System.Windows.Media.Effects;
-using Galtezo.Model.Object.MQTT;
 using System.Xml.Serialization;
 
 using System.Collections.Concurrent;
@@ -93,10 +65,10 @@ namespace Galtezo.Model.SoftphoneEngine
 
                 switch (e.State)
                 {
-                    case CallState.Accepted:
+                    case CallState.Setup:
                         try
                         {
-                            // Every state except Transferred and the hold states writes "no" here,
+                            // Every state except Transferring and the hold states writes "no" here,
                             // so the "yes" written on transfer lasts only until the next such
                             // state arrives.
                             call4.CustomProperties.AddOrUpdate("iscalltransferred4", "no");
@@ -122,13 +94,13 @@ namespace Galtezo.Model.SoftphoneEngine
                             log4galtezo.Error("Hat 4'deki çağrının kurulma durumu esnasında hata ile karşılaştı " + ex.Message);
                         }
                         break;
-                    case CallState.Ringing:
+                    case CallState.RingingWithEarlyMedia:
                         try
                         {
                             call4.CustomProperties.AddOrUpdate("iscalltransferred4", "no");
 
-                            // Ringing uses the early-media handler, while Initiated (below) uses
-                            // the plain ringing handler.
+                            // RingingWithEarlyMedia uses the early-media handler, while Ringing
+                            // (below) uses the plain ringing handler.
                             Thread t = new Thread(new ThreadStart(() => GlobalHandler(new ThreadStart(Line4RingingWithEarlyMedia))))
                             {
                                 Priority = ThreadPriority.Highest
@@ -144,7 +116,7 @@ namespace Galtezo.Model.SoftphoneEngine
                             log4galtezo.Error("Hat 4'deki çağrının çalma durumu esnasında hata ile karşılaştı(early media) " + ex.Message);
                         }
                         break;
-                    case CallState.Initiated:
+                    case CallState.Ringing:
                         try
                         {
                             call4.CustomProperties.AddOrUpdate("iscalltransferred4", "no");
@@ -193,11 +165,11 @@ namespace Galtezo.Model.SoftphoneEngine
                             log4galtezo.Error("Hat 4'deki çağrının konuşma durumu esnasında hata ile karşılaştı " + ex.Message);
                         }
                         break;
-                    case CallState.OnHold:
+                    case CallState.LocalHeld:
                     // These three hold states share one handler and leave the transfer flag
                     // unchanged.
-                    case CallState.HoldRequsted:
-                    case CallState.HoldFailed:
+                    case CallState.RemoteHeld:
+                    case CallState.InactiveHeld:
                         try
                         {
                             Thread t = new Thread(new ThreadStart(() => GlobalHandler(new ThreadStart(Line4Hold)))) { Priority = ThreadPriority.Highest };
@@ -210,7 +182,7 @@ namespace Galtezo.Model.SoftphoneEngine
                             log4galtezo.Error("Hat 4'deki çağrının bekleme durumu esnasında hata ile karşılaştı " + ex.Message);
                         }
                         break;
-                    case CallState.Transferred:
+                    case CallState.Transferring:
                         try
                         {
                             // This is the only place the flag is set to "yes"; no thread is
@@ -608,9 +580,9 @@ namespace Galtezo.Model.SoftphoneEngine
 
                         
                            
-                            // The forward timer is armed only while the call is still Initiated,
+                            // The forward timer is armed only while the call is still Ringing,
                             // that is, not yet answered.
-                            if (call.CallState == CallState.Initiated)
+                            if (call.CallState == CallState.Ringing)
                             {
 
                             // RedirectType is compared to a fixed setting string, so the stored
@@ -622,6 +594,7 @@ namespace Galtezo.Model.SoftphoneEngine
                                 // every 1000 ms, so a setting of 20 means roughly 20 ticks.
                                 secondToRedirect = Properties.Settings.Default.SecondsRedirect;
                                 dt.Interval = new TimeSpan(0, 0, 0, 0, 1000);
+                                dt.Tick -= OnTimerElapsed;
                                 dt.Tick += OnTimerElapsed;
                                 dt.Start();
 
@@ -675,9 +648,7 @@ namespace Galtezo.Model.SoftphoneEngine
                 try
                 {
 
-                    // Line 2 writes this flag under the key "iscalltransferred", which is a
-                    // different key from the numbered "iscalltransferred4" used on line 4.
-                    call2.CustomProperties.AddOrUpdate("iscalltransferred", "no");
+                    call2.CustomProperties.AddOrUpdate("iscalltransferred2", "no");
                     log4galtezo.Debug("Çağrı Ringing durumunda.");
                     Application.Current.Properties["Line2CallStatus"] = "Line2InRinging";
 

@@ -5,7 +5,6 @@ using Microsoft.Toolkit.Uwp.Notifications;
 using System.Windows; 
 using Ozeki.Media;
 using System.Net.Http;
-using Hardcodet.Wpf.TaskbarNotification;
 using GalaSoft.MvvmLight.Messaging;
 using Ozeki.VoIP;
 using System.Windows.Forms;
@@ -15,15 +14,11 @@ using System.Net.NetworkInformation;
 using System.Windows.Controls.Primitives;
 using Galtezo.ViewModel;
 using Galtezo.Model.CallEventBrowserOpen;
-using Galtezo.Model.SupportSecurity;
-using Galtezo.Model.CpcCallBack;
 using Galtezo.Properties.Languages;
 using Galtezo.Logger;
 using static Galtezo.Logger.Log4Net;
 using Galtezo.Model.CallEventPoster;
-using Galtezo.Model.CloudServices;
 using System.Security.Permissions;
-using Quartz;
 using Newtonsoft.Json;
 using Newtonsoft.Json.Linq;
 
@@ -46,7 +41,7 @@ namespace Galtezo.Model.SoftphoneEngine
                 {
                     // Marks the call as not transferred at ringing time, so a transfer flag left
                     // from an earlier state of this call object starts from "no".
-                    call3.CustomProperties.AddOrUpdate("iscalltransferred", "no");
+                    call3.CustomProperties.AddOrUpdate("iscalltransferred3", "no");
                     log4galtezo.Debug("Çağrı Ringing durumunda.");
                     // The status string is read through Application.Current.Properties, so its
                     // exact spelling is part of the contract with readers elsewhere in the app.
@@ -123,7 +118,7 @@ namespace Galtezo.Model.SoftphoneEngine
             {
                 try
                 {
-                    call4.CustomProperties.AddOrUpdate("iscalltransferred", "no");
+                    call4.CustomProperties.AddOrUpdate("iscalltransferred4", "no");
                     log4galtezo.Debug("Çağrı Ringing durumunda.");
                     System.Windows.Application.Current.Properties["Line4CallStatus"] = "Line4InRinging";
                     if (call4.IsIncoming == false)
@@ -403,8 +398,8 @@ namespace Galtezo.Model.SoftphoneEngine
             }
         }
         /// <summary>
-        /// Handles an answered call on line 1. The finally block releases semaphore4calls, even
-        /// though this method never calls Wait, so every exit path adds one count.
+        /// Handles an answered call on line 1. It waits on semaphore4calls and the finally block
+        /// releases it, so every exit path returns the one count it took.
         /// </summary>
         private void Line1Answered()
         {
@@ -412,6 +407,9 @@ namespace Galtezo.Model.SoftphoneEngine
             {
                 try
                 {
+                    semaphore4calls.Wait();
+                    // An answered call is no longer forwarded when nobody answers.
+                    dt.Stop();
                     mediachannelconfig.UseJitterBuffer = true;
 
                     Ozeki.Media.ChannelConfigEx.Update(mediachannelconfig, mediachannelconfig);

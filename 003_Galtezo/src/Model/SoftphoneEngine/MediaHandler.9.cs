@@ -81,10 +81,6 @@ namespace Galtezo.Model.SoftphoneEngine
         {
 
         }
-        private void Line2Completed()
-        {
-
-        }
         #endregion
 
         #region Hat3
@@ -130,10 +126,6 @@ namespace Galtezo.Model.SoftphoneEngine
             }
         }
         private void Line3Transfer()
-        {
-
-        }
-        private void Line3Completed()
         {
 
         }
@@ -222,9 +214,8 @@ namespace Galtezo.Model.SoftphoneEngine
         }
         /// <summary>
         /// Final cleanup when the line-1 call ends. It runs under lockOfInternalLine, and the
-        /// finally block always releases one slot of semaphore4calls and unsubscribes the line-1
-        /// events, even if the cleanup throws. Each completion must therefore pair with exactly one
-        /// earlier acquire, or the semaphore count drifts.
+        /// finally block always releases the slot of semaphore4calls it took and unsubscribes the
+        /// line-1 events, even if the cleanup throws.
         /// </summary>
         private void Line1Completed()//Çağrı tamamlandı
         {
@@ -233,6 +224,9 @@ namespace Galtezo.Model.SoftphoneEngine
 
                 try
                 {
+                    semaphore4calls.Wait();
+                    // An ended call is no longer forwarded when nobody answers.
+                    dt.Stop();
                     // Becomes true only when a hangup tone was played. Only then is the full media
                     // teardown further down allowed to run.
                     bool isCompletedAfterTimeout = false;
@@ -290,10 +284,10 @@ namespace Galtezo.Model.SoftphoneEngine
                         }
 
 
-                        // No hangup tone is played while the call is still Initiating or
-                        // HoldPending. If call is null, the later call.CustomProperties access
+                        // No hangup tone is played while the call is still Setup or
+                        // LocalHeld. If call is null, the later call.CustomProperties access
                         // would throw, and the catch would handle it.
-                        if (call is null || (call.CallState != CallState.Initiating && call.CallState != CallState.HoldPending))
+                        if (call is null || (call.CallState != CallState.Setup && call.CallState != CallState.LocalHeld))
                         {
                             if ((call2 != null && call2.CallState == CallState.Answered) || (call3 != null && call3.CallState == CallState.Answered) || (call4 != null && call4.CallState == CallState.Answered))
                             {

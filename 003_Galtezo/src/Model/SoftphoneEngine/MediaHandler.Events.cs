@@ -25,6 +25,7 @@ namespace Galtezo.Model.SoftphoneEngine
             {
                 try
                 {
+                    semaphore4calls.Wait();
                     // The per-line status string in Application.Current.Properties is set first,
                     // so other code reading "Line1CallStatus" sees the in-call state even if a
                     // later step throws.
@@ -50,7 +51,7 @@ namespace Galtezo.Model.SoftphoneEngine
                             // the conference label) is what the screen shows.
                             Task.Delay(250).ContinueWith(t =>
                             {
-                                UpdateCallInfo(Languages.Lang.Lineconnected,
+                                UpdateCallInfo(Properties.Languages.Lang.Lineconnected,
                                     CallParty4Screen, "Hat-1", "line1", null, "", "true", "", "", "");
                             });
                         }
@@ -60,7 +61,7 @@ namespace Galtezo.Model.SoftphoneEngine
                             CallParty4Screen = call.DialInfo.CallerID;
                             Task.Delay(250).ContinueWith(t =>
                             {
-                                UpdateCallInfo(Languages.Lang.Lineconnected,
+                                UpdateCallInfo(Properties.Languages.Lang.Lineconnected,
                                     CallParty4Screen, "Hat-1", "line1", null, "", "true", "", "", "");
                             });
                         }
@@ -72,7 +73,7 @@ namespace Galtezo.Model.SoftphoneEngine
                         CallParty4Screen = call.DialInfo.DialedString;
                         Task.Delay(250).ContinueWith(t =>
                         {
-                            UpdateCallInfo(Languages.Lang.Lineconnected, CallParty4Screen,
+                            UpdateCallInfo(Properties.Languages.Lang.Lineconnected, CallParty4Screen,
                                 "Hat-1", "line1", null, "", "true", "", "", "");
                         });
                         // The outgoing branch has already queued one update with the dialed
@@ -90,7 +91,7 @@ namespace Galtezo.Model.SoftphoneEngine
                             call.CustomProperties.AddOrUpdate("line1remoteidgroup", sipMessageManipulator.lastcallgroupcaller);
                             Task.Delay(250).ContinueWith(t =>
                             {
-                                UpdateCallInfo(Languages.Lang.Lineconnected, CallParty4Screen,
+                                UpdateCallInfo(Properties.Languages.Lang.Lineconnected, CallParty4Screen,
                                     "Hat-1", "line1", null, "", "true", "", "", "");
                             });
                         }
@@ -113,7 +114,7 @@ namespace Galtezo.Model.SoftphoneEngine
                             // This overwrites CallParty4Screen after the caller updates were
                             // queued. Those pending tasks will therefore also show the conference
                             // label when they fire.
-                            CallParty4Screen = Languages.Lang.Conference;
+                            CallParty4Screen = Properties.Languages.Lang.Conference;
                             Task.Delay(250).ContinueWith(t =>
                             {
                                 // The line name, key and timer arguments are null here, unlike the
@@ -130,7 +131,7 @@ namespace Galtezo.Model.SoftphoneEngine
                             // nor starts auto-recording, so shared audio that the conference room
                             // may still use is kept.
                             StopAutoAnswerTone();
-                            UpdateShowCallTimer(Hat1ShowCallTimer: true);
+                            UpdateShowCallTimer(true, null, null, null);
                             StopOutgoingRinging();
                             StopIncomingRinging();
                             StopHangupTone();
@@ -166,7 +167,7 @@ namespace Galtezo.Model.SoftphoneEngine
                     else
                     {
                         StopAutoAnswerTone();
-                        UpdateShowCallTimer(Hat1ShowCallTimer: true);
+                        UpdateShowCallTimer(true, null, null, null);
                         StopOutgoingRinging();
                         StopIncomingRinging();
                         StopHangupTone();
@@ -213,10 +214,8 @@ namespace Galtezo.Model.SoftphoneEngine
                 finally
                 {
                     // Line1InCall and Line1Hold release semaphore4calls in finally, so the permit
-                    // is returned on every exit path, including after a caught exception. The
-                    // caller is expected to have acquired one permit before this runs. Releasing
-                    // without a matching wait raises the count, or throws SemaphoreFullException
-                    // once the semaphore's maximum is reached.
+                    // taken at the start is returned on every exit path, including after a caught
+                    // exception.
                     semaphore4calls.Release();
                     Logger.Log4Net.log4galtezo.Warn("Line1InCall semaphore tamamlandı");
                 }
@@ -258,7 +257,7 @@ namespace Galtezo.Model.SoftphoneEngine
                                 // The four trailing string arguments are per-line flags. Only the
                                 // position for the line being handled is "true": the second of the
                                 // four here, the third for line 3, the fourth for line 4.
-                                UpdateCallInfo(Languages.Lang.Lineconnected, CallParty4Screen, "Hat-2", "line2", null, "", "", "true", "", "");
+                                UpdateCallInfo(Properties.Languages.Lang.Lineconnected, CallParty4Screen, "Hat-2", "line2", null, "", "", "true", "", "");
                             });
                         }
 
@@ -268,7 +267,7 @@ namespace Galtezo.Model.SoftphoneEngine
                             CallParty4Screen = call2.DialInfo.CallerID;
                             Task.Delay(250).ContinueWith(t =>
                             {
-                                UpdateCallInfo(Languages.Lang.Lineconnected, CallParty4Screen, "Hat-2", "line2", null, "", "", "true", "", "");
+                                UpdateCallInfo(Properties.Languages.Lang.Lineconnected, CallParty4Screen, "Hat-2", "line2", null, "", "", "true", "", "");
                             });
                         }
                     }
@@ -279,7 +278,7 @@ namespace Galtezo.Model.SoftphoneEngine
                         CallParty4Screen = call2.DialInfo.DialedString;
                         Task.Delay(250).ContinueWith(t =>
                         {
-                            UpdateCallInfo(Languages.Lang.Lineconnected, CallParty4Screen, "Hat-2", "line2", null, "", "", "true", "", "");
+                            UpdateCallInfo(Properties.Languages.Lang.Lineconnected, CallParty4Screen, "Hat-2", "line2", null, "", "", "true", "", "");
                         });
 
                         if (call2.DialInfo.DialedString.Equals("1") == true)
@@ -289,7 +288,7 @@ namespace Galtezo.Model.SoftphoneEngine
                             call2.CustomProperties.AddOrUpdate("line2remoteidgroup", sipMessageManipulator.lastcallgroupcaller);
                             Task.Delay(250).ContinueWith(t =>
                             {
-                                UpdateCallInfo(Languages.Lang.Lineconnected, CallParty4Screen, "Hat-2", "line2", null, "", "", "true", "", "");
+                                UpdateCallInfo(Properties.Languages.Lang.Lineconnected, CallParty4Screen, "Hat-2", "line2", null, "", "", "true", "", "");
                             });
                         }
                     }
@@ -308,7 +307,7 @@ namespace Galtezo.Model.SoftphoneEngine
                         {
                             Logger.Log4Net.log4galtezo.Debug("Konferans aktifken incall a geldi. Hat-2");
 
-                            CallParty4Screen = Languages.Lang.Conference;
+                            CallParty4Screen = Properties.Languages.Lang.Conference;
                             Task.Delay(250).ContinueWith(t =>
                             {
                                 UpdateCallInfo("", CallParty4Screen, null, null, null, "", "", "true", "", "");
@@ -318,7 +317,7 @@ namespace Galtezo.Model.SoftphoneEngine
                         else
                         {
                             StopAutoAnswerTone();
-                            UpdateShowCallTimer(Hat2ShowCallTimer: true);
+                            UpdateShowCallTimer(null, true, null, null);
                             StopOutgoingRinging();
                             StopIncomingRinging();
                             StopHangupTone();
@@ -338,7 +337,7 @@ namespace Galtezo.Model.SoftphoneEngine
                     else
                     {
                         StopAutoAnswerTone();
-                        UpdateShowCallTimer(Hat2ShowCallTimer: true);
+                        UpdateShowCallTimer(null, true, null, null);
                         StopOutgoingRinging();
                         StopIncomingRinging();
                         StopHangupTone();
@@ -406,7 +405,7 @@ namespace Galtezo.Model.SoftphoneEngine
                             CallParty4Screen = call3.DialInfo.CallerDisplay + " - " + call3.DialInfo.CallerID;
                             Task.Delay(250).ContinueWith(t =>
                             {
-                                UpdateCallInfo(Languages.Lang.Lineconnected, CallParty4Screen, "Hat-3", "line3", null, "", "", "", "true", "");
+                                UpdateCallInfo(Properties.Languages.Lang.Lineconnected, CallParty4Screen, "Hat-3", "line3", null, "", "", "", "true", "");
                             });
                         }
 
@@ -416,7 +415,7 @@ namespace Galtezo.Model.SoftphoneEngine
                             CallParty4Screen = call3.DialInfo.CallerID;
                             Task.Delay(250).ContinueWith(t =>
                             {
-                                UpdateCallInfo(Languages.Lang.Lineconnected, CallParty4Screen, "Hat-3", "line3", null, "", "", "", "true", "");
+                                UpdateCallInfo(Properties.Languages.Lang.Lineconnected, CallParty4Screen, "Hat-3", "line3", null, "", "", "", "true", "");
                             });
                         }
                     }
@@ -427,7 +426,7 @@ namespace Galtezo.Model.SoftphoneEngine
                         CallParty4Screen = call3.DialInfo.DialedString;
                         Task.Delay(250).ContinueWith(t =>
                         {
-                            UpdateCallInfo(Languages.Lang.Lineconnected, CallParty4Screen, "Hat-3", "line3", null, "", "", "", "true", "");
+                            UpdateCallInfo(Properties.Languages.Lang.Lineconnected, CallParty4Screen, "Hat-3", "line3", null, "", "", "", "true", "");
                         });
 
                         if (call3.DialInfo.DialedString.Equals("1") == true)
@@ -437,7 +436,7 @@ namespace Galtezo.Model.SoftphoneEngine
                             call3.CustomProperties.AddOrUpdate("line3remoteidgroup", sipMessageManipulator.lastcallgroupcaller);
                             Task.Delay(250).ContinueWith(t =>
                             {
-                                UpdateCallInfo(Languages.Lang.Lineconnected, CallParty4Screen, "Hat-3", "line3", null, "", "", "", "true", "");
+                                UpdateCallInfo(Properties.Languages.Lang.Lineconnected, CallParty4Screen, "Hat-3", "line3", null, "", "", "", "true", "");
                             });
                         }
 
@@ -454,7 +453,7 @@ namespace Galtezo.Model.SoftphoneEngine
                         {
                             Logger.Log4Net.log4galtezo.Debug("Konferans aktifken incall a geldi. Hat-3");
 
-                            CallParty4Screen = Languages.Lang.Conference;
+                            CallParty4Screen = Properties.Languages.Lang.Conference;
                             Task.Delay(250).ContinueWith(t =>
                             {
                                 UpdateCallInfo("", CallParty4Screen, null, null, null, "", "", "", "true", "");
@@ -463,7 +462,7 @@ namespace Galtezo.Model.SoftphoneEngine
                         else
                         {
                             StopAutoAnswerTone();
-                            UpdateShowCallTimer(Hat3ShowCallTimer: true);
+                            UpdateShowCallTimer(null, null, true, null);
                             StopOutgoingRinging();
                             StopIncomingRinging();
                             StopHangupTone();
@@ -483,7 +482,7 @@ namespace Galtezo.Model.SoftphoneEngine
                     else
                     {
                         StopAutoAnswerTone();
-                        UpdateShowCallTimer(Hat3ShowCallTimer: true);
+                        UpdateShowCallTimer(null, null, true, null);
                         StopOutgoingRinging();
                         StopIncomingRinging();
                         StopHangupTone();
@@ -552,7 +551,7 @@ namespace Galtezo.Model.SoftphoneEngine
                             CallParty4Screen = call4.DialInfo.CallerDisplay + " - " + call4.DialInfo.CallerID;
                             Task.Delay(250).ContinueWith(t =>
                             {
-                                UpdateCallInfo(Languages.Lang.Lineconnected, CallParty4Screen, "Hat-4", "line4", null, "", "", "", "", "true");
+                                UpdateCallInfo(Properties.Languages.Lang.Lineconnected, CallParty4Screen, "Hat-4", "line4", null, "", "", "", "", "true");
                             });
                         }
 
@@ -562,7 +561,7 @@ namespace Galtezo.Model.SoftphoneEngine
                             CallParty4Screen = call4.DialInfo.CallerID;
                             Task.Delay(250).ContinueWith(t =>
                             {
-                                UpdateCallInfo(Languages.Lang.Lineconnected, CallParty4Screen, "Hat-4", "line4", null, "", "", "", "", "true");
+                                UpdateCallInfo(Properties.Languages.Lang.Lineconnected, CallParty4Screen, "Hat-4", "line4", null, "", "", "", "", "true");
                             });
                         }
                     }
@@ -573,7 +572,7 @@ namespace Galtezo.Model.SoftphoneEngine
                         CallParty4Screen = call4.DialInfo.DialedString;
                         Task.Delay(250).ContinueWith(t =>
                         {
-                            UpdateCallInfo(Languages.Lang.Lineconnected, CallParty4Screen, "Hat-4", "line4", null, "", "", "", "", "true");
+                            UpdateCallInfo(Properties.Languages.Lang.Lineconnected, CallParty4Screen, "Hat-4", "line4", null, "", "", "", "", "true");
                         });
 
                         if (call4.DialInfo.DialedString.Equals("1") == true)
@@ -583,7 +582,7 @@ namespace Galtezo.Model.SoftphoneEngine
                             call4.CustomProperties.AddOrUpdate("line4remoteidgroup", sipMessageManipulator.lastcallgroupcaller);
                             Task.Delay(250).ContinueWith(t =>
                             {
-                                UpdateCallInfo(Languages.Lang.Lineconnected, CallParty4Screen, "Hat-4", "line4", null, "", "", "", "", "true");
+                                UpdateCallInfo(Properties.Languages.Lang.Lineconnected, CallParty4Screen, "Hat-4", "line4", null, "", "", "", "", "true");
                             });
                         }
 
@@ -600,7 +599,7 @@ namespace Galtezo.Model.SoftphoneEngine
                         {
                             Logger.Log4Net.log4galtezo.Debug("Konferans aktifken incall a geldi. Hat-4");
 
-                            CallParty4Screen = Languages.Lang.Conference;
+                            CallParty4Screen = Properties.Languages.Lang.Conference;
                             Task.Delay(250).ContinueWith(t =>
                             {
                                 UpdateCallInfo("", CallParty4Screen, null, null, null, "", "", "", "", "true");
@@ -610,7 +609,7 @@ namespace Galtezo.Model.SoftphoneEngine
                         else
                         {
                             StopAutoAnswerTone();
-                            UpdateShowCallTimer(Hat4ShowCallTimer: true);
+                            UpdateShowCallTimer(null, null, null, true);
                             StopOutgoingRinging();
                             StopIncomingRinging();
                             StopHangupTone();
@@ -630,7 +629,7 @@ namespace Galtezo.Model.SoftphoneEngine
                     else
                     {
                         StopAutoAnswerTone();
-                        UpdateShowCallTimer(Hat4ShowCallTimer: true);
+                        UpdateShowCallTimer(null, null, null, true);
                         StopOutgoingRinging();
                         StopIncomingRinging();
                         StopHangupTone();
@@ -685,6 +684,7 @@ namespace Galtezo.Model.SoftphoneEngine
             {
                 try
                 {
+                    semaphore4calls.Wait();
                     // The channel config is reapplied to the held call in the same way as on
                     // connect, so resuming uses the same jitter buffer setting.
                     mediachannelconfig.UseJitterBuffer = true;
@@ -698,7 +698,7 @@ namespace Galtezo.Model.SoftphoneEngine
                     {
                         UpdateCallInfo("", "Tüm hatlar beklemede.", "", "", (int?)null, "", "false", "", "", ""); //remove talkingto at database
                     }
-                    UpdateShowCallTimer(Hat1ShowCallTimer: false);
+                    UpdateShowCallTimer(false, null, null, null);
                     // The microphone icons are closed as soon as the timer stops, before the media
                     // devices are stopped.
                     TriggerExecuteMethod("closemicrophoneicons");
@@ -721,7 +721,7 @@ namespace Galtezo.Model.SoftphoneEngine
                     // incoming and outgoing calls.
                     if (call != null)
                     {
-                        if (call.IsIncoming && string.IsNullOrEmpty(Settings.Default.PostURL) == false && integrationvmd.Selectedeventsforsend.Contains(Languages.Lang.Eventforsendhold))
+                        if (call.IsIncoming && string.IsNullOrEmpty(Settings.Default.PostURL) == false && integrationvmd.Selectedeventsforsend.Contains(Properties.Languages.Lang.Eventforsendhold))
                         {
                             // The post runs on a pool thread and is not awaited, so a slow or
                             // failing web address does not hold lockOfInternalLine or delay the
@@ -730,7 +730,7 @@ namespace Galtezo.Model.SoftphoneEngine
                             await this.calleventsposter.SendcalleventaspostAsync(Settings.Default.PostURL, CallID, Callerid, DialedNumber, "gelencagri", "hold", null, "first", null));
                         }
 
-                        if (call.IsIncoming == false && string.IsNullOrEmpty(Settings.Default.PostURL) == false && integrationvmd.Selectedeventsforsend.Contains(Languages.Lang.Eventforsendhold))
+                        if (call.IsIncoming == false && string.IsNullOrEmpty(Settings.Default.PostURL) == false && integrationvmd.Selectedeventsforsend.Contains(Properties.Languages.Lang.Eventforsendhold))
                         {
                             Task.Run(async () =>
                             await this.calleventsposter.SendcalleventaspostAsync(Settings.Default.PostURL, CallID, Callerid, DialedNumber, "gidencagri", "hold", null, "first", null));

@@ -1,12 +1,10 @@
-using Galtezo.Logger.Log4Net;
+using static Galtezo.Logger.Log4Net;
 using Galtezo.Model.CallEventBrowserOpen;
 using Galtezo.Model.CallEventPoster;
 using Galtezo.Model.CallQualityManagement;
 using Galtezo.Model.History;
-using Galtezo.Model.PersonalDTOs;
 using Galtezo.Model.Recording;
 using Galtezo.Model.SIPAndSDP;
-using Galtezo.Model.Utils;
 using Galtezo.Properties;
 using Galtezo.ViewModel;
 using Newtonsoft.Json;
@@ -296,7 +294,7 @@ namespace Galtezo.Model.SoftphoneEngine
 
                     // Lines are checked in order 1 to 4, and only the first connected one has its
                     // audio rebuilt. Other connected lines are left as they are.
-                    if (call != null && call.CallState == CallState.Connected) //hat 1
+                    if (call != null && call.CallState == CallState.InCall) //hat 1
                     {
                         // Stop ringing, tones and DTMF before DestroyEverything so no player still
                         // feeds the objects being torn down.
@@ -329,7 +327,7 @@ namespace Galtezo.Model.SoftphoneEngine
                         // again before the new devices are attached.
                         mediachannelconfig.UseJitterBuffer = true;
                         ChannelConfigEx.Update(mediachannelconfig, mediachannelconfig);
-                        call.Media.SetChannelConfig(CodecMediaType.SoundCard, mediachannelconfig);
+                        call.Media.SetChannelConfig(CodecMediaType.Audio, mediachannelconfig);
 
                         // Keep this order. Devices and mixers must exist before ConnectorSetup
                         // wires them, and they must be wired and started before media is attached
@@ -340,7 +338,7 @@ namespace Galtezo.Model.SoftphoneEngine
                         AttachMediaToCall(call, "Hat-1");
 
                     }
-                    else if (call2 != null && call2.CallState == CallState.Connected) //hat 2
+                    else if (call2 != null && call2.CallState == CallState.InCall) //hat 2
                     {
                         // The steps match line 1 but use line 2's channel config.
                         StopRingDevice("Hat-2");
@@ -371,17 +369,17 @@ namespace Galtezo.Model.SoftphoneEngine
                         mediachannelconfig2.UseJitterBuffer = true;
                         ChannelConfigEx.Update(mediachannelconfig2, mediachannelconfig2);
 
-                        call2.Media.SetChannelConfig(CodecMediaType.SoundCard, mediachannelconfig2);
+                        call2.Media.SetChannelConfig(CodecMediaType.Audio, mediachannelconfig2);
 
                         InitAudio("Hat-2");
                         ConnectorSetup("Hat-2");
                         StartMediaDevices("Hat-2");
 
-                        AttachMediaToCall(call, "Hat-2");
+                        AttachMediaToCall(call2, "Hat-2");
 
 
                     }
-                    else if (call3 != null && call3.CallState == CallState.Connected) //hat 3
+                    else if (call3 != null && call3.CallState == CallState.InCall) //hat 3
                     {
                         // The steps match line 1 but use line 3's channel config.
                         StopRingDevice("Hat-3");
@@ -409,17 +407,17 @@ namespace Galtezo.Model.SoftphoneEngine
 
                         mediachannelconfig3.UseJitterBuffer = true;
                         ChannelConfigEx.Update(mediachannelconfig3, mediachannelconfig3);
-                        call3.Media.SetChannelConfig(CodecMediaType.SoundCard, mediachannelconfig3);
+                        call3.Media.SetChannelConfig(CodecMediaType.Audio, mediachannelconfig3);
 
                         InitAudio("Hat-3");
                         ConnectorSetup("Hat-3");
                         StartMediaDevices("Hat-3");
 
-                        AttachMediaToCall(call, "Hat-3");
+                        AttachMediaToCall(call3, "Hat-3");
 
 
                     }
-                    else if (call4 != null && call4.CallState == CallState.Connected) //hat 4
+                    else if (call4 != null && call4.CallState == CallState.InCall) //hat 4
                     {
                         // The steps match line 1 but use line 4's channel config.
                         StopRingDevice("Hat-4");
@@ -445,13 +443,13 @@ namespace Galtezo.Model.SoftphoneEngine
 
                         mediachannelconfig4.UseJitterBuffer = true;
                         ChannelConfigEx.Update(mediachannelconfig4, mediachannelconfig4);
-                        call4.Media.SetChannelConfig(CodecMediaType.SoundCard, mediachannelconfig4);
+                        call4.Media.SetChannelConfig(CodecMediaType.Audio, mediachannelconfig4);
 
                         InitAudio("Hat-4");
                         ConnectorSetup("Hat-4");
                         StartMediaDevices("Hat-4");
 
-                        AttachMediaToCall(call, "Hat-4");
+                        AttachMediaToCall(call4, "Hat-4");
 
 
                     }
@@ -771,9 +769,9 @@ namespace Galtezo.Model.SoftphoneEngine
                     }
 
 
-                    // The ring speaker is opened only while line 1 is in the Initiated state. In
+                    // The ring speaker is opened only while line 1 is in the Ringing state. In
                     // every other case speaker4ring stays null after the dispose above.
-                    if (call != null && call.CallState == CallState.Initiated) //hat 1
+                    if (call != null && call.CallState == CallState.Ringing) //hat 1
                     {
                         if (Speaker.GetDevicesCount() == 1)
                         {

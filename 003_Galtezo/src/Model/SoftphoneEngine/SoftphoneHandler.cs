@@ -230,7 +230,9 @@ namespace Galtezo.Model.SoftphoneEngine
                     if (phoneLine != null && softphone != null)
                     {
                         // Any previous line is unregistered before it is replaced, so the server
-                        // never holds two registrations from this client.
+                        // never holds two registrations from this client. Its late "not
+                        // registered" must not dispose the line that replaces it.
+                        phoneLine.RegistrationStateChanged -= EventController.sipAccount_RegStateChanged;
                         softphone.UnregisterPhoneLine(phoneLine);
                     }
                     // Throws if the softphone is null; the general catch below only logs it.

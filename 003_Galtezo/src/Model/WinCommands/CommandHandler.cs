@@ -7,7 +7,7 @@ using System.Threading;
 using Microsoft.Win32;
 using Microsoft.Toolkit.Uwp.Notifications;
 using Newtonsoft.Json.Linq;
-using Galtezo.Logger.Log4Net;
+using static Galtezo.Logger.Log4Net;
 using Galtezo.Model.Renravel;
 using Galtezo.CryptoGraphy;
 using Galtezo.Model.Altavel;
@@ -30,6 +30,7 @@ namespace Galtezo.Model.WinCommands
         private CalveTecConfig calveTec;
         private TorriTecConfig torriTec;
         private MediaHandler mediaHandler;
+        private ProtocolCommandHandler protocolCommandHandler;
 
         private string iconFilePath { get; set; }
         private string responseAsString;
@@ -125,6 +126,10 @@ namespace Galtezo.Model.WinCommands
             if (mediaHandler == null)
             {
                 mediaHandler = MediaHandler.Instance;
+            }
+            if (protocolCommandHandler == null)
+            {
+                protocolCommandHandler = new ProtocolCommandHandler();
             }
             IsAutoAnswer = false;
             iconFilePath = Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.ApplicationData), @"Evbenex\Galtezo\" + "netgsmresources\\");
@@ -223,7 +228,7 @@ namespace Galtezo.Model.WinCommands
             {
                 Settings.Default.keystring = "";
                 Settings.Default.keystring2 = "";
-                Settings.Default.PowerMode = "Galtezo";
+                Settings.Default.PowerMode = Chipher.Encrypt("Galtezo");
                 if (Settings.Default.CloudUsername == "" && Settings.Default.CloudPassword == "")
                 {
                     Settings.Default.Startup = Chipher.Encrypt("License");
@@ -1550,10 +1555,6 @@ namespace Galtezo.Model.WinCommands
                         registerKey.SetValue("keygaltezo", string.Empty);
 
                     }
-                    else
-                    {
-                        return;
-                    }
 
                 }
                 using (RegistryKey registerKey = Registry.CurrentUser.OpenSubKey("galtezo\\registergaltezoparameter", true))
@@ -1564,10 +1565,6 @@ namespace Galtezo.Model.WinCommands
                         registerKey.SetValue("registergaltezo", string.Empty);
 
                     }
-                    else
-                    {
-                        return;
-                    }
 
                 }
                 using (RegistryKey registerKey = Registry.CurrentUser.OpenSubKey("galtezo\\netsipptekparameter", true))
@@ -1577,10 +1574,6 @@ namespace Galtezo.Model.WinCommands
                     {
                         registerKey.SetValue("galtezotek", string.Empty);
 
-                    }
-                    else
-                    {
-                        return;
                     }
 
                 }
@@ -2750,7 +2743,7 @@ namespace Galtezo.Model.WinCommands
                                                 }
                                                 if (socketaddrhoststring != null && socketaddrportstring != null)
                                                 {
-                                                    Settings.Default.SocketAddr = socketaddrhoststring + ":" + socketaddrportstring;
+                                                    Settings.Default.SocketAddr = "https://" + socketaddrhoststring + ":" + socketaddrportstring;
 
                                                 }
                                                 else
@@ -2987,10 +2980,6 @@ namespace Galtezo.Model.WinCommands
                         registerKey.SetValue("keygaltezo", string.Empty);
 
                     }
-                    else
-                    {
-                        return;
-                    }
 
                 }
                 using (RegistryKey registerKey = Registry.CurrentUser.OpenSubKey("galtezo\\registergaltezoparameter", true))
@@ -3000,10 +2989,6 @@ namespace Galtezo.Model.WinCommands
                     {
                         registerKey.SetValue("registergaltezo", string.Empty);
 
-                    }
-                    else
-                    {
-                        return;
                     }
 
                 }
@@ -3015,10 +3000,6 @@ namespace Galtezo.Model.WinCommands
                         registerKey.SetValue("galtezotek", string.Empty);
 
                     }
-                    else
-                    {
-                        return;
-                    }
 
                 }
                 using (RegistryKey registerKey = Registry.CurrentUser.OpenSubKey("galtezo\\netsipptransferparameter", true))
@@ -3029,9 +3010,45 @@ namespace Galtezo.Model.WinCommands
                         registerKey.SetValue("galtezotransfer", string.Empty);
 
                     }
-                    else
+
+                }
+                using (RegistryKey registerKey = Registry.CurrentUser.OpenSubKey("galtezo\\netsippatbparameter", true))
+                {
+
+                    if (registerKey != null)
                     {
-                        return;
+                        registerKey.SetValue("galtezoatb", string.Empty);
+
+                    }
+
+                }
+                using (RegistryKey registerKey = Registry.CurrentUser.OpenSubKey("galtezo\\netsippbreakparameter", true))
+                {
+
+                    if (registerKey != null)
+                    {
+                        registerKey.SetValue("galtezobreak", string.Empty);
+
+                    }
+
+                }
+                using (RegistryKey registerKey = Registry.CurrentUser.OpenSubKey("galtezo\\teltoparameter", true))
+                {
+
+                    if (registerKey != null)
+                    {
+                        registerKey.SetValue("telto", string.Empty);
+
+                    }
+
+                }
+                using (RegistryKey registerKey = Registry.CurrentUser.OpenSubKey("galtezo\\netsipptelparameter", true))
+                {
+
+                    if (registerKey != null)
+                    {
+                        registerKey.SetValue("galtezotel", string.Empty);
+
                     }
 
                 }
@@ -3052,14 +3069,6 @@ namespace Galtezo.Model.WinCommands
                             CheckForOtherProtocolMessages(OzHttpUtility.HtmlDecode(o.ToString()));
 
                         }
-                        else
-                        {
-                            return;
-                        }
-                    }
-                    else
-                    {
-                        return;
                     }
                 }
                 using (RegistryKey registerKey = Registry.CurrentUser.OpenSubKey("galtezo\\netsipptransferparameter", true))
@@ -3073,14 +3082,6 @@ namespace Galtezo.Model.WinCommands
                             CheckForOtherProtocolMessages(OzHttpUtility.HtmlDecode(o.ToString()));
 
                         }
-                        else
-                        {
-                            return;
-                        }
-                    }
-                    else
-                    {
-                        return;
                     }
                 }
                 using (RegistryKey registerKey = Registry.CurrentUser.OpenSubKey("galtezo\\netsipptekparameter", true))
@@ -3094,14 +3095,42 @@ namespace Galtezo.Model.WinCommands
                             CheckForOtherProtocolMessagesAsync(OzHttpUtility.HtmlDecode(o.ToString()));
 
                         }
-                        else
+                    }
+                }
+                using (RegistryKey registerKey = Registry.CurrentUser.OpenSubKey("galtezo\\registergaltezoparameter", true))
+                {
+
+                    if (registerKey != null)
+                    {
+                        object o = registerKey.GetValue("registergaltezo");
+                        if (o != null)
                         {
-                            return;
+                            CheckForOtherProtocolMessages(OzHttpUtility.HtmlDecode(o.ToString()));
                         }
                     }
-                    else
+                }
+                using (RegistryKey registerKey = Registry.CurrentUser.OpenSubKey("galtezo\\netsippatbparameter", true))
+                {
+
+                    if (registerKey != null)
                     {
-                        return;
+                        object o = registerKey.GetValue("galtezoatb");
+                        if (o != null)
+                        {
+                            CheckForOtherProtocolMessages(OzHttpUtility.HtmlDecode(o.ToString()));
+                        }
+                    }
+                }
+                using (RegistryKey registerKey = Registry.CurrentUser.OpenSubKey("galtezo\\netsipptelparameter", true))
+                {
+
+                    if (registerKey != null)
+                    {
+                        object o = registerKey.GetValue("galtezotel");
+                        if (o != null)
+                        {
+                            CheckForOtherProtocolMessages(OzHttpUtility.HtmlDecode(o.ToString()));
+                        }
                     }
                 }
                 using (RegistryKey registerKey = Registry.CurrentUser.OpenSubKey("galtezo\\teltoparameter", true))
@@ -3114,14 +3143,6 @@ namespace Galtezo.Model.WinCommands
                         {
                             CheckForOtherProtocolMessages(OzHttpUtility.HtmlDecode(o.ToString()));
                         }
-                        else
-                        {
-                            return;
-                        }
-                    }
-                    else
-                    {
-                        return;
                     }
                 }
                 using (RegistryKey registerKey = Registry.CurrentUser.OpenSubKey("galtezo\\netsippbreakparameter", true))
@@ -3134,16 +3155,10 @@ namespace Galtezo.Model.WinCommands
                         {
                             CheckForOtherProtocolMessages(OzHttpUtility.HtmlDecode(o.ToString()));
                         }
-                        else
-                        {
-                            return;
-                        }
-                    }
-                    else
-                    {
-                        return;
                     }
                 }
+                protocolCommandHandler.CheckAndHandleTransferCommand();
+                protocolCommandHandler.CheckAndHandleShutdownCommand();
             }
             catch (Exception ex)
             {

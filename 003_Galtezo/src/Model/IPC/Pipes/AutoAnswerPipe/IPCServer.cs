@@ -1,4 +1,4 @@
-using Galtezo.Logger.Log4Net;
+using static Galtezo.Logger.Log4Net;
 using Galtezo.Model.NotificationService;
 using Galtezo.Model.SoftphoneEngine;
 using Galtezo.Properties.Languages;

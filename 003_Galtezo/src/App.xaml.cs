@@ -1,0 +1,123 @@
+using System;
+using System.Collections.Generic;
+using System.Diagnostics;
+using System.Globalization;
+using System.Runtime.ExceptionServices;
+using System.Threading;
+using System.Windows;
+using Microsoft.Win32;
+using Galtezo.CryptoGraphy;
+using Galtezo.Logger;
+using Galtezo.Properties;
+using Galtezo.Properties.Languages;
+using Galtezo.View;
+using static Galtezo.Logger.Log4Net;
+
+namespace Galtezo
+{
+    /// <summary>
+    /// The program's start. A tel: or galtezo: link is handed to the running program through the
+    /// HKCU\galtezo registry values its command handler polls. Otherwise the language, the logging
+    /// and the licence decide what opens: the main window once the licence login has set Startup
+    /// to "Full", the licence window before that.
+    /// </summary>
+    public partial class App : Application
+    {
+        public static event EventHandler<FirstChanceExceptionEventArgs> FirstChanceExceptionOccurred;
+
+        /// <summary>Command name → registry subkey and value that CommandHandler reads.</summary>
+        private static readonly Dictionary<string, string[]> ProtocolKeys = new Dictionary<string, string[]>
+        {
+            { "tel", new[] { @"galtezo\netsipptelparameter", "galtezotel" } },
+            { "keygaltezo", new[] { @"galtezo\keygaltezoparameter", "keygaltezo" } },
+            { "registergaltezo", new[] { @"galtezo\registergaltezoparameter", "registergaltezo" } },
+            { "galtezotek", new[] { @"galtezo\netsipptekparameter", "galtezotek" } },
+            { "galtezoatb", new[] { @"galtezo\netsippatbparameter", "galtezoatb" } },
+            { "galtezobreak", new[] { @"galtezo\netsippbreakparameter", "galtezobreak" } },
+            { "galtezotransfer", new[] { @"galtezo\netsipptransferparameter", "galtezotransfer" } },
+            { "telto", new[] { @"galtezo\teltoparameter", "telto" } },
+            { "galtezoshutdown", new[] { @"galtezo\galtezoshutdownparameter", "galtezoshutdown" } }
+        };
+
+        protected override void OnStartup(StartupEventArgs e)
+        {
+            base.OnStartup(e);
+            AppDomain.CurrentDomain.FirstChanceException += (sender, args) => FirstChanceExceptionOccurred?.Invoke(sender, args);
+            LogConfigurator.ConfigureLogging();
+
+            if (HandOverProtocolCommand(string.Join(" ", e.Args)))
+            {
+                Shutdown();
+                return;
+            }
+
+            try
+            {
+                var culture = new CultureInfo(LanguageCode(Settings.Default.Language));
+                Thread.CurrentThread.CurrentUICulture = culture;
+                CultureInfo.DefaultThreadCurrentUICulture = culture;
+                Lang.Culture = culture;
+            }
+            catch (Exception ex)
+            {
+                log4galtezo.Error("Uygulama dili ayarlanırken hata oldu. " + ex);
+            }
+
+            if (Chipher.Decrypt(Settings.Default.Startup) == "Full")
+            {
+                new MainWindow().Show();
+            }
+            else
+            {
+                new LicenseWindow().Show();
+            }
+        }
+
+        private static string LanguageCode(string language)
+        {
+            switch (language)
+            {
+                case "Türkçe": return "tr";
+                case "Français": return "fr";
+                case "Deutsch": return "de";
+                case "Español": return "es";
+                default: return "en";
+            }
+        }
+
+        /// <summary>
+        /// Writes a tel:/galtezo: argument where the command handler reads it. Returns true when
+        /// another Galtezo already runs, so this one only hands the command on and ends; a first
+        /// start goes on and handles the command itself once its engine runs.
+        /// </summary>
+        internal static bool HandOverProtocolCommand(string argument)
+        {
+            try
+            {
+                int colon = argument.IndexOf(':');
+                if (colon < 0)
+                {
+                    return false;
+                }
+                string scheme = argument.Substring(0, colon).Trim().ToLower();
+                string command = scheme == "galtezo" ? argument.Substring(colon + 1).Split('=')[0].Trim().ToLower() : scheme;
+                if ((scheme != "tel" && scheme != "galtezo") || !ProtocolKeys.ContainsKey(command))
+                {
+                    return false;
+                }
+                using (RegistryKey key = Registry.CurrentUser.CreateSubKey(ProtocolKeys[command][0]))
+                {
+                    key.SetValue(ProtocolKeys[command][1], argument);
+                }
+                log4galtezo.Info("Protokol komutu çalışan uygulamaya iletildi: " + command);
+                Process current = Process.GetCurrentProcess();
+                return Process.GetProcessesByName(current.ProcessName).Length > 1;
+            }
+            catch (Exception ex)
+            {
+                log4galtezo.Error("Protokol komutu iletilirken hata oldu. " + ex);
+                return false;
+            }
+        }
+    }
+}

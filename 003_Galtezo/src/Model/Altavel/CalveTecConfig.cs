@@ -1,0 +1,69 @@
+using System;
+using System.Configuration;
+using System.IO;
+using static Galtezo.Logger.Log4Net;
+
+
+namespace Galtezo.Model.Altavel
+{
+    /// <summary>
+    /// Hands the settings to CalveTec: copies this user's user.config to
+    /// %APPDATA%\Evbenex\Galtezo\AltavelConfig\user.config, where CalveTec reads it.
+    /// </summary>
+    public class CalveTecConfig
+    {
+        private static readonly string TargetFolder = Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.ApplicationData), @"Evbenex\Galtezo\AltavelConfig");
+
+        internal static string configfileLocation()
+        {
+            try
+            {
+                var configFile = ConfigurationManager.OpenExeConfiguration(ConfigurationUserLevel.PerUserRoamingAndLocal);
+                return configFile.FilePath;
+            }
+            catch (Exception ex)
+            {
+                log4galtezo.Error("Config dosyası lokasyonu alınırken hata oldu. " + ex);
+                return "";
+            }
+        }
+
+        public static void ConfigFile()
+        {
+            try
+            {
+                Directory.CreateDirectory(TargetFolder);
+                if (File.Exists(configfileLocation()))
+                {
+                    File.Copy(configfileLocation(), Path.Combine(TargetFolder, "user.config"), true);
+                }
+            }
+            catch (Exception ex)
+            {
+                log4galtezo.Error("Config dosyası kopyalanırken hata oldu. " + ex);
+            }
+        }
+
+        public void copyConfigFile()
+        {
+            ConfigFile();
+        }
+
+        public void Send(object sender, EventArgs e)
+        {
+            Send();
+        }
+
+        public void Send()
+        {
+            try
+            {
+                copyConfigFile();
+            }
+            catch (Exception ex)
+            {
+                log4galtezo.Error("CalveTec modulü güncellenirken hata oldu. " + ex);
+            }
+        }
+    }
+}

@@ -1,0 +1,10 @@
+namespace Galtezo.Model.NotificationService
+{
+    public static class NotificationServiceFactory
+    {
+        public static INotificationService CreateNotificationService()
+        {
+            return new ToastNotificationService();
+        }
+    }
+}
