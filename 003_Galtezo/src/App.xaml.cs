@@ -8,6 +8,7 @@ using System.Windows;
 using Microsoft.Win32;
 using Galtezo.CryptoGraphy;
 using Galtezo.Logger;
+using Galtezo.Model.WinCommands;
 using Galtezo.Properties;
 using Galtezo.Properties.Languages;
 using Galtezo.View;
@@ -25,18 +26,17 @@ namespace Galtezo
     {
         public static event EventHandler<FirstChanceExceptionEventArgs> FirstChanceExceptionOccurred;
 
-        /// <summary>Command name → registry subkey and value that CommandHandler reads.</summary>
+        /// <summary>
+        /// Command name → registry subkey and value that CommandHandler reads, for the commands
+        /// RegistryHelper has no Write* method for.
+        /// </summary>
         private static readonly Dictionary<string, string[]> ProtocolKeys = new Dictionary<string, string[]>
         {
-            { "tel", new[] { @"galtezo\netsipptelparameter", "galtezotel" } },
             { "keygaltezo", new[] { @"galtezo\keygaltezoparameter", "keygaltezo" } },
             { "registergaltezo", new[] { @"galtezo\registergaltezoparameter", "registergaltezo" } },
             { "galtezotek", new[] { @"galtezo\netsipptekparameter", "galtezotek" } },
             { "galtezoatb", new[] { @"galtezo\netsippatbparameter", "galtezoatb" } },
-            { "galtezobreak", new[] { @"galtezo\netsippbreakparameter", "galtezobreak" } },
-            { "galtezotransfer", new[] { @"galtezo\netsipptransferparameter", "galtezotransfer" } },
-            { "telto", new[] { @"galtezo\teltoparameter", "telto" } },
-            { "galtezoshutdown", new[] { @"galtezo\galtezoshutdownparameter", "galtezoshutdown" } }
+            { "telto", new[] { @"galtezo\teltoparameter", "telto" } }
         };
 
         protected override void OnStartup(StartupEventArgs e)
@@ -101,13 +101,26 @@ namespace Galtezo
                 }
                 string scheme = argument.Substring(0, colon).Trim().ToLower();
                 string command = scheme == "galtezo" ? argument.Substring(colon + 1).Split('=')[0].Trim().ToLower() : scheme;
-                if ((scheme != "tel" && scheme != "galtezo") || !ProtocolKeys.ContainsKey(command))
+                if (scheme != "tel" && scheme != "galtezo")
                 {
                     return false;
                 }
-                using (RegistryKey key = Registry.CurrentUser.CreateSubKey(ProtocolKeys[command][0]))
+                switch (command)
                 {
-                    key.SetValue(ProtocolKeys[command][1], argument);
+                    case "tel": RegistryHelper.WriteTelCommandToRegistry(argument); break;
+                    case "galtezobreak": RegistryHelper.WriteBreakCommandToRegistry(argument); break;
+                    case "galtezotransfer": RegistryHelper.WriteTransferCommandToRegistry(argument); break;
+                    case "galtezoshutdown": RegistryHelper.WriteShutdownCommandToRegistry(argument); break;
+                    default:
+                        if (!ProtocolKeys.ContainsKey(command))
+                        {
+                            return false;
+                        }
+                        using (RegistryKey key = Registry.CurrentUser.CreateSubKey(ProtocolKeys[command][0]))
+                        {
+                            key.SetValue(ProtocolKeys[command][1], argument);
+                        }
+                        break;
                 }
                 log4galtezo.Info("Protokol komutu çalışan uygulamaya iletildi: " + command);
                 Process current = Process.GetCurrentProcess();

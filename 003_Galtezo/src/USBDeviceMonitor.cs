@@ -94,7 +94,7 @@ public class USBDeviceMonitor
                 // removals of devices present at startup never reach the notification or reset.
                 deviceCollection.Add(deviceInfo);
                 Log("Device Added: " + deviceInfo.Name + " (Id: " + deviceInfo.Id + ")");
-                USBEventArrived_Creation();
+                USBEventArrived_Creation(deviceInfo.Name);
             }
         }
     }
@@ -148,11 +148,11 @@ public class USBDeviceMonitor
 
     [HandleProcessCorruptedStateExceptions]
     [SecurityCritical]
-    private void USBEventArrived_Creation()
+    private void USBEventArrived_Creation(string deviceName)
     {
         log4galtezo.Debug("USB Medya Cihazı Sisteme Eklendi");
 
-        NotificationServiceFactory.CreateNotificationService().ShowToast(Lang.Toastusbarrived, iconFilePath + "toastIcons\\blue.png");
+        NotificationServiceFactory.CreateNotificationService().ShowToast(string.Format(Lang.Toastusbarrived, deviceName), iconFilePath + "toastIcons\\blue.png");
 
         System.Windows.Threading.DispatcherOperation dispatchusbremoved;
 
@@ -275,8 +275,7 @@ public class USBDeviceMonitor
     {
         log4galtezo.Debug("USB Medya Cihazı Sistemden Çıkarıldı");
 
-        // The removal toast uses the same text and icon as the arrival toast.
-        NotificationServiceFactory.CreateNotificationService().ShowToast(Lang.Toastusbarrived, iconFilePath + "toastIcons\\blue.png");
+        NotificationServiceFactory.CreateNotificationService().ShowToast(Lang.Toastusbremoved, iconFilePath + "toastIcons\\blue.png");
 
         System.Windows.Threading.DispatcherOperation dispatchusbanarrived;
 

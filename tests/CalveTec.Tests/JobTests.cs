@@ -6,7 +6,6 @@ using System.Text;
 using System.Threading;
 using System.Threading.Tasks;
 using CalveTec.Model.Config;
-using CalveTec.Model.IPC.Pipes.AutoAnswerPipe;
 using CalveTec.Model.IPC.Pipes.ConfigPipe;
 using CalveTec.Model.Santral;
 using CalveTec.Properties;
@@ -134,21 +133,6 @@ namespace CalveTec.Tests
             Assert.Equal("Yemek", SantralIntegrators.breakname);
             Assert.Equal(new[] { "601=1", "602=2", "600=3" },
                 SantralIntegrators.ListOfQueueWithQueueStatusSocket.Select(q => q.Key + "=" + q.Value));
-        }
-
-        [Fact]
-        public async Task Break_message_reaches_Galtezos_AutoAnswerPipe()
-        {
-            using (var server = new NamedPipeServerStream("AutoAnswerPipe"))
-            {
-                var connected = server.WaitForConnectionAsync();
-
-                new IPCClient().startAltavelPipe("BreakStarted");
-
-                await connected;
-                using (var reader = new StreamReader(server, Encoding.UTF8))
-                    Assert.Equal("BreakStarted", reader.ReadLine());
-            }
         }
 
         [Fact]

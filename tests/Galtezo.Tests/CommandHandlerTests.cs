@@ -12,7 +12,9 @@ namespace Galtezo.Tests
 {
     /// <summary>
     /// Commands another program (or a second Galtezo started with a link) leaves under
-    /// HKCU\galtezo, read by the command handler's poll and carried out.
+    /// HKCU\galtezo, read by the command handler's poll and carried out. TorriTec writes its break
+    /// and transfer under the netsipp* keys, CalveTec under the galtezo* keys; both write them from
+    /// view models that need WPF, so the tests write the values they write.
     /// </summary>
     [Collection("Galtezo")]
     public class CommandHandlerTests : IDisposable
@@ -59,7 +61,7 @@ namespace Galtezo.Tests
         private IPhoneCall Offered() => offered.TryTake(out var call, 5000) ? call : throw new TimeoutException();
 
         [Theory]
-        [InlineData("netsipptelparameter", "galtezotel", "tel:301")]
+        [InlineData("galtezotelparameter", "galtezotel", "tel:301")]
         [InlineData("teltoparameter", "telto", "galtezo:telto=<line><called>301</called></line>")]
         public void TelLinkDialsTheNumber(string subkey, string name, string command)
         {
@@ -93,16 +95,16 @@ namespace Galtezo.Tests
         }
 
         [Theory]
-        [InlineData("true", true)]
-        [InlineData("false", false)]
-        public void BreakCommandTurnsAutoAnswerOffAndOn(string onBreak, bool raised)
+        [InlineData("netsippbreakparameter", "true", true)]
+        [InlineData("galtezobreakparameter", "false", false)]
+        public void BreakCommandTurnsAutoAnswerOffAndOn(string subkey, string onBreak, bool raised)
         {
             var states = new BlockingCollection<bool>();
             EventHandler<EventController.BreakStatusEventArgs> listener = (sender, e) => states.Add(e.Breakstatus);
             EventController.BreakStatusChanged += listener;
             try
             {
-                Assert.Equal("", Poll("netsippbreakparameter", "galtezobreak", "galtezo:galtezobreak=<line> <break>" + onBreak + "</break> </line>"));
+                Assert.Equal("", Poll(subkey, "galtezobreak", "galtezo:galtezobreak=<line> <break>" + onBreak + "</break> </line>"));
                 Assert.True(states.TryTake(out bool state, 1000));
                 Assert.Equal(raised, state);
             }
@@ -113,16 +115,16 @@ namespace Galtezo.Tests
         }
 
         [Theory]
-        [InlineData("netsipptransferparameter", "galtezotransfer", "galtezo:galtezotransfer=<line> <username>302</username><transfertype>0</transfertype> </line>")]
-        [InlineData("galtezotransferparameter", "galtezotransfer", "galtezo:galtezotransfer=<line><username>302</username></line>")]
-        public void TransferCommandSendsTheCallerOfLineOneOn(string subkey, string name, string command)
+        [InlineData("netsipptransferparameter")]
+        [InlineData("galtezotransferparameter")]
+        public void TransferCommandSendsTheCallerOfLineOneOn(string subkey)
         {
             media.CreateCall("301", "301");
             var caller = Offered();
             caller.Answer();
             EngineCallTests.Eventually(() => media.call.CallState == CallState.InCall);
 
-            Assert.Equal("", Poll(subkey, name, command));
+            Assert.Equal("", Poll(subkey, "galtezotransfer", "galtezo:galtezotransfer=<line> <username>302</username><transfertype>0</transfertype> </line>"));
 
             var transferred = Offered();
             Assert.Equal("302", transferred.DialInfo.Dialed);

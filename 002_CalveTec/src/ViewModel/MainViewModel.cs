@@ -624,15 +624,14 @@ namespace CalveTec.ViewModel
                 {
                     Log4Net.log4galtezo.Error("HAT 1 deki çağrı kuyruk gosterme paneli vasıtasıyla kuyruğa transfer edilecektir " + LastSelectedQueue4Transfer["Kuyruk"].ToString());
 
-                    // When the registry key does not exist, OpenSubKey returns null and no
-                    // transfer is written.
-                    using (RegistryKey transferkey = Registry.CurrentUser.OpenSubKey(@"galtezo\galtezotransferparameter", true))
+                    // The key is created if it is missing.
+                    using (RegistryKey transferkey = Registry.CurrentUser.CreateSubKey(@"galtezo\galtezotransferparameter"))
                     {
                         if (transferkey is { })
                         {
                             // The queue name is mapped through QueueTypes4queuenum. A name that is
                             // not in the map throws KeyNotFoundException, which is logged below.
-                            transferkey.SetValue("galtezotransfer", "galtezo: galtezotransfer =< line > < username > " + _queuetypes4queuenum[LastSelectedQueue4Transfer["Kuyruk"].ToString()] + " </ username >< transfertype > 0 </ transfertype > </ line >");
+                            transferkey.SetValue("galtezotransfer", "galtezo:galtezotransfer=<line> <username>" + _queuetypes4queuenum[LastSelectedQueue4Transfer["Kuyruk"].ToString()] + "</username><transfertype>0</transfertype> </line>");
                         }
                     }
                 }
@@ -1192,11 +1191,8 @@ namespace CalveTec.ViewModel
                                                 if (Settings.Default.IsAutoAnswerOn && Settings.Default.IsAutoAnswerFromAltavel)
                                                 {
                                                     IPCclient.startAltavelPipe("BreakStarted");
-                                                    // OpenSubKey returns null when the key does not
-                                                    // exist. In that case nothing is written to the
-                                                    // registry, but the pipe message above has already
-                                                    // been sent.
-                                                    using (RegistryKey breakinandkey = Registry.CurrentUser.OpenSubKey(@"galtezo\galtezobreakparameter", true))
+                                                    // The key is created if it is missing.
+                                                    using (RegistryKey breakinandkey = Registry.CurrentUser.CreateSubKey(@"galtezo\galtezobreakparameter"))
                                                     {
                                                         if (breakinandkey is { })
                                                         {
@@ -1258,7 +1254,7 @@ namespace CalveTec.ViewModel
                                                 if (!Settings.Default.IsAutoAnswerOn && Settings.Default.IsAutoAnswerFromAltavel)
                                                 {
                                                     IPCclient.startAltavelPipe("BreakFinished");
-                                                    using (RegistryKey breakinandkey = Registry.CurrentUser.OpenSubKey(@"galtezo\galtezobreakparameter", true))
+                                                    using (RegistryKey breakinandkey = Registry.CurrentUser.CreateSubKey(@"galtezo\galtezobreakparameter"))
                                                     {
                                                         if (breakinandkey is { })
                                                         {
@@ -1310,7 +1306,7 @@ namespace CalveTec.ViewModel
                                                 if (Settings.Default.IsAutoAnswerOn && Settings.Default.IsAutoAnswerFromAltavel)
                                                 {
                                                     IPCclient.startAltavelPipe("BreakStarted");
-                                                    using (RegistryKey breakinandkey = Registry.CurrentUser.OpenSubKey(@"galtezo\galtezobreakparameter", true))
+                                                    using (RegistryKey breakinandkey = Registry.CurrentUser.CreateSubKey(@"galtezo\galtezobreakparameter"))
                                                     {
                                                         if (breakinandkey is { })
                                                         {
@@ -1387,7 +1383,7 @@ namespace CalveTec.ViewModel
                                             if (Settings.Default.IsAutoAnswerOn && Settings.Default.IsAutoAnswerFromAltavel)
                                             {
                                                 IPCclient.startAltavelPipe("BreakStarted");
-                                                using (RegistryKey breakinandkey = Registry.CurrentUser.OpenSubKey(@"galtezo\galtezobreakparameter", true))
+                                                using (RegistryKey breakinandkey = Registry.CurrentUser.CreateSubKey(@"galtezo\galtezobreakparameter"))
                                                 {
                                                     if (breakinandkey is { })
                                                     {
@@ -1460,7 +1456,7 @@ namespace CalveTec.ViewModel
                                         if (Settings.Default.IsAutoAnswerOn && Settings.Default.IsAutoAnswerFromAltavel)
                                         {
                                             IPCclient.startAltavelPipe("BreakStarted");
-                                            using (RegistryKey breakinandkey = Registry.CurrentUser.OpenSubKey(@"galtezo\galtezobreakparameter", true))
+                                            using (RegistryKey breakinandkey = Registry.CurrentUser.CreateSubKey(@"galtezo\galtezobreakparameter"))
                                             {
                                                 if (breakinandkey is { })
                                                 {
@@ -1511,7 +1507,7 @@ namespace CalveTec.ViewModel
                                 if (!Settings.Default.IsAutoAnswerOn && Settings.Default.IsAutoAnswerFromAltavel)
                                 {
                                     IPCclient.startAltavelPipe("BreakFinished");
-                                    using (RegistryKey breakinandkey = Registry.CurrentUser.OpenSubKey(@"galtezo\galtezobreakparameter", true))
+                                    using (RegistryKey breakinandkey = Registry.CurrentUser.CreateSubKey(@"galtezo\galtezobreakparameter"))
                                     {
                                         if (breakinandkey is { })
                                         {
@@ -1579,7 +1575,7 @@ namespace CalveTec.ViewModel
                                             if (!Settings.Default.IsAutoAnswerOn && Settings.Default.IsAutoAnswerFromAltavel)
                                             {
                                                 IPCclient.startAltavelPipe("BreakFinished");
-                                                using (RegistryKey breakinandkey = Registry.CurrentUser.OpenSubKey(@"galtezo\galtezobreakparameter", true))
+                                                using (RegistryKey breakinandkey = Registry.CurrentUser.CreateSubKey(@"galtezo\galtezobreakparameter"))
                                                 {
                                                     if (breakinandkey is { })
                                                     {
@@ -1703,7 +1699,7 @@ namespace CalveTec.ViewModel
                                                 if (Settings.Default.IsAutoAnswerOn && Settings.Default.IsAutoAnswerFromAltavel)
                                                 {
                                                     IPCclient.startAltavelPipe("BreakStarted");
-                                                    using (RegistryKey breakinandkey = Registry.CurrentUser.OpenSubKey(@"galtezo\galtezobreakparameter", true))
+                                                    using (RegistryKey breakinandkey = Registry.CurrentUser.CreateSubKey(@"galtezo\galtezobreakparameter"))
                                                     {
                                                         if (breakinandkey is { })
                                                         {
@@ -1755,7 +1751,7 @@ namespace CalveTec.ViewModel
                                                 if (!Settings.Default.IsAutoAnswerOn && Settings.Default.IsAutoAnswerFromAltavel)
                                                 {
                                                     IPCclient.startAltavelPipe("BreakFinished");
-                                                    using (RegistryKey breakinandkey = Registry.CurrentUser.OpenSubKey(@"galtezo\galtezobreakparameter", true))
+                                                    using (RegistryKey breakinandkey = Registry.CurrentUser.CreateSubKey(@"galtezo\galtezobreakparameter"))
                                                     {
                                                         if (breakinandkey is { })
                                                         {
@@ -1808,7 +1804,7 @@ namespace CalveTec.ViewModel
                                                 if (Settings.Default.IsAutoAnswerOn && Settings.Default.IsAutoAnswerFromAltavel)
                                                 {
                                                     IPCclient.startAltavelPipe("BreakStarted");
-                                                    using (RegistryKey breakinandkey = Registry.CurrentUser.OpenSubKey(@"galtezo\galtezobreakparameter", true))
+                                                    using (RegistryKey breakinandkey = Registry.CurrentUser.CreateSubKey(@"galtezo\galtezobreakparameter"))
                                                     {
                                                         if (breakinandkey is { })
                                                         {
@@ -1880,7 +1876,7 @@ namespace CalveTec.ViewModel
                                             {
                                                 IPCclient.startAltavelPipe("BreakStarted");
                                                 Task.Delay(500).Wait();
-                                                using (RegistryKey breakinandkey = Registry.CurrentUser.OpenSubKey(@"galtezo\galtezobreakparameter", true))
+                                                using (RegistryKey breakinandkey = Registry.CurrentUser.CreateSubKey(@"galtezo\galtezobreakparameter"))
                                                 {
                                                     if (breakinandkey is { })
                                                     {
@@ -1948,7 +1944,7 @@ namespace CalveTec.ViewModel
                                         if (Settings.Default.IsAutoAnswerOn && Settings.Default.IsAutoAnswerFromAltavel)
                                         {
                                             IPCclient.startAltavelPipe("BreakStarted");
-                                            using (RegistryKey breakinandkey = Registry.CurrentUser.OpenSubKey(@"galtezo\galtezobreakparameter", true))
+                                            using (RegistryKey breakinandkey = Registry.CurrentUser.CreateSubKey(@"galtezo\galtezobreakparameter"))
                                             {
                                                 if (breakinandkey is { })
                                                 {
@@ -2016,7 +2012,7 @@ namespace CalveTec.ViewModel
                                             if (!Settings.Default.IsAutoAnswerOn && Settings.Default.IsAutoAnswerFromAltavel)
                                             {
                                                 IPCclient.startAltavelPipe("BreakFinished");
-                                                using (RegistryKey breakinandkey = Registry.CurrentUser.OpenSubKey(@"galtezo\galtezobreakparameter", true))
+                                                using (RegistryKey breakinandkey = Registry.CurrentUser.CreateSubKey(@"galtezo\galtezobreakparameter"))
                                                 {
                                                     if (breakinandkey is { })
                                                     {
@@ -2085,7 +2081,7 @@ namespace CalveTec.ViewModel
                                 if (!Settings.Default.IsAutoAnswerOn && Settings.Default.IsAutoAnswerFromAltavel)
                                 {
                                     IPCclient.startAltavelPipe("BreakFinished");
-                                    using (RegistryKey breakinandkey = Registry.CurrentUser.OpenSubKey(@"galtezo\galtezobreakparameter", true))
+                                    using (RegistryKey breakinandkey = Registry.CurrentUser.CreateSubKey(@"galtezo\galtezobreakparameter"))
                                     {
                                         if (breakinandkey is { })
                                         {
@@ -2764,6 +2760,8 @@ namespace CalveTec.ViewModel
                             {
                                 Log4Net.log4galtezo.Info("queue item:" + item);
                                 QueueTypes.Add(item);
+                                // The portal names a queue by its number, which the transfer dials.
+                                QueueTypes4queuenum[item] = item;
                             }));
                         }
                         _queuetypesconstructor.Clear();

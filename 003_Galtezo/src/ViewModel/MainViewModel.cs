@@ -162,9 +162,10 @@ namespace Galtezo.ViewModel
                     LogConfigurator.ChangeLogFilePath(Properties.Settings.Default.LogLocation);
                 }
                 log4net.Config.XmlConfigurator.Configure();
-                // The 30 s module status timer only runs in "Altavel" or "Renravel" power
-                // mode. In any other mode, including when decrypting fails, no timer is created.
-                if (CryptoGraphy.Chipher.Decrypt(Properties.Settings.Default.PowerMode) == "Altavel" || CryptoGraphy.Chipher.Decrypt(Properties.Settings.Default.PowerMode) == "Renravel")
+                // The 30 s module status timer only runs in the companion modes "Altavel",
+                // "Renravel" and "ATB". In any other mode, including when decrypting fails, no
+                // timer is created.
+                if (CryptoGraphy.Chipher.Decrypt(Properties.Settings.Default.PowerMode) == "Altavel" || CryptoGraphy.Chipher.Decrypt(Properties.Settings.Default.PowerMode) == "Renravel" || CryptoGraphy.Chipher.Decrypt(Properties.Settings.Default.PowerMode) == "ATB")
                 {
                     dispatcherTimerOtherProtocolsWithoutFreeze = new DispatcherTimer();
                     dispatcherTimerOtherProtocolsWithoutFreeze.Tick += ModulOperations;
@@ -2874,8 +2875,8 @@ namespace Galtezo.ViewModel
         /// </summary>
         private string iconFilePath = System.IO.Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.ApplicationData), $@"Evbenex\Galtezo\netgsmresources\");
         /// <summary>
-        /// This runs every 30 s on the UI thread (DispatcherTimer) and only in the two module
-        /// modes. It resends status to whichever module matches the current power mode.
+        /// This runs every 30 s on the UI thread (DispatcherTimer) and only in the module modes.
+        /// It resends status to whichever module matches the current power mode.
         /// </summary>
         private void ModulOperations(object sender, EventArgs e)
         {
@@ -2887,7 +2888,7 @@ namespace Galtezo.ViewModel
                 }
             }
 
-            if (CryptoGraphy.Chipher.Decrypt(Properties.Settings.Default.PowerMode) == "Renravel")
+            if (CryptoGraphy.Chipher.Decrypt(Properties.Settings.Default.PowerMode) == "Renravel" || CryptoGraphy.Chipher.Decrypt(Properties.Settings.Default.PowerMode) == "ATB")
             {
                 if (tekstantralModul != null)
                 {

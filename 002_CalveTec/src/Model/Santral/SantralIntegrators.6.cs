@@ -360,8 +360,8 @@ namespace CalveTec.Model.Santral
                                 CreateNoWindow = true,
                                 WorkingDirectory = directoryPath,
                                 WindowStyle = ProcessWindowStyle.Hidden,
-                                FileName = "Galtezo.exe",
-                                Arguments = "galtezo:galtezoshutdown=<line> <shutdown>true</shutdown> </line>",
+                                FileName = Path.Combine(directoryPath, "Galtezo.exe"),
+                                Arguments = "\"galtezo:galtezoshutdown=<line> <shutdown>true</shutdown> </line>\"",
                                 UseShellExecute = false
                             };
                             try

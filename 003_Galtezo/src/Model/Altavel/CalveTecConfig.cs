@@ -44,21 +44,11 @@ namespace Galtezo.Model.Altavel
             }
         }
 
-        public void copyConfigFile()
-        {
-            ConfigFile();
-        }
-
-        public void Send(object sender, EventArgs e)
-        {
-            Send();
-        }
-
         public void Send()
         {
             try
             {
-                copyConfigFile();
+                ConfigFile();
             }
             catch (Exception ex)
             {

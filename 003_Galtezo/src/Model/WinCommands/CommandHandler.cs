@@ -3157,6 +3157,9 @@ namespace Galtezo.Model.WinCommands
                         }
                     }
                 }
+                // CalveTec and the link hand-over (App) write break and tel under RegistryHelper's names.
+                CheckForOtherProtocolMessages(RegistryHelper.ReadAndClearBreakCommand());
+                CheckForOtherProtocolMessages(RegistryHelper.ReadAndClearTelCommand());
                 protocolCommandHandler.CheckAndHandleTransferCommand();
                 protocolCommandHandler.CheckAndHandleShutdownCommand();
             }
