@@ -17,31 +17,21 @@ namespace Galtezo.Tests
     /// view models that need WPF, so the tests write the values they write.
     /// </summary>
     [Collection("Galtezo")]
-    public class CommandHandlerTests : IDisposable
+    public class CommandHandlerTests : StandInPhoneTests
     {
-        private readonly MediaHandler media = MediaHandler.Instance;
-        private readonly ISoftPhone remote = SoftPhoneFactory.CreateSoftPhone(10000, 20000);
-        private readonly BlockingCollection<IPhoneCall> offered = new BlockingCollection<IPhoneCall>();
         private readonly CommandHandler handler;
 
         public CommandHandlerTests()
         {
-            media.call = media.call2 = media.call3 = media.call4 = null;
-            SoftphoneHandler.softphone = SoftPhoneFactory.CreateSoftPhone(10000, 20000);
-            SoftphoneHandler.phoneLine = EngineCallTests.Line(SoftphoneHandler.softphone, "201");
-            remote.IncomingCall += (sender, e) => offered.Add(e.Item);
-            EngineCallTests.Line(remote, "301");
-            EngineCallTests.Line(remote, "302");
+            Line(remote, "301");
+            Line(remote, "302");
             handler = new CommandHandler();
         }
 
-        public void Dispose()
+        public override void Dispose()
         {
             Registry.CurrentUser.DeleteSubKeyTree("galtezo", false);
-            media.call = media.call2 = media.call3 = media.call4 = null;
-            SoftphoneHandler.phoneLine = null;
-            SoftphoneHandler.softphone.Close();
-            remote.Close();
+            base.Dispose();
         }
 
         /// <summary>Leaves the command where it is read, lets the poll run once, returns what is left of it.</summary>
@@ -57,8 +47,6 @@ namespace Galtezo.Tests
                 return key.GetValue(name)?.ToString();
             }
         }
-
-        private IPhoneCall Offered() => offered.TryTake(out var call, 5000) ? call : throw new TimeoutException();
 
         [Theory]
         [InlineData("galtezotelparameter", "galtezotel", "tel:301")]
@@ -122,7 +110,7 @@ namespace Galtezo.Tests
             media.CreateCall("301", "301");
             var caller = Offered();
             caller.Answer();
-            EngineCallTests.Eventually(() => media.call.CallState == CallState.InCall);
+            Eventually(() => media.call.CallState == CallState.InCall);
 
             Assert.Equal("", Poll(subkey, "galtezotransfer", "galtezo:galtezotransfer=<line> <username>302</username><transfertype>0</transfertype> </line>"));
 

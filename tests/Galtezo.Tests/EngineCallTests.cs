@@ -1,8 +1,6 @@
 using System;
-using System.Collections.Concurrent;
 using System.IO;
 using System.Linq;
-using System.Threading;
 using Galtezo.Model.SoftphoneEngine;
 using Galtezo.Properties;
 using Ozeki.Media;
@@ -17,39 +15,8 @@ namespace Galtezo.Tests
     /// here; what the engine asks of the SIP stack does.
     /// </summary>
     [Collection("Galtezo")]
-    public class EngineCallTests : IDisposable
+    public class EngineCallTests : StandInPhoneTests
     {
-        private readonly MediaHandler media = MediaHandler.Instance;
-        private readonly ISoftPhone remote = SoftPhoneFactory.CreateSoftPhone(10000, 20000);
-        private readonly BlockingCollection<IPhoneCall> offered = new BlockingCollection<IPhoneCall>();
-
-        public EngineCallTests()
-        {
-            media.call = media.call2 = media.call3 = media.call4 = null;
-            SoftphoneHandler.softphone = SoftPhoneFactory.CreateSoftPhone(10000, 20000);
-            SoftphoneHandler.phoneLine = Line(SoftphoneHandler.softphone, "201");
-            remote.IncomingCall += (sender, e) => offered.Add(e.Item);
-        }
-
-        public void Dispose()
-        {
-            media.call = media.call2 = media.call3 = media.call4 = null;
-            SoftphoneHandler.phoneLine = null;
-            SoftphoneHandler.softphone.Close();
-            remote.Close();
-        }
-
-        internal static IPhoneLine Line(ISoftPhone phone, string user)
-        {
-            var line = phone.CreatePhoneLine(new PhoneLineConfiguration(new SIPAccount(true, "Agent " + user, user, user, "secret", "pbx.test", 5060)));
-            phone.RegisterPhoneLine(line);
-            return line;
-        }
-
-        internal static void Eventually(Func<bool> condition) => Assert.True(SpinWait.SpinUntil(condition, 5000));
-
-        private IPhoneCall Offered() => offered.TryTake(out var call, 5000) ? call : throw new TimeoutException();
-
         /// <summary>Dials <paramref name="user"/> and lets that line answer.</summary>
         private IPhoneCall Connect(string user)
         {

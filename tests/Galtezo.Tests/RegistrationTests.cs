@@ -1,7 +1,6 @@
 using System;
 using System.Collections.Concurrent;
 using System.Reflection;
-using System.Threading;
 using Galtezo.Model.SoftphoneEngine;
 using Galtezo.Properties;
 using Ozeki.VoIP;
@@ -39,14 +38,12 @@ namespace Galtezo.Tests
 
         private bool Next(BlockingCollection<bool> events, int milliseconds = 5000) => events.TryTake(out bool value, milliseconds) ? value : throw new TimeoutException();
 
-        private static void Eventually(Func<bool> condition) => Assert.True(SpinWait.SpinUntil(condition, 5000));
-
         [Fact]
         public void AccountIsRegisteredAtStartRegisteredAgainAndUnregistered()
         {
             handler.makeInitialRegistration("201", "Ali", "secret", "pbx.test");
             Assert.True(Next(states));
-            Eventually(() => Settings.Default.RegState == "Registered");
+            StandInPhoneTests.Eventually(() => Settings.Default.RegState == "Registered");
 
             // Registering again replaces the line; the old line's "not registered" must not take the new one.
             var first = SoftphoneHandler.phoneLine;
@@ -58,7 +55,7 @@ namespace Galtezo.Tests
 
             handler.Registration("Ali", "201", "secret", "pbx.test", false, "PCMA,PCMU");
             Assert.False(Next(states));
-            Eventually(() => Settings.Default.RegState == "NotRegistered");
+            StandInPhoneTests.Eventually(() => Settings.Default.RegState == "NotRegistered");
             Assert.Null(SoftphoneHandler.phoneLine);
         }
 
