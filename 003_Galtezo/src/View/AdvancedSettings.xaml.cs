@@ -248,8 +248,8 @@ namespace Galtezo.View
                 {
                     var folderPath = savefiledialog.SelectedPath;
                     Log4Net.log4galtezo.Debug("Seçilen dosya adı:" + folderPath);
-                    // The saved path is updated, but recordlocationbox is not refreshed here.
                     Settings.Default.RecordLocation = folderPath + "\\";
+                    ((Galtezo.ViewModel.AdvancedSettingsViewModel)DataContext).RecordLocation = Settings.Default.RecordLocation;
                     Settings.Default.Save();
                 }
             }
