@@ -10,6 +10,7 @@ using Galtezo.Model.LDAP;
 using Galtezo.Model.NotificationService;
 using Galtezo.Migrator;
 using Galtezo.Model.SoftphoneEngine;
+using Galtezo.Properties;
 using Galtezo.Properties.Languages;
 using static Galtezo.Logger.Log4Net;
 using Ozeki.Common;
@@ -386,6 +387,30 @@ namespace Galtezo.ViewModel
             {
                 _Ldapusername = value;
                 OnPropertyChanged("Ldapusername");
+            }
+        }
+
+        public string LdapCredentialRoute
+        {
+            get { return Settings.Default.LdapCredentialRoute; }
+
+            set
+            {
+                Settings.Default.LdapCredentialRoute = value;
+                Settings.Default.Save();
+                OnPropertyChanged("LdapCredentialRoute");
+            }
+        }
+
+        public string LdapSearchBase
+        {
+            get { return Settings.Default.LdapSearchBase; }
+
+            set
+            {
+                Settings.Default.LdapSearchBase = value;
+                Settings.Default.Save();
+                OnPropertyChanged("LdapSearchBase");
             }
         }
 

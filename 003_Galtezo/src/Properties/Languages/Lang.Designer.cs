@@ -1258,6 +1258,15 @@ namespace Galtezo.Properties.Languages {
         }
         
         /// <summary>
+        ///   Looks up a localized string similar to LDAP Credential Route.
+        /// </summary>
+        public static string LDAPCredentialRoute {
+            get {
+                return ResourceManager.GetString("LDAPCredentialRoute", resourceCulture);
+            }
+        }
+        
+        /// <summary>
         ///   Looks up a localized string similar to LDAP File (Excel).
         /// </summary>
         public static string LDAPExcel {
@@ -1281,6 +1290,15 @@ namespace Galtezo.Properties.Languages {
         public static string LDAPPhonenumber {
             get {
                 return ResourceManager.GetString("LDAPPhonenumber", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to LDAP Search Base.
+        /// </summary>
+        public static string LDAPSearchBase {
+            get {
+                return ResourceManager.GetString("LDAPSearchBase", resourceCulture);
             }
         }
         
