@@ -8,6 +8,7 @@ using System.Windows;
 using Microsoft.Win32;
 using Galtezo.CryptoGraphy;
 using Galtezo.Logger;
+using Galtezo.Model.AfterUpdate;
 using Galtezo.Model.WinCommands;
 using Galtezo.Properties;
 using Galtezo.Properties.Languages;
@@ -20,7 +21,8 @@ namespace Galtezo
     /// The program's start. A tel: or galtezo: link is handed to the running program through the
     /// HKCU\galtezo registry values its command handler polls. Otherwise the language, the logging
     /// and the licence decide what opens: the main window once the licence login has set Startup
-    /// to "Full", the licence window before that.
+    /// to "Full", the licence window before that. The database is made before either, as the first
+    /// licence login already writes the switchboard's extensions into it.
     /// </summary>
     public partial class App : Application
     {
@@ -62,6 +64,8 @@ namespace Galtezo
             {
                 log4galtezo.Error("Uygulama dili ayarlanırken hata oldu. " + ex);
             }
+
+            new Databasefix().Fixer();
 
             if (Chipher.Decrypt(Settings.Default.Startup) == "Full")
             {
