@@ -73,6 +73,9 @@ namespace Galtezo
             }
             else
             {
+                // The command handler's poll reads a galtezo:keygaltezo link in licence mode too; only
+                // the Altavel portal's answer to it sets Startup to "Full".
+                new CommandHandler();
                 new LicenseWindow().Show();
             }
         }
@@ -92,7 +95,8 @@ namespace Galtezo
         /// <summary>
         /// Writes a tel:/galtezo: argument where the command handler reads it. Returns true when
         /// another Galtezo already runs, so this one only hands the command on and ends; a first
-        /// start goes on and handles the command itself once its engine runs.
+        /// start goes on and handles the command itself once its command handler runs (in licence
+        /// mode too).
         /// </summary>
         internal static bool HandOverProtocolCommand(string argument)
         {
