@@ -13,8 +13,9 @@ namespace Galtezo.View
     /// <summary>
     /// The main window: the line keys and call buttons over the contact book, history, dial pad,
     /// BLF and settings tabs, with the tray icon. Making it starts the engine (the settings view
-    /// model), and it is the receiver of the messages the view models and the engine send to the
-    /// screen.
+    /// model) after the view models that listen to its first registration, and it is the receiver
+    /// of the messages the view models and the engine send to the screen. Closing it only hides it
+    /// in the tray; the tray's exit ends the program.
     /// </summary>
     public partial class MainWindow : Window
     {
@@ -22,13 +23,15 @@ namespace Galtezo.View
         {
             Application.Current.MainWindow = this;
             var locator = new ViewModelLocator();
-            _ = locator.SettingsViewModel;
             DataContext = locator.MainViewModel;
             _ = locator.BLFViewModel;
+            _ = locator.SettingsViewModel;
             InitializeComponent();
             Topmost = Properties.Settings.Default.IsSelectedAlwaysontop;
             Messenger.Default.Register<NotificationMessage>(this, OnNotificationMessage);
             EventController.TopmostChanged += EventController_TopmostChanged;
+            Loaded += (s, e) => locator.SettingsViewModel.SelectDefaultMediaElementsCommand.Execute(null);
+            Closing += (s, e) => { e.Cancel = true; Hide(); };
         }
 
         public static bool IsWindowOpen<T>(string name = "") where T : Window
@@ -40,6 +43,14 @@ namespace Galtezo.View
         {
             if (e.LeftButton == MouseButtonState.Pressed)
                 DragMove();
+        }
+
+        /// <summary>
+        /// The missed-calls button opens the history tab, which clears the count.
+        /// </summary>
+        private void UnansweredCalls_Click(object sender, RoutedEventArgs e)
+        {
+            ((MainViewModel)DataContext).SelectedIndex = 1;
         }
 
         private void EventController_TopmostChanged(object sender, EventController.TopmostChangedEventArgs e)
