@@ -222,7 +222,7 @@ namespace Galtezo.Model.WinCommands
             }
         }
 
-        private void changePowerMod()
+        public static void changePowerMod()
         {
             try
             {
