@@ -121,12 +121,13 @@ namespace CalveTec.Tests
         }
 
         [Fact]
-        public async Task Monitoring_message_fills_both_queue_tables()
+        public async Task Monitoring_message_fills_both_queue_tables_and_other_messages_keep_them()
         {
             Agent("1001-5551234567");
 
             await Integrator.ReadStatusAnnouncedFromSocket(Izleme);
             await Integrator.ReadQueueStatusFromSocket(Izleme);
+            await Integrator.ReadStatusAnnouncedFromSocket("[{\"type\":\"kuyruk\",\"queue\":[]}]");
 
             Assert.Equal(new[] { "600=Molada - 0", "601=Molada - 1" },
                 SantralIntegrators.Queuesforextension.Select(q => q.Key + "=" + q.Value));

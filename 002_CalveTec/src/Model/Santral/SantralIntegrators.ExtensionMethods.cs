@@ -37,15 +37,14 @@ namespace CalveTec.Model.Santral
                 if (!string.IsNullOrEmpty(responsefromsocket))
                 {
 
-                    // Cleared before parsing, so an empty or failed message leaves no queues
-                    // rather than stale ones; a message without this agent's entry also ends with
-                    // an empty map.
-                    Queuesforextension.Clear();
                     var messageroot = JsonConvert.DeserializeObject<List<SoketRoot>>(responsefromsocket);
                     foreach (var item in messageroot)
                     {
                         if (item.Type == "izleme")
                         {
+                            // Only a monitoring message rebuilds the map, so one without this
+                            // agent's entry ends with an empty map.
+                            Queuesforextension.Clear();
                             foreach (var i in item.Data.Dahililer)
                             {
                                 // The agent is matched on the text before the first '-' of the
