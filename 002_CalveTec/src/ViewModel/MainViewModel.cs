@@ -499,6 +499,7 @@ namespace CalveTec.ViewModel
                                     Log4Net.log4galtezo.Debug("Sisteme kaydedilecek yenileme kuyruk " + item.ToString());
                                 }
                                 Application.Current.Dispatcher.Invoke(System.Windows.Threading.DispatcherPriority.Background, new Action(() => _queuetypes.Add(item)));
+                                Application.Current.Dispatcher.Invoke(System.Windows.Threading.DispatcherPriority.Background, new Action(() => QueueTypes4queuenum[item] = item));
                             }
                             // The temporary list is emptied once its items have been copied into
                             // the bound collection.
