@@ -245,9 +245,10 @@ namespace TorriTec.ViewModel
                 depqueuewaitersDataTable = new DataTable();
             }
 
-            // Each of these continuations runs on a thread-pool thread about one second after
+            // Galtezo's copy is imported now, so the loads below ask the imported domain for this
+            // extension. The continuation runs on a thread-pool thread about one second after
             // construction, not in order with the constructor.
-            Task.Delay(1000).ContinueWith(x => updateConfig.getConfigSettings());
+            updateConfig.getConfigSettings();
             Task.Delay(1000).ContinueWith(x => refreshReg());
 
             CurrentWindowState = WindowState.Normal;
@@ -1428,6 +1429,13 @@ namespace TorriTec.ViewModel
                         Log4Net.log4galtezo.Error("Sisteme kaydedilecek yenileme kuyruk listesi boş geldi");
                     }
 
+                    // The queue-number map the transfer reads is reloaded with the list; a queue
+                    // already in it gets its number again.
+                    _queuetypesconstructor4queuenum = await santralintegrators.GetQueueListWithQueueNum4OperationsAsync("http://" + Settings.Default.Domain.ToString() + ":9111", "", "", "");
+                    foreach (var item in _queuetypesconstructor4queuenum)
+                    {
+                        Application.Current.Dispatcher.Invoke(DispatcherPriority.Background, new Action(() => _queuetypes4queuenum[item.Key.ToString().Replace("queue-", "")] = item.Value.ToString()));
+                    }
                 });
             }
             catch (Exception ex)
