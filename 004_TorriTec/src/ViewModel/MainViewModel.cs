@@ -438,6 +438,7 @@ namespace TorriTec.ViewModel
 
                         RegisterName = Settings.Default.RegisterName;
                         Domain = Settings.Default.Domain;
+                        IsSelectedAutoAnswer = Settings.Default.IsAutoAnswerOn;
                     }));
                 });
             }
