@@ -44,6 +44,7 @@ namespace TorriTec.Model.Santral
             try
             {
                 log4galtezo.Info("Socket Disconnected from socketConnection. Reason:" + e);
+                mainvmrenravel.ConnectionStatus = "Bağlantı Koparıldı.";
             }
             catch (Exception exception)
             {
@@ -57,6 +58,7 @@ namespace TorriTec.Model.Santral
             try
             {
                 log4galtezo.Info("Socket bağlantısı başarılı.");
+                mainvmrenravel.ConnectionStatus = "Bağlandı";
                 // The room is emitted on every connect event, so each reconnect joins the
                 // configured room again.
                 await (sender as SocketIO).EmitAsync("room", socketroom);
