@@ -1,11 +1,13 @@
 // Stand-in for Hardcodet.Wpf.TaskbarNotification.TaskbarIcon: a tray icon declared in XAML, shown
 // through Windows Forms' NotifyIcon. Double click runs DoubleClickCommand; right click opens the
-// element's ContextMenu with the element's DataContext.
+// element's ContextMenu with the element's DataContext. The toast stand-in shows its toasts as this
+// icon's balloons.
 using System;
 using System.Drawing;
 using System.Windows;
 using System.Windows.Markup;
 using System.Windows.Input;
+using Microsoft.Toolkit.Uwp.Notifications;
 using Forms = System.Windows.Forms;
 
 [assembly: XmlnsDefinition("http://www.hardcodet.net/taskbar", "Hardcodet.Wpf.TaskbarNotification")]
@@ -35,6 +37,8 @@ namespace Hardcodet.Wpf.TaskbarNotification
                     ContextMenu.IsOpen = true;
                 }
             };
+            ToastNotificationManagerCompat.ShowBalloon = text =>
+                Dispatcher.BeginInvoke(new Action(() => _icon.ShowBalloonTip(5000, _icon.Text, text, Forms.ToolTipIcon.None)));
         }
 
         public string ToolTipText

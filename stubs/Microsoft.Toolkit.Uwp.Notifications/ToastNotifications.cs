@@ -1,9 +1,13 @@
 // Stand-in for the toast notification calls of Microsoft.Toolkit.Uwp.Notifications (Windows
 // toasts need the WinRT SDK contracts, which are not served): only the members the programs call.
-// A toast is written to the trace listeners instead of being shown by Windows.
+// A toast's texts are shown as a balloon from the program's tray icon (the TaskbarIcon stand-in
+// hands its balloon over here) and written to the trace listeners.
 using System;
 using System.Collections.Generic;
 using System.Diagnostics;
+using System.Runtime.CompilerServices;
+
+[assembly: InternalsVisibleTo("Hardcodet.Wpf.TaskbarNotification")]
 
 namespace Microsoft.Toolkit.Uwp.Notifications
 {
@@ -30,12 +34,18 @@ namespace Microsoft.Toolkit.Uwp.Notifications
         public void Show()
         {
             ToastNotificationManagerCompat.History.Add(string.Join(" | ", _texts));
+            string text = string.Join(Environment.NewLine, _texts);
+            if (text.Length > 0)
+                ToastNotificationManagerCompat.ShowBalloon?.Invoke(text);
         }
     }
 
     public static class ToastNotificationManagerCompat
     {
         public static ToastNotificationHistoryCompat History { get; } = new ToastNotificationHistoryCompat();
+
+        /// <summary>Set by the tray icon stand-in: shows a text as a balloon from the program's tray icon.</summary>
+        internal static Action<string> ShowBalloon;
     }
 
     public class ToastNotificationHistoryCompat
