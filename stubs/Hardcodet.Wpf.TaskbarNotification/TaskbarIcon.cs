@@ -1,7 +1,7 @@
 // Stand-in for Hardcodet.Wpf.TaskbarNotification.TaskbarIcon: a tray icon declared in XAML, shown
 // through Windows Forms' NotifyIcon. Double click runs DoubleClickCommand; right click opens the
 // element's ContextMenu with the element's DataContext. The toast stand-in shows its toasts as this
-// icon's balloons.
+// icon's balloons; the icon leaves the notification area when the program's dispatcher shuts down.
 using System;
 using System.Drawing;
 using System.Windows;
@@ -39,6 +39,7 @@ namespace Hardcodet.Wpf.TaskbarNotification
             };
             ToastNotificationManagerCompat.ShowBalloon = text =>
                 Dispatcher.BeginInvoke(new Action(() => _icon.ShowBalloonTip(5000, _icon.Text, text, Forms.ToolTipIcon.None)));
+            Dispatcher.ShutdownStarted += (s, e) => Dispose();
         }
 
         public string ToolTipText
