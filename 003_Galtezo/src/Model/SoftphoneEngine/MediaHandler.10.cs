@@ -116,9 +116,9 @@ namespace Galtezo.Model.SoftphoneEngine
                         }
 
 
-                        // The tone is only considered for a call that got past ringing and is not
-                        // already marked ended.
-                        if (call2 != null && (call2.CallState != CallState.Ringing && call2.CallState != CallState.Completed))
+                        // The tone is only considered for a call that is neither ringing nor
+                        // answered, as on line 4.
+                        if (call2 != null && (call2.CallState != CallState.Ringing && call2.CallState != CallState.Answered))
                         {
 
 
@@ -555,7 +555,7 @@ namespace Galtezo.Model.SoftphoneEngine
 
 
 
-                        if (call3 != null && (call3.CallState != CallState.Ringing && call3.CallState != CallState.Completed))
+                        if (call3 != null && (call3.CallState != CallState.Ringing && call3.CallState != CallState.Answered))
                         {
 
 
