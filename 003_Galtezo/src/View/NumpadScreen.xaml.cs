@@ -226,6 +226,11 @@ namespace Galtezo.View
                         }
                     }
                 }
+                // Enter in the dial box dials through the Call button's command.
+                else if (textBlockDialingNumber.IsFocused)
+                {
+                    DialButton.Command.Execute(null);
+                }
 
                 // Esc clears the number, but only while the box is not focused.
                 if (e.Key == Key.Escape && PhoneScreenGrid.Visibility == Visibility.Visible && !textBlockDialingNumber.IsFocused)
