@@ -3297,12 +3297,12 @@ namespace Galtezo.ViewModel
                         // Presence subscriptions are asked to last 3600 seconds, while dialog
                         // subscriptions use 1200.
                         subscription.SetExpires(3600);
-                        SoftphoneHandler.phoneLine.Subscription.Subscribe(subscription);
                         // The number starts out counted as online, so dialog colours apply to it
                         // until a presence note marks it offline.
                         this.whitelistpresence.Add(System.Text.RegularExpressions.Regex.Match(blfpresenceinitialdatanum, @"\d+").Value);
                         subscription.NotificationReceived += Presence_Subscription_NotificationReceived;
                         this.blfhashmappresence.TryAdd(System.Text.RegularExpressions.Regex.Match(blfpresenceinitialdatanum, @"\d+").Value, subscription);
+                        SoftphoneHandler.phoneLine.Subscription.Subscribe(subscription);
                     }
                 }
             }
