@@ -4261,7 +4261,7 @@ namespace Galtezo.ViewModel
         {
             // Saving requires both a name and a number, and the number may not be the user's own
             // registered extension.
-            if(!String.IsNullOrEmpty(BLFEditTicketName) && !String.IsNullOrEmpty(BLFEditTicketNumber) && !this.mainvmblf.RegisteredAccount4Screen.Equals(BLFEditTicketNumber))
+            if(!String.IsNullOrEmpty(BLFEditTicketName) && !String.IsNullOrEmpty(BLFEditTicketNumber) && !BLFEditTicketNumber.Equals(this.mainvmblf.RegisteredAccount4Screen))
             {
                 return true;
             }
