@@ -47,6 +47,11 @@ namespace Galtezo.Ldap.Tests
                 book.InsertToContacts(entry.Name, "", entry.TelephoneNumber);
 
             Assert.Equal("Ali Veli 1001,Ayse Kaya ,Cagri Ozturk 1002", string.Join(",", book.SelectFromContacts().Select(c => c.Ad + " " + c.Telefon)));
+
+            // The contact book deletes the selected entry by what it read back, a number or none.
+            var ayse = book.SelectFromContacts()[1];
+            book.DeleteFromContacts(ayse.Ad, ayse.Soyad, ayse.Telefon);
+            Assert.Equal("Ali Veli 1001,Cagri Ozturk 1002", string.Join(",", book.SelectFromContacts().Select(c => c.Ad + " " + c.Telefon)));
         }
 
         [Theory]

@@ -87,7 +87,7 @@ namespace Galtezo.Model.ContactBook
             {
                 new SQLiteParameter("@Ad", ad),
                 new SQLiteParameter("@Soyad", soyad),
-                new SQLiteParameter("@Telefon", tel)
+                new SQLiteParameter("@Telefon", tel ?? "")
             };
             values.AddRange(more);
             return values.ToArray();
