@@ -7,6 +7,7 @@ using System.Net.Sockets;
 using System.Threading;
 using System.Threading.Tasks;
 using System.Web;
+using GalaSoft.MvvmLight.Ioc;
 using Galtezo.Model.CallEventBrowserOpen;
 using Galtezo.Model.CallEventPoster;
 using Galtezo.Model.SoftphoneEngine;
@@ -99,6 +100,9 @@ namespace Galtezo.Tests
             integration.ExtraParameter1 = "desk";
             integration.SubmitCheckBrowserAddress(null);
             Settings.Default.UserName = "201";
+            // As after a restart: the window's names are read back from the saved settings.
+            SimpleIoc.Default.Unregister<IntegrationViewModel>();
+            SimpleIoc.Default.Register<IntegrationViewModel>();
 
             // Mono starts a URL without a scheme as a file: a script at the expected URL notes that it was opened.
             string expected = folder + "/crm?caller=1001&name=Ali+Veli&agent=201&id=abc&flow=queue&source=desk";

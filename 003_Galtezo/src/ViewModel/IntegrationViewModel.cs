@@ -1032,16 +1032,16 @@ namespace Galtezo.ViewModel
 
 
             // The reason for Reverse: FirstOrDefault then returns the last matching stored entry.
-            // Contains matches substrings, so a field name found inside another entry's text also
-            // matches.
+            // Contains matches substrings, so Caller is looked up with its '@' to pass over the
+            // CallerName entry.
             if (!string.IsNullOrEmpty(Settings.Default.Parameters2OpenBrowser))
             {
                 List<string> settingParameters2OpenBrowser = Enumerable.Reverse(Settings.Default.Parameters2OpenBrowser.Split(',')).ToList();
-                if (Settings.Default.Parameters2OpenBrowser.Contains("Caller"))
+                if (Settings.Default.Parameters2OpenBrowser.Contains("Caller@"))
                 {
                     // The value after the first '@' is taken. An entry without '@' would throw
                     // IndexOutOfRange here, and the constructor has no try block around it.
-                    string _caller2openbrowser = settingParameters2OpenBrowser.FirstOrDefault(stringToCheck => stringToCheck.Contains("Caller")).Split('@')[1];
+                    string _caller2openbrowser = settingParameters2OpenBrowser.FirstOrDefault(stringToCheck => stringToCheck.Contains("Caller@")).Split('@')[1];
                     if (!string.IsNullOrEmpty(_caller2openbrowser))
                     {
                         // Sets the field directly, so no PropertyChanged is raised. No view is
