@@ -21,8 +21,9 @@ namespace Galtezo
     /// The program's start. A tel: or galtezo: link is handed to the running program through the
     /// HKCU\galtezo registry values its command handler polls. Otherwise the language, the logging
     /// and the licence decide what opens: the main window once the licence login has set Startup
-    /// to "Full", the licence window before that. The database is made before either, as the first
-    /// licence login already writes the switchboard's extensions into it.
+    /// to "Full", the licence window before that. In licence mode the database is made before the
+    /// licence window, as the first licence login already writes the switchboard's extensions into
+    /// it; in full mode the main view model makes it.
     /// </summary>
     public partial class App : Application
     {
@@ -65,14 +66,13 @@ namespace Galtezo
                 log4galtezo.Error("Uygulama dili ayarlanırken hata oldu. " + ex);
             }
 
-            new Databasefix().Fixer();
-
             if (Chipher.Decrypt(Settings.Default.Startup) == "Full")
             {
                 new MainWindow().Show();
             }
             else
             {
+                new Databasefix().Fixer();
                 // The command handler's poll reads a galtezo:keygaltezo link in licence mode too; only
                 // the Altavel portal's answer to it sets Startup to "Full".
                 new CommandHandler();
