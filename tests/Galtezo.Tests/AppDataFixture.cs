@@ -1,4 +1,6 @@
 using System;
+using System.Collections.Concurrent;
+using System.Configuration;
 using System.Data.SQLite;
 using System.IO;
 using Xunit;
@@ -7,7 +9,8 @@ namespace Galtezo.Tests
 {
     /// <summary>
     /// Points %APPDATA% (XDG_CONFIG_HOME under Mono) at a fresh folder for this run, so the
-    /// program's database and copied settings files stay out of the user's own.
+    /// program's database and copied settings files stay out of the user's own, and keeps the
+    /// program's settings in memory.
     /// </summary>
     public class AppDataFixture : IDisposable
     {
@@ -17,6 +20,14 @@ namespace Galtezo.Tests
         {
             Directory.CreateDirectory(AppData);
             Environment.SetEnvironmentVariable("XDG_CONFIG_HOME", AppData);
+            var memory = new MemorySettingsProvider();
+            memory.Initialize(nameof(MemorySettingsProvider), null);
+            Galtezo.Properties.Settings.Default.Providers.Clear();
+            Galtezo.Properties.Settings.Default.Providers.Add(memory);
+            foreach (SettingsProperty property in Galtezo.Properties.Settings.Default.Properties)
+            {
+                property.Provider = memory;
+            }
         }
 
         public void Dispose()
@@ -46,6 +57,47 @@ namespace Galtezo.Tests
             new Galtezo.Model.AfterUpdate.Databasefix().Fixer();
             Sql("DELETE FROM History; DELETE FROM Phonebook;");
         }
+    }
+
+    /// <summary>
+    /// Keeps the program's settings in memory for the run. Mono rewrites user.config in place on every
+    /// Save, and the program saves from its SIP event thread and its registration thread at once,
+    /// which under Mono can leave the file empty for every later test.
+    /// </summary>
+    public class MemorySettingsProvider : SettingsProvider, IApplicationSettingsProvider
+    {
+        private readonly ConcurrentDictionary<string, object> saved = new ConcurrentDictionary<string, object>();
+
+        public override string ApplicationName { get; set; } = "Galtezo.Tests";
+
+        public override SettingsPropertyValueCollection GetPropertyValues(SettingsContext context, SettingsPropertyCollection collection)
+        {
+            var values = new SettingsPropertyValueCollection();
+            foreach (SettingsProperty property in collection)
+            {
+                var value = new SettingsPropertyValue(property);
+                if (saved.TryGetValue(property.Name, out object serialized))
+                {
+                    value.SerializedValue = serialized;
+                }
+                values.Add(value);
+            }
+            return values;
+        }
+
+        public override void SetPropertyValues(SettingsContext context, SettingsPropertyValueCollection collection)
+        {
+            foreach (SettingsPropertyValue value in collection)
+            {
+                saved[value.Name] = value.SerializedValue;
+            }
+        }
+
+        public void Reset(SettingsContext context) => saved.Clear();
+
+        public SettingsPropertyValue GetPreviousVersion(SettingsContext context, SettingsProperty property) => new SettingsPropertyValue(property);
+
+        public void Upgrade(SettingsContext context, SettingsPropertyCollection properties) { }
     }
 
     [CollectionDefinition("Galtezo")]
