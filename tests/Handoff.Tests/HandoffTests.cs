@@ -37,7 +37,7 @@ namespace Handoff.Tests
         {
             // Galtezo's per-user settings file, where Windows' settings provider keeps it (Mono's
             // provider saves under another name, so the test writes it there itself).
-            string userConfig = CalveTecConfig.configfileLocation();
+            string userConfig = TorriTecConfig.staticconfigfileLocation();
             Directory.CreateDirectory(Path.GetDirectoryName(userConfig));
             File.WriteAllText(userConfig, "<configuration><configSections><sectionGroup name=\"userSettings\" type=\"System.Configuration.UserSettingsGroup, System\">" +
                 "<section name=\"Galtezo.Properties.Settings\" type=\"System.Configuration.ClientSettingsSection, System\" allowExeDefinition=\"MachineToLocalUser\" /></sectionGroup></configSections>" +

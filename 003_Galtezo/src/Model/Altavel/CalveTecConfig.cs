@@ -1,6 +1,6 @@
 using System;
-using System.Configuration;
 using System.IO;
+using Galtezo.Model.Renravel;
 using static Galtezo.Logger.Log4Net;
 
 
@@ -14,28 +14,15 @@ namespace Galtezo.Model.Altavel
     {
         private static readonly string TargetFolder = Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.ApplicationData), @"Evbenex\Galtezo\AltavelConfig");
 
-        internal static string configfileLocation()
-        {
-            try
-            {
-                var configFile = ConfigurationManager.OpenExeConfiguration(ConfigurationUserLevel.PerUserRoamingAndLocal);
-                return configFile.FilePath;
-            }
-            catch (Exception ex)
-            {
-                log4galtezo.Error("Config dosyası lokasyonu alınırken hata oldu. " + ex);
-                return "";
-            }
-        }
-
         public static void ConfigFile()
         {
             try
             {
                 Directory.CreateDirectory(TargetFolder);
-                if (File.Exists(configfileLocation()))
+                string source = TorriTecConfig.staticconfigfileLocation();
+                if (File.Exists(source))
                 {
-                    File.Copy(configfileLocation(), Path.Combine(TargetFolder, "user.config"), true);
+                    File.Copy(source, Path.Combine(TargetFolder, "user.config"), true);
                 }
             }
             catch (Exception ex)

@@ -66,7 +66,7 @@ namespace Galtezo.Model.Renravel
 
         }
 
-        private static string staticconfigfileLocation()
+        internal static string staticconfigfileLocation()
         {
             try
             {
