@@ -48,6 +48,9 @@ namespace LDAPClient.Internal.Application
             if (filter == null)
                 return null;
 
+            if (_setting.Type == eFilterType.GET_ALL_DATA)
+                return filter;
+
             // Full text means an exact match with no wildcards; otherwise a trailing "*" is added,
             // plus a leading one when searching within. Value "ali" with IsSearchWithIn gives
             // "*ali*".
