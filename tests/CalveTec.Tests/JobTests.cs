@@ -141,6 +141,9 @@ namespace CalveTec.Tests
         {
             Settings.Default.IsAutoAnswerOn = false;
             _ = new IPCServer().StartConfigPipeAsync();
+            // A client that leaves without a line does not stop the server.
+            using (var client = new NamedPipeClientStream("ConfigPipe"))
+                client.Connect(5000);
 
             Assert.True(await SendConfig("true", expected: true));
             Assert.True(await SendConfig("FALSE", expected: false));
@@ -148,6 +151,8 @@ namespace CalveTec.Tests
 
         private static async Task<bool> SendConfig(string text, bool expected)
         {
+            // Under Mono a client can still reach the server instance that is closing: let it open the next one.
+            await Task.Delay(500);
             using (var client = new NamedPipeClientStream("ConfigPipe"))
             {
                 client.Connect(5000);

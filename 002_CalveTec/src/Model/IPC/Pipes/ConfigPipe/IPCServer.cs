@@ -37,7 +37,11 @@ namespace CalveTec.Model.IPC.Pipes.ConfigPipe
                 var data = await message.ReadLineAsync();
                 Log4Net.log4galtezo.Info("Message from CalveTec: " + data);
                 // ReadLineAsync returns null when the client disconnects without sending a line,
-                // and ToLower then throws, ending the loop.
+                // so that connection is skipped and the loop waits for the next client.
+                if (data == null)
+                {
+                    continue;
+                }
                 if(data.ToLower().Equals("true"))
                 {
                     Settings.Default.IsAutoAnswerOn = true;
