@@ -85,10 +85,10 @@ namespace CalveTec.Model.Santral
                                                 // examined for the same extension.
                                                 if (agentValues != null && agentValues.agent == extenname)
                                                 {
-                                                    // The paused flag is compared as text, so only the
-                                                    // exact string "true" yields a reason; any other
+                                                    // The paused flag is compared as text, ignoring case,
+                                                    // so only "true" yields a reason; any other
                                                     // value returns an empty string.
-                                                    if (agentValues.paused.ToString().Equals("true"))
+                                                    if (agentValues.paused.ToString().Equals("true", StringComparison.OrdinalIgnoreCase))
                                                     {
                                                         return agentValues.reason.ToString();
                                                     }
