@@ -80,7 +80,7 @@ namespace CalveTec.Model.Santral
                     {
                         ServicePointManager.ServerCertificateValidationCallback =
                     new RemoteCertificateValidationCallback(
-                        (sender1, certificate, chain, sslPolicyErrors) => true);
+                        (sender1, certificate, chain, sslPolicyErrors) => sslPolicyErrors == SslPolicyErrors.None);
                         using (var client = new HttpClient())
                         {
                             
@@ -166,7 +166,7 @@ namespace CalveTec.Model.Santral
                     {
                         ServicePointManager.ServerCertificateValidationCallback =
                     new RemoteCertificateValidationCallback(
-                        (sender1, certificate, chain, sslPolicyErrors) => true);
+                        (sender1, certificate, chain, sslPolicyErrors) => sslPolicyErrors == SslPolicyErrors.None);
                         using (var client = new HttpClient())
                         {
 
@@ -247,7 +247,7 @@ namespace CalveTec.Model.Santral
                     {
                         ServicePointManager.ServerCertificateValidationCallback =
                     new RemoteCertificateValidationCallback(
-                        (sender1, certificate, chain, sslPolicyErrors) => true);
+                        (sender1, certificate, chain, sslPolicyErrors) => sslPolicyErrors == SslPolicyErrors.None);
                         using (var client = new HttpClient())
                         {
 
@@ -318,7 +318,7 @@ namespace CalveTec.Model.Santral
                     {
                         ServicePointManager.ServerCertificateValidationCallback =
                     new RemoteCertificateValidationCallback(
-                        (sender1, certificate, chain, sslPolicyErrors) => true);
+                        (sender1, certificate, chain, sslPolicyErrors) => sslPolicyErrors == SslPolicyErrors.None);
                         using (var client = new HttpClient())
                         {
 
