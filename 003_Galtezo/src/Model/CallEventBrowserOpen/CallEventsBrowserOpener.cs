@@ -82,9 +82,9 @@ namespace Galtezo.Model.CallEventBrowserOpen
                         //------------
                         callerdispaly = dialednumber;
                     }
-                    // "hh" is a 12-hour clock with no AM/PM marker, so 14:05:09 and 02:05:09 both
-                    // give "02:05:09".
-                    string hour = DateTime.Now.ToString("hh:mm:ss");
+                    // "HH" is a 24-hour clock, so 14:05:09 gives "14:05:09" and 02:05:09 gives
+                    // "02:05:09".
+                    string hour = DateTime.Now.ToString("HH:mm:ss");
                     // The date string looks like "2024-03-07 - 02:05:09". It is formatted with the
                     // current culture, so the separators can vary by locale.
                     string datetime = DateTime.Now.ToString("yyyy-MM-dd") + " - " + hour;
