@@ -50,9 +50,10 @@ namespace Galtezo.Tests
         }
 
         [Theory]
-        [InlineData(true, "POST")]
-        [InlineData(false, "GET")]
-        public async Task IncomingCallEventReachesTheCrmUnderTheConfiguredNames(bool post, string method)
+        [InlineData(true, "POST", "1001")]
+        [InlineData(false, "GET", "1001")]
+        [InlineData(false, "GET", "+901001")]
+        public async Task IncomingCallEventReachesTheCrmUnderTheConfiguredNames(bool post, string method, string caller)
         {
             // As the event sender window saves them.
             integration.PostURL = crmUrl;
@@ -69,7 +70,7 @@ namespace Galtezo.Tests
             integration.SubmitCheckPostAddress(null);
 
             Task<HttpListenerContext> request = crm.GetContextAsync();
-            Task send = new CallEventsPoster().SendcalleventaspostAsync(Settings.Default.PostURL, "abc@pbx", "1001", "201", "gelencagri", "queue", null, null, "12");
+            Task send = new CallEventsPoster().SendcalleventaspostAsync(Settings.Default.PostURL, "abc@pbx", caller, "201", "gelencagri", "queue", null, null, "12");
             Assert.Same(request, await Task.WhenAny(request, Task.Delay(5000)));
             HttpListenerContext context = request.Result;
             NameValueCollection fields = post
@@ -79,7 +80,7 @@ namespace Galtezo.Tests
             await send;
 
             Assert.Equal(method, context.Request.HttpMethod);
-            Assert.Equal("abc@pbx|1001|201|gelencagri|queue|desk|12", string.Join("|", fields["id"], fields["from"], fields["to"], fields["dir"], fields["flow"], fields["source"], fields["sure"]));
+            Assert.Equal("abc@pbx|" + caller + "|201|gelencagri|queue|desk|12", string.Join("|", fields["id"], fields["from"], fields["to"], fields["dir"], fields["flow"], fields["source"], fields["sure"]));
             Assert.Matches(@"^\d{4}-\d\d-\d\d - \d\d:\d\d:\d\d$", fields["at"]);
         }
 

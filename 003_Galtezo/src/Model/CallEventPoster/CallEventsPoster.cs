@@ -165,11 +165,12 @@ namespace Galtezo.Model.CallEventPoster
                         {
                             using (HttpClient client = new HttpClient())
                             {
-                                // Values are concatenated into the query as they are, with no
-                                // escaping. The scenario is appended without a null check in this
-                                // branch, so a null scenario throws here and the send is logged
-                                // and dropped.
-                                var dynamicUrl = URL + "?" + callidCustomParameter + "=" + callid.ToString() + "&" + callerCustomParameter + "=" + callerNUmber.ToString() + "&" + calledCustomParameter + "=" + calledNumber.ToString() + "&" + directionCustomParameter + "=" + direction.ToString() + "&" + calldateCustomParameter + "=" + issueDateTime.ToString() + "&" + scenarioCustomParameter + "=" + scenario.ToString();
+                                // Values are concatenated into the query as they are, except the
+                                // caller number, which is escaped. The scenario is appended only
+                                // when it has a value.
+                                var dynamicUrl = URL + "?" + callidCustomParameter + "=" + callid.ToString() + "&" + callerCustomParameter + "=" + Uri.EscapeDataString(callerNUmber.ToString()) + "&" + calledCustomParameter + "=" + calledNumber.ToString() + "&" + directionCustomParameter + "=" + direction.ToString() + "&" + calldateCustomParameter + "=" + issueDateTime.ToString();
+                                if (!string.IsNullOrEmpty(scenarioCustomParameter) && !string.IsNullOrEmpty(scenario))
+                                { dynamicUrl = dynamicUrl + "&" + scenarioCustomParameter + "=" + scenario; }
 
                                 if (!string.IsNullOrEmpty(durationCustomParameter) && !string.IsNullOrEmpty(duration))
                                 { dynamicUrl = dynamicUrl + "&" + durationCustomParameter + "=" + duration; }
@@ -444,8 +445,8 @@ namespace Galtezo.Model.CallEventPoster
                         using (HttpClient client = new HttpClient())
                         {
                             // The GET query carries the same seven fields in the same order,
-                            // unescaped, followed by any extra pairs.
-                            var dynamicUrl = URL + "?" + callIDCustomParameter + "=" + callID.ToString() + "&" + callerCustomParameter + "=" + caller.ToString() + "&" + calledCustomParameter + "=" + called.ToString() + "&" + targetCallIDCustomParameter + "=" + targetCallID.ToString() + "&" + transfereddateCustomParameter + "=" + issueDateTime.ToString() + "&" + scenarioCustomParameter + "=" + scenario.ToString() + "&" + transferCustomParameter + "=" + transferer.ToString();
+                            // unescaped but for the caller, followed by any extra pairs.
+                            var dynamicUrl = URL + "?" + callIDCustomParameter + "=" + callID.ToString() + "&" + callerCustomParameter + "=" + Uri.EscapeDataString(caller.ToString()) + "&" + calledCustomParameter + "=" + called.ToString() + "&" + targetCallIDCustomParameter + "=" + targetCallID.ToString() + "&" + transfereddateCustomParameter + "=" + issueDateTime.ToString() + "&" + scenarioCustomParameter + "=" + scenario.ToString() + "&" + transferCustomParameter + "=" + transferer.ToString();
                             if (!string.IsNullOrEmpty(extraParameterKeyNameOne) && !string.IsNullOrEmpty(extraParameterKeyValueOne))
                             { dynamicUrl = dynamicUrl + "&" + extraParameterKeyNameOne + "=" + extraParameterKeyValueOne; }
 
