@@ -55,11 +55,10 @@ namespace Galtezo.Model.Recording
                     {
                         if (item.Contains(id))
                         {
-                            // Drops the first 31 characters of the first matching name and adds
-                            // the prefix. For example, a 40-character name keeps its last 9
-                            // characters. A name shorter than 31 characters throws, and the outer
-                            // catch logs the error.
-                            lastfilename = ekornek + "\\GaltezoRecordings-" + item.Substring(31); 
+                            // Drops the call id and the "_" after it from the first matching name
+                            // and adds the prefix. For example, with a 30-character id a
+                            // 40-character name keeps its last 9 characters.
+                            lastfilename = ekornek + "\\GaltezoRecordings-" + item.Substring(id.Length + 1); 
                             break;
                         }
                     }
@@ -91,7 +90,7 @@ namespace Galtezo.Model.Recording
                     {
                         if (item.Contains(id))
                         {
-                            lastfilename = ekornek + "\\GaltezoRecordings-" + item.Substring(31);
+                            lastfilename = ekornek + "\\GaltezoRecordings-" + item.Substring(id.Length + 1);
                             break;
                         }
                     }
@@ -121,7 +120,7 @@ namespace Galtezo.Model.Recording
 
                         if (item.Contains(id))
                         {
-                            lastfilename = ekornek + "\\GaltezoRecordings-" + item.Substring(31);
+                            lastfilename = ekornek + "\\GaltezoRecordings-" + item.Substring(id.Length + 1);
                             break;
 
                         }
@@ -150,7 +149,7 @@ namespace Galtezo.Model.Recording
                     {
                         if (item.Contains(id))
                         {
-                            lastfilename = ekornek + "\\GaltezoRecordings-" + item.Substring(31);
+                            lastfilename = ekornek + "\\GaltezoRecordings-" + item.Substring(id.Length + 1);
                             break;
 
                         }
@@ -197,6 +196,7 @@ namespace Galtezo.Model.Recording
             Log4Net.log4galtezo.Info("Concatenate başladı.");
             byte[] buffer = new byte[1024];
             WaveFileWriter waveFileWriter = null;
+            bool joined = false;
             try
             {
                 foreach (string s in sourceFiles)
@@ -214,8 +214,8 @@ namespace Galtezo.Model.Recording
                         else
                         {
                             // A mismatch throws into the catch below. The writer already exists by
-                            // then, so the finally block still closes the partial output and
-                            // deletes the fragments.
+                            // then, so the finally block still closes the partial output but
+                            // keeps the fragments.
                             if (!reader.WaveFormat.Equals(waveFileWriter.WaveFormat))
                             {
                                 throw new InvalidOperationException(
@@ -234,6 +234,7 @@ namespace Galtezo.Model.Recording
                     
 
                 }
+                joined = true;
                 Log4Net.log4galtezo.Info("Concatenateline1 sorunsuz tamamlandı.");
             }
             catch (Exception)
@@ -242,7 +243,7 @@ namespace Galtezo.Model.Recording
             }
             finally
             {
-                // Fragments are deleted only when an output writer was created. If the list is
+                // Fragments are deleted only when every one of them was joined. If the list is
                 // empty or the first fragment cannot be opened, nothing is written and nothing is
                 // deleted.
                 if (waveFileWriter != null)
@@ -250,6 +251,7 @@ namespace Galtezo.Model.Recording
                     waveFileWriter.Dispose();
                     // Deletes from the field, not from sourceFiles. ReadFiles passes the same
                     // list, so both name the same fragments.
+                    if (joined)
                     foreach (var item in recordfilesline1)
                     {
                         Log4Net.log4galtezo.Info("silinen dosya:" + item);
@@ -269,6 +271,7 @@ namespace Galtezo.Model.Recording
             Log4Net.log4galtezo.Info("Concatenate başladı.");
             byte[] buffer = new byte[1024];
             WaveFileWriter waveFileWriter = null;
+            bool joined = false;
             try
             {
                 foreach (string s in sourceFiles)
@@ -298,6 +301,7 @@ namespace Galtezo.Model.Recording
                     
                    
                 }
+                joined = true;
                 Log4Net.log4galtezo.Info("Concatenateline2 sorunsuz tamamlandı.");
             }
             catch (Exception ex)
@@ -310,6 +314,7 @@ namespace Galtezo.Model.Recording
                 if (waveFileWriter != null)
                 {
                     waveFileWriter.Dispose();
+                    if (joined)
                     foreach (var item in recordfilesline2)
                     {
                         Log4Net.log4galtezo.Info("silinen dosya:" + item);
@@ -328,6 +333,7 @@ namespace Galtezo.Model.Recording
             Log4Net.log4galtezo.Info("Concatenate başladı.");
             byte[] buffer = new byte[1024];
             WaveFileWriter waveFileWriter = null;
+            bool joined = false;
             try
             {
                 foreach (string s in sourceFiles)
@@ -356,6 +362,7 @@ namespace Galtezo.Model.Recording
                     }
                     
                 }
+                joined = true;
                 Log4Net.log4galtezo.Info("Concatenateline3 sorunsuz tamamlandı.");
             }
             catch (Exception)
@@ -367,6 +374,7 @@ namespace Galtezo.Model.Recording
                 if (waveFileWriter != null)
                 {
                     waveFileWriter.Dispose();
+                    if (joined)
                     foreach (var item in recordfilesline3)
                     {
                         Log4Net.log4galtezo.Info("silinen dosya:" + item);
@@ -385,6 +393,7 @@ namespace Galtezo.Model.Recording
             Log4Net.log4galtezo.Info("Concatenate başladı.");
             byte[] buffer = new byte[1024];
             WaveFileWriter waveFileWriter = null;
+            bool joined = false;
             try
             {
                 foreach (string s in sourceFiles)
@@ -413,6 +422,7 @@ namespace Galtezo.Model.Recording
                     }
                     
                 }
+                joined = true;
                 Log4Net.log4galtezo.Info("Concatenateline4 sorunsuz tamamlandı.");
             }
             catch (Exception)
@@ -424,6 +434,7 @@ namespace Galtezo.Model.Recording
                 if (waveFileWriter != null)
                 {
                     waveFileWriter.Dispose();
+                    if (joined)
                     foreach (var item in recordfilesline4)
                     {
                         Log4Net.log4galtezo.Info("silinen dosya:" + item);
