@@ -1,6 +1,7 @@
 using System;
 using System.IO;
 using System.Linq;
+using System.Threading;
 using Galtezo.Model.SoftphoneEngine;
 using Galtezo.Properties;
 using Ozeki.Media;
@@ -116,10 +117,16 @@ namespace Galtezo.Tests
             }
         }
 
-        [Fact]
-        public void AfterANetworkChangeTheStackIsBuiltAgainWithItsCodecsAndTheAccountRegisters()
+        [Theory]
+        [InlineData(false)]
+        [InlineData(true)]
+        public void AfterANetworkChangeTheStackIsBuiltAgainWithItsCodecsAndTheAccountRegisters(bool callOnTheLine)
         {
             var before = SoftphoneHandler.softphone;
+            if (callOnTheLine)
+            {
+                media.call = before.CreateCallObject(SoftphoneHandler.phoneLine, "301");
+            }
             SoftphoneHandler.phoneLine = null;
             Settings.Default.IsSelectedAutoRegister = true;
             Settings.Default.UserName = "202";
@@ -128,6 +135,12 @@ namespace Galtezo.Tests
             Settings.Default.Domain = "pbx.test";
 
             new ComputerStatusHandler().NetworkAddressChanged(null, EventArgs.Empty);
+            if (callOnTheLine)
+            {
+                // The account registers again once the call has ended.
+                Assert.False(SpinWait.SpinUntil(() => SoftphoneHandler.phoneLine != null, 1500));
+                media.call = null;
+            }
 
             Eventually(() => SoftphoneHandler.phoneLine != null && SoftphoneHandler.phoneLine.RegState == RegState.RegistrationSucceeded);
             Assert.NotSame(before, SoftphoneHandler.softphone);

@@ -21,6 +21,7 @@ namespace Galtezo.Model.SoftphoneEngine
         SoftphoneHandler softphoneHandler;
 
         private TaskCompletionSource<bool> callCompletionSource;
+        private static readonly SemaphoreSlim networkChangeLock = new SemaphoreSlim(1, 1);
         string iconFilePath { get; set; }
 
         public ComputerStatusHandler()
@@ -217,6 +218,7 @@ namespace Galtezo.Model.SoftphoneEngine
         //##Internet durumu veya IP ve Port durumu değiştiği anda yeniden register isteği gönderen thread
         private async void NetworkAddressChangedThread()
         {
+            await networkChangeLock.WaitAsync();
             try
             {
 
@@ -273,7 +275,6 @@ namespace Galtezo.Model.SoftphoneEngine
                         {
                             log4galtezo.Warn("İnternet bağlantısı düzeldi fakat hatlarda çağrı var. Register isteği erteleniyor.");
                             NotificationServiceFactory.CreateNotificationService().ShowToast("Internet bağlantınızı kontrol ediniz.", iconFilePath + @"toastIcons\redwhite.png");
-                            return;
                         }
 
                         callCompletionSource = new TaskCompletionSource<bool>();
@@ -293,6 +294,10 @@ namespace Galtezo.Model.SoftphoneEngine
             catch (Exception ex)
             {
                 log4galtezo.Error("NetworkAddressChangedThread threadinde Hata oluştu: " + ex.Message);
+            }
+            finally
+            {
+                networkChangeLock.Release();
             }
         }
 
