@@ -307,7 +307,7 @@ namespace Galtezo.Model.SoftphoneEngine
                                 {
                                     Task.Run(async () =>
                                     {
-                                        await historyToDatabase.InsertHistoryAsync(Callerid2 + "-" + CallerDisplay2, Settings.Default.DisplayName, Properties.Languages.Lang.Incoming, DateTime.Now.ToString("yyyy-MM-dd"), CallHour2, Callstate2, Reasonofstate2, duration2, false, "", Properties.Languages.Lang.Line2Incoming, true, CallID2, "", "", state);
+                                        await historyToDatabase.InsertHistoryAsync(Callerid2 + "-" + CallerDisplay2, Settings.Default.DisplayName, Properties.Languages.Lang.Incoming, DateTime.Now.ToString("yyyy-MM-dd"), result3, Callstate2, Reasonofstate2, duration2, false, "", Properties.Languages.Lang.Line2Incoming, true, CallID2, "", "", state);
                                         UpdateHistory(true);
                                     });
 
@@ -357,7 +357,7 @@ namespace Galtezo.Model.SoftphoneEngine
                                 {
                                     Task.Run(async () =>
                                     {
-                                        await historyToDatabase.InsertHistoryAsync(Settings.Default.DisplayName, DialedNumber2, Properties.Languages.Lang.Outgoing, DateTime.Now.ToString("yyyy-MM-dd"), CallHour2, Callstate2, Reasonofstate2, duration2, false, "", Properties.Languages.Lang.Line2Outgoing, true, CallID2, "", "", state);
+                                        await historyToDatabase.InsertHistoryAsync(Settings.Default.DisplayName, DialedNumber2, Properties.Languages.Lang.Outgoing, DateTime.Now.ToString("yyyy-MM-dd"), result3, Callstate2, Reasonofstate2, duration2, false, "", Properties.Languages.Lang.Line2Outgoing, true, CallID2, "", "", state);
                                         UpdateHistory(true);
                                     });
 
@@ -726,7 +726,7 @@ namespace Galtezo.Model.SoftphoneEngine
                                 {
                                     Task.Run(async () =>
                                     {
-                                        await historyToDatabase.InsertHistoryAsync(Callerid3 + "-" + CallerDisplay3, Settings.Default.DisplayName, Properties.Languages.Lang.Incoming, DateTime.Now.ToString("yyyy-MM-dd"), CallHour3, Callstate3, Reasonofstate3, duration3, false, "", Properties.Languages.Lang.Line3Incoming, true, CallID3, "", "", state);
+                                        await historyToDatabase.InsertHistoryAsync(Callerid3 + "-" + CallerDisplay3, Settings.Default.DisplayName, Properties.Languages.Lang.Incoming, DateTime.Now.ToString("yyyy-MM-dd"), result3, Callstate3, Reasonofstate3, duration3, false, "", Properties.Languages.Lang.Line3Incoming, true, CallID3, "", "", state);
                                         UpdateHistory(true);
 
                                     });
@@ -776,7 +776,7 @@ namespace Galtezo.Model.SoftphoneEngine
                                 {
                                     Task.Run(async () =>
                                     {
-                                        await historyToDatabase.InsertHistoryAsync(Settings.Default.DisplayName, DialedNumber3, Properties.Languages.Lang.Outgoing, DateTime.Now.ToString("yyyy-MM-dd"), CallHour3, Callstate3, Reasonofstate3, duration3, false, "", Properties.Languages.Lang.Line3Outgoing, true, CallID3, "", "", state);
+                                        await historyToDatabase.InsertHistoryAsync(Settings.Default.DisplayName, DialedNumber3, Properties.Languages.Lang.Outgoing, DateTime.Now.ToString("yyyy-MM-dd"), result3, Callstate3, Reasonofstate3, duration3, false, "", Properties.Languages.Lang.Line3Outgoing, true, CallID3, "", "", state);
                                         UpdateHistory(true);
 
                                     });
