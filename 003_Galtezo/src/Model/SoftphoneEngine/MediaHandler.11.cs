@@ -270,7 +270,7 @@ namespace Galtezo.Model.SoftphoneEngine
                                 {
                                     Task.Run(async () =>
                                     {
-                                        await historyToDatabase.InsertHistoryAsync(Callerid4 + "-" + CallerDisplay4, Settings.Default.DisplayName, Lang.Incoming, DateTime.Now.ToString("yyyy-MM-dd"), CallHour4, Callstate4,
+                                        await historyToDatabase.InsertHistoryAsync(Callerid4 + "-" + CallerDisplay4, Settings.Default.DisplayName, Lang.Incoming, DateTime.Now.ToString("yyyy-MM-dd"), callHour, Callstate4,
                                                                                     Reasonofstate4, duration4, false, "",
                                                                                     Lang.Line4Incoming, true, CallID4, "", "", state);
                                         UpdateHistory(true);
@@ -319,7 +319,7 @@ namespace Galtezo.Model.SoftphoneEngine
                                 {
                                     Task.Run(async () =>
                                     {
-                                        await historyToDatabase.InsertHistoryAsync(Settings.Default.DisplayName, DialedNumber4, Lang.Outgoing, DateTime.Now.ToString("yyyy-MM-dd"), CallHour4, Callstate4,
+                                        await historyToDatabase.InsertHistoryAsync(Settings.Default.DisplayName, DialedNumber4, Lang.Outgoing, DateTime.Now.ToString("yyyy-MM-dd"), callHour, Callstate4,
                                                                                     Reasonofstate4, duration4, false, "",
                                                                                     Lang.Line4Outgoing, true, CallID4, "", "", state);
                                         UpdateHistory(true);
