@@ -48,10 +48,10 @@ namespace Galtezo.Model.SoftphoneEngine
                         //Dahili meşgulken yönlensin profildeki ayar açık ise
                         if (Settings.Default.Redirect == true && Settings.Default.RedirectType == "Dahili Meşgulken Yönlensin")
                         {
-                            // Forwarding does not return. The stale-line checks below still run
-                            // and can still accept or reject the same call after Forward.
+                            // Once forwarded, the call is not handled any further here.
                             e.Item.Forward(Settings.Default.RedirectNumber);
                             Logger.Log4Net.log4galtezo.Info(("Dahili Meşgulken Yönlensin Gelen çağrı yönlendirildi." + e.Item.DialInfo.CallerDisplay + "-" + e.Item.DialInfo.CallerID + "=>>>>" + Settings.Default.RedirectNumber));
+                            return;
                         }
                         //Gelen çağrı hala 100 chunk olmasına rağmen line1 devam metodu bitmiş ise
                         if (Application.Current.Properties["Line1CallStatus"] == "Line1CallEnded")
@@ -236,12 +236,12 @@ namespace Galtezo.Model.SoftphoneEngine
             }
             catch (Exception ex)
             {
-                // On any failure, the offered call is rejected and line 1 is freed, so the slot is
-                // never left holding a call that was only half set up.
+                // On any failure, the offered call is rejected and line 1 is freed if it holds that
+                // call, so the slot is never left holding a call that was only half set up.
                 if (e != null && e.Item != null)
                 {
                     e.Item.Reject();
-                    call = null;
+                    if (call == e.Item) call = null;
                 }
                 Logger.Log4Net.log4galtezo.Error("Gelen Çağrı Olayı Alınması Esnasında hata ile karşılaşıldı " + ex.ToString());
             }
@@ -423,20 +423,21 @@ namespace Galtezo.Model.SoftphoneEngine
                     InitAudio("UPDATE");
                     //Media Channel Config kur
                     mediachannelconfig.UseJitterBuffer = true;
-                    // The jitter buffer is turned on and the config is applied to line 1's audio
-                    // channel before the media is attached again.
+                    // The jitter buffer is turned on and the config is applied to the active line's
+                    // audio channel before the media is attached again.
+                    var activeCall = call ?? call2 ?? call3 ?? call4;
                     ChannelConfigEx.Update(mediachannelconfig, mediachannelconfig);
-                    call.Media.SetChannelConfig(CodecMediaType.Audio, mediachannelconfig);
+                    activeCall.Media.SetChannelConfig(CodecMediaType.Audio, mediachannelconfig);
                     //Plumbing,final kod
                     if (Settings.Default.IsAutoRecordOn == true)
                     {
-                        InitRecorder("UPDATE");
+                        InitRecorder(call != null ? "Hat-1" : call2 != null ? "Hat-2" : call3 != null ? "Hat-3" : "Hat-4");
                         StartRecording("UPDATE");
                         RecorderConnectorSetup("UPDATE");
                     }
                     StartMediaDevices("UPDATE");
                     ConnectorSetup("UPDATE");
-                    AttachMediaToCall(call, "UPDATE");
+                    AttachMediaToCall(activeCall, "UPDATE");
                 }
             }
             catch (Exception ex)
@@ -739,10 +740,8 @@ namespace Galtezo.Model.SoftphoneEngine
                         {
                             appdatafolderpath = Environment.GetFolderPath(Environment.SpecialFolder.ApplicationData);
                             var CallidChar = "";
-                            // CallID must be at least 30 characters long, or Substring throws. The
-                            // catch below then logs the error and recorder stays null. Only the
-                            // first 30 characters go into the file name.
-                            CallidChar = call.CallID.Substring(0, 30);
+                            // At most the first 30 characters of CallID go into the file name.
+                            CallidChar = call.CallID.Substring(0, Math.Min(30, call.CallID.Length));
                             Uniqueid = CallidChar;
                             // The file name is RecordLocation followed by the call id prefix,
                             // caller, dialed number, date and time, with no zero padding. For
@@ -761,7 +760,7 @@ namespace Galtezo.Model.SoftphoneEngine
                             var CallidChar = "";
                             //Calldid karakter sayısı 39 ile 47 arasında daha riskli
 
-                            CallidChar = call2.CallID.Substring(0, 30);
+                            CallidChar = call2.CallID.Substring(0, Math.Min(30, call2.CallID.Length));
                             filenameline2 = string.Format(Settings.Default.RecordLocation + "{0}_{1}_{2}_{3}_{4}.wav", ToFileNamePart(CallidChar), ToFileNamePart(call2.DialInfo.CallerID), ToFileNamePart(call2.DialInfo.Dialed), DateTime.Now.Year.ToString() + "-" + DateTime.Now.Month.ToString() + "-" + DateTime.Now.Day.ToString(), DateTime.Now.Hour.ToString() + "-" + DateTime.Now.Minute.ToString() + "-" + DateTime.Now.Second.ToString());
                             recorder = new WaveStreamRecorder(filenameline2);
                         }
@@ -772,7 +771,7 @@ namespace Galtezo.Model.SoftphoneEngine
                         {
                             appdatafolderpath = Environment.GetFolderPath(Environment.SpecialFolder.ApplicationData);
                             var CallidChar = "";
-                            CallidChar = call3.CallID.Substring(0, 30);
+                            CallidChar = call3.CallID.Substring(0, Math.Min(30, call3.CallID.Length));
                             filenameline3 = string.Format(Settings.Default.RecordLocation + "{0}_{1}_{2}_{3}_{4}.wav", ToFileNamePart(CallidChar), ToFileNamePart(call3.DialInfo.CallerID), ToFileNamePart(call3.DialInfo.Dialed), DateTime.Now.Year.ToString() + "-" + DateTime.Now.Month.ToString() + "-" + DateTime.Now.Day.ToString(), DateTime.Now.Hour.ToString() + "-" + DateTime.Now.Minute.ToString() + "-" + DateTime.Now.Second.ToString());
                             recorder = new WaveStreamRecorder(filenameline3);
                         }
@@ -783,7 +782,7 @@ namespace Galtezo.Model.SoftphoneEngine
                         {
                             appdatafolderpath = Environment.GetFolderPath(Environment.SpecialFolder.ApplicationData);
                             var CallidChar = "";
-                            CallidChar = call4.CallID.Substring(0, 30);
+                            CallidChar = call4.CallID.Substring(0, Math.Min(30, call4.CallID.Length));
                             filenameline4 = string.Format(Settings.Default.RecordLocation + "{0}_{1}_{2}_{3}_{4}.wav", ToFileNamePart(CallidChar), ToFileNamePart(call4.DialInfo.CallerID), ToFileNamePart(call4.DialInfo.Dialed), DateTime.Now.Year.ToString() + "-" + DateTime.Now.Month.ToString() + "-" + DateTime.Now.Day.ToString(), DateTime.Now.Hour.ToString() + "-" + DateTime.Now.Minute.ToString() + "-" + DateTime.Now.Second.ToString());
                             recorder = new WaveStreamRecorder(filenameline4);
                         }
