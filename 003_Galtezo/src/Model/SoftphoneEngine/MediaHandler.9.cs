@@ -426,9 +426,10 @@ namespace Galtezo.Model.SoftphoneEngine
                                 //Gelen Çağrı
                                 if (historyToDatabase.IsRecordExist(CallID))
                                 {
+                                    var remoteIdOfCall = RemoteIdOfCall;
                                     _ = Task.Run(async () =>
                                     {
-                                        await historyToDatabase.UpdateHistoryAsync(Callerid + "-" + CallerDisplay, Properties.Settings.Default.DisplayName, Lang.Incoming, Callstate, Reasonofstate, duration, false, RemoteIdOfCall, Lang.Line1Incoming, true, CallID, DateTime.Now.ToString("yyyy-MM-dd"), DateTime.Now.ToString("HH:mm:ss"), state);
+                                        await historyToDatabase.UpdateHistoryAsync(Callerid + "-" + CallerDisplay, Properties.Settings.Default.DisplayName, Lang.Incoming, Callstate, Reasonofstate, duration, false, remoteIdOfCall, Lang.Line1Incoming, true, CallID, DateTime.Now.ToString("yyyy-MM-dd"), DateTime.Now.ToString("HH:mm:ss"), state);
                                         UpdateHistory(true);
                                     });
                                 }
@@ -478,9 +479,10 @@ namespace Galtezo.Model.SoftphoneEngine
                                 //Giden Çağrı
                                 if (historyToDatabase.IsRecordExist(CallID))
                                 {
+                                    var remoteIdOfCall = RemoteIdOfCall;
                                     _ = Task.Run(async () =>
                                     {
-                                        await historyToDatabase.UpdateHistoryAsync(Properties.Settings.Default.DisplayName, DialedNumber, Lang.Outgoing, Callstate, Reasonofstate, duration, false, RemoteIdOfCall, Lang.Line1Outgoing, true, CallID, DateTime.Now.ToString("yyyy-MM-dd"), DateTime.Now.ToString("HH:mm:ss"), state);
+                                        await historyToDatabase.UpdateHistoryAsync(Properties.Settings.Default.DisplayName, DialedNumber, Lang.Outgoing, Callstate, Reasonofstate, duration, false, remoteIdOfCall, Lang.Line1Outgoing, true, CallID, DateTime.Now.ToString("yyyy-MM-dd"), DateTime.Now.ToString("HH:mm:ss"), state);
                                         UpdateHistory(true);
                                     });
                                 }
