@@ -237,10 +237,9 @@ namespace Galtezo.Model.SoftphoneEngine
                 {
                     Application.Current.Properties["Line2CallStatus"] = "Line2InCall";
 
-                    // Uniqueid2 keeps the first 30 characters of the call ID. Substring(0, 30)
-                    // throws ArgumentOutOfRangeException for shorter IDs, and that exception is
-                    // caught and logged by the general handler below.
-                    Uniqueid2 = call2.CallID.Substring(0, 30);
+                    // Uniqueid2 keeps the first 30 characters of the call ID, or the whole ID
+                    // when it is shorter.
+                    Uniqueid2 = call2.CallID.Substring(0, Math.Min(30, call2.CallID.Length));
 
                     TriggerExecuteMethod("showhangupbutton");
 
@@ -393,7 +392,7 @@ namespace Galtezo.Model.SoftphoneEngine
                 {
                     Application.Current.Properties["Line3CallStatus"] = "Line3InCall";
 
-                    Uniqueid3 = call3.CallID.Substring(0, 30);
+                    Uniqueid3 = call3.CallID.Substring(0, Math.Min(30, call3.CallID.Length));
 
                     TriggerExecuteMethod("showhangupbutton");
 
@@ -539,7 +538,7 @@ namespace Galtezo.Model.SoftphoneEngine
                 {
                     Application.Current.Properties["Line4CallStatus"] = "Line4InCall";
 
-                    Uniqueid4 = call4.CallID.Substring(0, 30);
+                    Uniqueid4 = call4.CallID.Substring(0, Math.Min(30, call4.CallID.Length));
 
                     TriggerExecuteMethod("showhangupbutton");
 
