@@ -62,9 +62,11 @@ namespace Galtezo.Tests
         [Theory]
         [InlineData("registergaltezoparameter", "registergaltezo", "galtezo:registergaltezo=<line><username>205</username><displayname>Ece</displayname><password>pw5</password><domain>pbx.test</domain><Dnd>false</Dnd><AutoAnswer>true</AutoAnswer><callerid>-</callerid></line>", "Galtezo")]
         [InlineData("netsipptekparameter", "galtezotek", "galtezo:galtezotek=<line><username>205</username><displayname>Ece</displayname><password>pw5</password><domain>pbx.test</domain><Dnd>false</Dnd><AutoAnswer>true</AutoAnswer><callerid>-</callerid></line>", "Renravel")]
+        [InlineData("registergaltezoparameter", "registergaltezo", "galtezo:registergaltezo=<line><username>205</username><displayname>Ece</displayname><password>pw5</password><domain>pbx.test</domain><Dnd>false</Dnd><AutoAnswer>true</AutoAnswer></line>", "Galtezo")]
         [InlineData("netsippatbparameter", "galtezoatb", "galtezo:galtezoatb=<line><username>205</username><displayname>Ece</displayname><password>pw5</password><domain>pbx.test</domain><Dnd>false</Dnd><AutoAnswer>true</AutoAnswer><callerid>-</callerid><socketaddrhost>pbx.test</socketaddrhost><socketaddrport>9111</socketaddrport><socketkey1>k1</socketkey1><socketkey2>k2</socketkey2></line>", "ATB")]
         public void AccountCommandSavesTheAccountAndItsMode(string subkey, string name, string command, string mode)
         {
+            Settings.Default.UserName = "";
             Assert.Equal("", Poll(subkey, name, command));
 
             Assert.Equal("205", Settings.Default.UserName);

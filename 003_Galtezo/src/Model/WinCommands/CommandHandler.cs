@@ -638,7 +638,7 @@ namespace Galtezo.Model.WinCommands
 
                                             Redirectxml = xmlDocOtherURL.GetElementsByTagName("Redirect");
 
-                                            if (xmlDocOtherURL.GetElementsByTagName("callerid") != null)
+                                            if (xmlDocOtherURL.GetElementsByTagName("callerid").Count > 0)
                                             {
                                                 calleridmodify = xmlDocOtherURL.GetElementsByTagName("callerid");
 
@@ -646,25 +646,25 @@ namespace Galtezo.Model.WinCommands
 
                                             }
 
-                                            if (xmlDocOtherURL.GetElementsByTagName("CodecSettings") != null)
+                                            if (xmlDocOtherURL.GetElementsByTagName("CodecSettings").Count > 0)
                                             {
                                                 CodecSettingsxml = xmlDocOtherURL.GetElementsByTagName("CodecSettings");
 
-                                                CodecSettingstring = Uri.UnescapeDataString(calleridmodify[0].InnerXml);
+                                                CodecSettingstring = Uri.UnescapeDataString(CodecSettingsxml[0].InnerXml);
                                             }
 
-                                            if (xmlDocOtherURL.GetElementsByTagName("Redirect") != null)
+                                            if (xmlDocOtherURL.GetElementsByTagName("Redirect").Count > 0)
                                             {
                                                 Redirectxml = xmlDocOtherURL.GetElementsByTagName("Redirect");
 
-                                                RedirectString = Uri.UnescapeDataString(calleridmodify[0].InnerXml);
+                                                RedirectString = Uri.UnescapeDataString(Redirectxml[0].InnerXml);
                                             }
 
-                                            if (xmlDocOtherURL.GetElementsByTagName("Recording") != null)
+                                            if (xmlDocOtherURL.GetElementsByTagName("Recording").Count > 0)
                                             {
                                                 Recordingxml = xmlDocOtherURL.GetElementsByTagName("Recording");
 
-                                                Recordingstring = Uri.UnescapeDataString(calleridmodify[0].InnerXml);
+                                                Recordingstring = Uri.UnescapeDataString(Recordingxml[0].InnerXml);
                                             }
 
                                             try
@@ -1975,7 +1975,7 @@ namespace Galtezo.Model.WinCommands
 
                                             Redirectxml = xmlDocOtherURL.GetElementsByTagName("Redirect");
 
-                                            if (xmlDocOtherURL.GetElementsByTagName("callerid") != null)
+                                            if (xmlDocOtherURL.GetElementsByTagName("callerid").Count > 0)
                                             {
                                                 calleridmodify = xmlDocOtherURL.GetElementsByTagName("callerid");
 
@@ -2195,7 +2195,7 @@ namespace Galtezo.Model.WinCommands
 
                                             Recordingxml = xmlDocOtherURL.GetElementsByTagName("Recording");
 
-                                            if (xmlDocOtherURL.GetElementsByTagName("callerid") != null)
+                                            if (xmlDocOtherURL.GetElementsByTagName("callerid").Count > 0)
                                             {
                                                 calleridmodify = xmlDocOtherURL.GetElementsByTagName("callerid");
 
