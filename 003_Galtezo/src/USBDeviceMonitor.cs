@@ -65,9 +65,10 @@ public class USBDeviceMonitor
 
     public void Stop()
     {
-        // Stop runs only from the Started state; a watcher that has finished enumeration is not
-        // stopped by this call.
-        if (audioRenderWatcher.Status == DeviceWatcherStatus.Started)
+        // Stop runs from the Started or EnumerationCompleted state, the states in which a running
+        // watcher can be stopped.
+        if (audioRenderWatcher.Status == DeviceWatcherStatus.Started ||
+            audioRenderWatcher.Status == DeviceWatcherStatus.EnumerationCompleted)
         {
             audioRenderWatcher.Stop();
             Log("Device watcher stopped.");
@@ -81,6 +82,7 @@ public class USBDeviceMonitor
         if (isInitialEnumeration)
         {
             knownDeviceIds.Add(deviceInfo.Id);
+            deviceCollection.Add(deviceInfo);
             Log("Initial Device Found: " + deviceInfo.Name + " (Id: " + deviceInfo.Id + ")");
         }
         else
@@ -90,8 +92,8 @@ public class USBDeviceMonitor
             if (!knownDeviceIds.Contains(deviceInfo.Id))
             {
                 knownDeviceIds.Add(deviceInfo.Id);
-                // Only devices added after enumeration enter deviceCollection, so updates and
-                // removals of devices present at startup never reach the notification or reset.
+                // Devices added after enumeration enter deviceCollection here, alongside the
+                // devices recorded at startup.
                 deviceCollection.Add(deviceInfo);
                 Log("Device Added: " + deviceInfo.Name + " (Id: " + deviceInfo.Id + ")");
                 USBEventArrived_Creation(deviceInfo.Name);
