@@ -30,7 +30,7 @@ namespace Galtezo.View
             // below see the stored redirect type.
             UpdateAdvancedSettingsUI();
             // The delay fields are enabled only for the "Dahili Cevap Vermediğinde" redirect type.
-            if (RedirectType.SelectedItem == "Dahili Cevap Vermediğinde")
+            if (RedirectType.SelectedItem as string == "Dahili Cevap Vermediğinde")
             {
                 bas.IsEnabled = true;
                 son.IsEnabled = true;
@@ -215,7 +215,7 @@ namespace Galtezo.View
                 {
                     return;
                 }
-                if (RedirectType.SelectedItem == "Dahili Cevap Vermediğinde")
+                if (RedirectType.SelectedItem as string == "Dahili Cevap Vermediğinde")
                 {
                     bas.IsEnabled = true;
                     son.IsEnabled = true;
