@@ -1087,6 +1087,7 @@ namespace Galtezo.ViewModel
         }
 
         private List<BluetoothDeviceInfo> connectedDevices = new List<BluetoothDeviceInfo>();
+        private List<BluetoothDeviceInfo> refreshedDevices = new List<BluetoothDeviceInfo>();
         private string iconFilePath = Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.ApplicationData), "Evbenex\\Galtezo\\netgsmresources\\");
         /// <summary>
         /// Bluetooth cihazları ekleme ve çıkarma kontrolü tarafı.
@@ -1112,8 +1113,9 @@ namespace Galtezo.ViewModel
                                     counter++;
                                 }
                             }
-                            if (counter == 0)
+                            if (counter == 0 && !refreshedDevices.Contains(device))
                             {
+                                refreshedDevices.Add(device);
                                 Galtezo.Logger.Log4Net.log4galtezo.Debug("Bluetooth cihaz girişi algılandı. Ses cihazları yenilenecek.");
                                 System.Windows.Application.Current.Dispatcher.Invoke(new Action(() =>
                                 {
@@ -1138,6 +1140,7 @@ namespace Galtezo.ViewModel
                             Model.NotificationService.NotificationServiceFactory.CreateNotificationService().ShowToast(Properties.Languages.Lang.BluetoothDeviceRemove, iconFilePath + "toastIcons\\blue.png");
                             Galtezo.Logger.Log4Net.log4galtezo.Debug("Bluetooth cihaz çıkışı algılandı. Ses cihazları yenilenecek.");
                             connectedDevices.Remove(device);
+                            refreshedDevices.Remove(device);
                             Thread.Sleep(500);
                             System.Windows.Application.Current.Dispatcher.Invoke(new Action(() =>
                             {
