@@ -1,6 +1,0 @@
-namespace CalveTec.Model.Santral
-{
-    public partial class SantralIntegrators
-    {
-    }
-}
