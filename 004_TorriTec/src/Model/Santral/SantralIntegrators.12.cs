@@ -1,6 +1,0 @@
-namespace TorriTec.Model.Santral
-{
-    public partial class SantralIntegrators
-    {
-    }
-}
