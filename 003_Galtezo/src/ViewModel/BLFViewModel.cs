@@ -3363,9 +3363,9 @@ namespace Galtezo.ViewModel
                         {
                             foreach (string blflistdata in blInitialData)
                             {
-                                // Skips the user's own registered extension, so the panel never
-                                // watches itself.
-                                if (String.IsNullOrEmpty(blflistdata) || !System.Text.RegularExpressions.Regex.Match(blflistdata, @"\d+").Value.Equals(mainvmblf.RegisteredAccount4Screen))
+                                // Skips empty entries and the user's own registered extension,
+                                // so the panel never watches itself.
+                                if (!String.IsNullOrEmpty(blflistdata) && !System.Text.RegularExpressions.Regex.Match(blflistdata, @"\d+").Value.Equals(mainvmblf.RegisteredAccount4Screen))
                                 {
                                     var subscription = SoftphoneHandler.phoneLine.Subscription.Create(SIPEventType.Dialog, System.Text.RegularExpressions.Regex.Match(blflistdata, @"\d+").Value);
                                     if (subscription != null)
