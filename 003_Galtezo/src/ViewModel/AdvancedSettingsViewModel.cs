@@ -1073,6 +1073,7 @@ namespace Galtezo.ViewModel
                         {
                             log4galtezo.Warn("Yönlendirme Ayarlarınız Kaydedilemedi. Yönlendireceğiniz numara dahili numaranızdan farklı olmak zorundadır.");
                             notificationService.ShowToast("Yönlendirme Ayarlarınız Kaydedilemedi. Yönlendireceğiniz numara kayıtlı hattınızdan farklı olmak zorundadır.", iconFilePath + "toastIcons\\blue.png");
+                            return;
                         }
                     }
                 }
