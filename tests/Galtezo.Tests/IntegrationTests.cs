@@ -66,8 +66,11 @@ namespace Galtezo.Tests
             integration.Scenario2send = "flow";
             integration.Duration2send = "";
             integration.ExtraEventParameterKey1 = "source";
-            integration.ExtraEventParameter1 = "desk";
+            integration.ExtraEventParameter1 = "ali@desk";
             integration.SubmitCheckPostAddress(null);
+            // As after a restart: the window's names are read back from the saved settings.
+            SimpleIoc.Default.Unregister<IntegrationViewModel>();
+            SimpleIoc.Default.Register<IntegrationViewModel>();
 
             Task<HttpListenerContext> request = crm.GetContextAsync();
             Task send = new CallEventsPoster().SendcalleventaspostAsync(Settings.Default.PostURL, "abc@pbx", caller, "201", "gelencagri", "queue", null, null, "12");
@@ -80,7 +83,8 @@ namespace Galtezo.Tests
             await send;
 
             Assert.Equal(method, context.Request.HttpMethod);
-            Assert.Equal("abc@pbx|" + caller + "|201|gelencagri|queue|desk|12", string.Join("|", fields["id"], fields["from"], fields["to"], fields["dir"], fields["flow"], fields["source"], fields["sure"]));
+            Assert.Equal("abc@pbx|" + caller + "|201|gelencagri|queue|ali@desk|12", string.Join("|", fields["id"], fields["from"], fields["to"], fields["dir"], fields["flow"], fields["source"], fields["sure"]));
+            Assert.Equal("ali@desk", new ViewModelLocator().IntegrationViewModel.ExtraEventParameter1);
             Assert.Matches(@"^\d{4}-\d\d-\d\d - \d\d:\d\d:\d\d$", fields["at"]);
         }
 
@@ -98,7 +102,7 @@ namespace Galtezo.Tests
             integration.Calldate2openbrowser = "";
             integration.Scenario2openbrowser = "flow";
             integration.ExtraParameterKey1 = "source";
-            integration.ExtraParameter1 = "desk";
+            integration.ExtraParameter1 = "ali@desk";
             integration.SubmitCheckBrowserAddress(null);
             Settings.Default.UserName = "201";
             // As after a restart: the window's names are read back from the saved settings.
@@ -106,13 +110,18 @@ namespace Galtezo.Tests
             SimpleIoc.Default.Register<IntegrationViewModel>();
 
             // Mono starts a URL without a scheme as a file: a script at the expected URL notes that it was opened.
-            string expected = folder + "/crm?caller=1001&name=Ali+Veli&agent=201&id=abc&flow=queue&source=desk";
+            string expected = folder + "/crm?caller=1001&name=Ali+Veli&agent=201&id=abc&flow=queue&source=ali%40desk";
             File.WriteAllText(expected, "#!/bin/sh\ntouch \"$0.opened\"\n");
             Process.Start("chmod", "+x \"" + expected + "\"").WaitForExit();
 
             new CallEventsBrowserOpener().OpenCallEventsInBrowser(Settings.Default.OpenBrowserURL, "abc@pbx", "1001", "Ali Veli", "2002", "gelencagri", "queue").Wait();
 
             Assert.True(SpinWait.SpinUntil(() => File.Exists(expected + ".opened"), 5000), "not opened: " + expected);
+
+            // Names cleared in the window and saved stay cleared.
+            integration.Caller2openbrowser = integration.CallerName2openbrowser = integration.Called2openbrowser = integration.Callid2openbrowser = integration.Scenario2openbrowser = "";
+            integration.SubmitCheckBrowserAddress(null);
+            Assert.Equal("", Settings.Default.Parameters2OpenBrowser);
         }
     }
 }

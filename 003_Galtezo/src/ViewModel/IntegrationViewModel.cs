@@ -756,9 +756,7 @@ namespace Galtezo.ViewModel
         }
 
         /// <summary>
-        /// Browser counterpart of SubmitCheckPostAddress. Unlike the send path,
-        /// Parameters2OpenBrowser keeps its old value when no parameter names are set, because no
-        /// else branch clears it.
+        /// Browser counterpart of SubmitCheckPostAddress.
         /// </summary>
         [HandleProcessCorruptedStateExceptions]
         public void SubmitCheckBrowserAddress(object sender)
@@ -827,14 +825,18 @@ namespace Galtezo.ViewModel
 
 
 
-                // When the list is empty this assignment is skipped, and the saved value from the
-                // previous submit stays in Settings.
+                // The stored value becomes the empty string when no name is set, so clearing every
+                // field also clears the setting.
                 if (Selectedparametersforopenbrowser != null && Selectedparametersforopenbrowser.Count > 0)
                 {
                     string parameterforsend = string.Join(",", ConvertAll<string, string>(
                         Selectedparametersforopenbrowser.ToArray(),
                         i => i.ToString()));
                     Settings.Default.Parameters2OpenBrowser = parameterforsend;
+                }
+                else
+                {
+                    Settings.Default.Parameters2OpenBrowser = "";
                 }
 
                 // The list is never null, so the extra pairs are always rewritten. With no pairs
@@ -1223,23 +1225,21 @@ namespace Galtezo.ViewModel
                 }
             }
 
-            // Restores up to three key/value pairs. The number of '@' characters is used as the
-            // pair count. Example: "id@5,src@app" gives a count of 2.
+            // Restores up to three key/value pairs. The number of entries holding an '@' is used as
+            // the pair count. Example: "id@5,src@app" gives a count of 2.
             if (!string.IsNullOrEmpty(Settings.Default.ExtraParameters2Send) && Settings.Default.ExtraParameters2Send.Contains("@"))
             {
 
-                int extraParametercount = Settings.Default.ExtraParameters2Send.Count(x => x == '@');
-                // More than three '@', for example a value that itself contains '@', skips loading
-                // entirely, and all three pairs stay null.
+                int extraParametercount = Settings.Default.ExtraParameters2Send.Split(',').Count(x => x.Contains("@"));
+                // More than three entries skip loading entirely, and all three pairs stay null.
                 if (extraParametercount > 0 && extraParametercount < 4)
                 {
                     List<String> parameters2send = Settings.Default.ExtraParameters2Send.Split(',').ToList();
                     // The pairs are mapped in saved order: the first entry goes to pair 1, and so
-                    // on. The code assumes exactly one '@' per comma-separated entry. Otherwise i
-                    // can run past the list length or read a value from the wrong position.
+                    // on. The name ends at the first '@', so a value may hold '@' itself.
                     for (int i = 0; i < extraParametercount; i++)
                     {
-                        string[] mykeyvalue = parameters2send[i].Split('@');
+                        string[] mykeyvalue = parameters2send[i].Split(new[] { '@' }, 2);
                         string keyname = mykeyvalue[0].Trim();
                         string keyvalue = mykeyvalue[1].Trim();
                         switch (i)
@@ -1274,13 +1274,13 @@ namespace Galtezo.ViewModel
 
                 // Same rules as the send extras. Values go to the backing fields, so no change
                 // notification fires.
-                int extraParametercount = Settings.Default.ExtraParameters2OpenBrowser.Count(y => y == '@');
+                int extraParametercount = Settings.Default.ExtraParameters2OpenBrowser.Split(',').Count(y => y.Contains("@"));
                 if (extraParametercount > 0 && extraParametercount < 4)
                 {
                     List<String> parametersopenbrowser = Settings.Default.ExtraParameters2OpenBrowser.Split(',').ToList();
                     for (int i = 0; i < extraParametercount; i++)
                     {
-                        string[] mykeyvalue2 = parametersopenbrowser[i].Split('@');
+                        string[] mykeyvalue2 = parametersopenbrowser[i].Split(new[] { '@' }, 2);
                         string keyname2 = mykeyvalue2[0].Trim();
                         string keyvalue2 = mykeyvalue2[1].Trim();
                         switch (i)

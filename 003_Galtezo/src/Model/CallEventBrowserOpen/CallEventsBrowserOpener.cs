@@ -184,7 +184,7 @@ namespace Galtezo.Model.CallEventBrowserOpen
                         // src=desk.
                         if (!string.IsNullOrEmpty(extraParameters[0]))
                         {
-                            var exparam1 = extraParameters[0].Split('@');
+                            var exparam1 = extraParameters[0].Split(new[] { '@' }, 2);
                             // An entry with no '@' leaves only one element after Split, so [1]
                             // throws IndexOutOfRangeException. The outer catch logs it, and no
                             // page is opened at all.
@@ -192,12 +192,12 @@ namespace Galtezo.Model.CallEventBrowserOpen
                         }
                         if (extraParameters.Count>1 && !string.IsNullOrEmpty(extraParameters[1]))
                         {
-                            var exparam2 = extraParameters[1].Split('@');
+                            var exparam2 = extraParameters[1].Split(new[] { '@' }, 2);
                             dict.Add(new KeyValuePair<string, string>(exparam2[0].Trim(), exparam2[1].Trim()));
                         }
                         if (extraParameters.Count>2 && !string.IsNullOrEmpty(extraParameters[2]))
                         {
-                            var exparam3 = extraParameters[2].Split('@');
+                            var exparam3 = extraParameters[2].Split(new[] { '@' }, 2);
                             dict.Add(new KeyValuePair<string, string>(exparam3[0].Trim(), exparam3[1].Trim()));
                         }
                     }

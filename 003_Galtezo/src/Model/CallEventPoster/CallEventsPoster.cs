@@ -96,21 +96,21 @@ namespace Galtezo.Model.CallEventPoster
                             {
                                 // Each entry must contain '@'. Without it, index 1 throws, the
                                 // catch below logs the error and no request is sent for this
-                                // event. With "a@b@c", the name is "a", the value is "b" and "c"
-                                // is dropped.
-                                string[] extraParaOne = extraParametersColectionNoSpaceNotEmpty[0].Split('@');
+                                // event. The name ends at the first '@', so "a@b@c" gives the
+                                // name "a" and the value "b@c".
+                                string[] extraParaOne = extraParametersColectionNoSpaceNotEmpty[0].Split(new[] { '@' }, 2);
                                 extraParameterKeyNameOne = extraParaOne[0];
                                 extraParameterKeyValueOne = extraParaOne[1];
                             }
                             if (extraParametersColectionNoSpaceNotEmpty.Count > 1 && !string.IsNullOrEmpty(extraParametersColectionNoSpaceNotEmpty[1]))
                             {
-                                string[] extraParaTwo = extraParametersColectionNoSpaceNotEmpty[1].Split('@');
+                                string[] extraParaTwo = extraParametersColectionNoSpaceNotEmpty[1].Split(new[] { '@' }, 2);
                                 extraParameterKeyNameTwo = extraParaTwo[0];
                                 extraParameterKeyValueTwo = extraParaTwo[1];
                             }
                             if (extraParametersColectionNoSpaceNotEmpty.Count > 2 && !string.IsNullOrEmpty(extraParametersColectionNoSpaceNotEmpty[2]))
                             {
-                                string[] extraParaThree = extraParametersColectionNoSpaceNotEmpty[2].Split('@');
+                                string[] extraParaThree = extraParametersColectionNoSpaceNotEmpty[2].Split(new[] { '@' }, 2);
                                 extraParameterKeyNameThree = extraParaThree[0];
                                 extraParameterKeyValueThree = extraParaThree[1];
                             }
@@ -236,19 +236,19 @@ namespace Galtezo.Model.CallEventPoster
                         {
                             if (!string.IsNullOrEmpty(extraParametersColectionNoSpaceNotEmpty[0]))
                             {
-                                string[] extraParaOne = extraParametersColectionNoSpaceNotEmpty[0].Split('@');
+                                string[] extraParaOne = extraParametersColectionNoSpaceNotEmpty[0].Split(new[] { '@' }, 2);
                                 extraParameterKeyNameOne = extraParaOne[0];
                                 extraParameterKeyValueOne = extraParaOne[1];
                             }
                             if (extraParametersColectionNoSpaceNotEmpty.Count > 1 && !string.IsNullOrEmpty(extraParametersColectionNoSpaceNotEmpty[1]))
                             {
-                                string[] extraParaTwo = extraParametersColectionNoSpaceNotEmpty[1].Split('@');
+                                string[] extraParaTwo = extraParametersColectionNoSpaceNotEmpty[1].Split(new[] { '@' }, 2);
                                 extraParameterKeyNameTwo = extraParaTwo[0];
                                 extraParameterKeyValueTwo = extraParaTwo[1];
                             }
                             if (extraParametersColectionNoSpaceNotEmpty.Count > 2 && !string.IsNullOrEmpty(extraParametersColectionNoSpaceNotEmpty[2]))
                             {
-                                string[] extraParaThree = extraParametersColectionNoSpaceNotEmpty[2].Split('@');
+                                string[] extraParaThree = extraParametersColectionNoSpaceNotEmpty[2].Split(new[] { '@' }, 2);
                                 extraParameterKeyNameThree = extraParaThree[0];
                                 extraParameterKeyValueThree = extraParaThree[1];
                             }
@@ -390,19 +390,19 @@ namespace Galtezo.Model.CallEventPoster
                     {
                         if (!string.IsNullOrEmpty(extraParametersColectionNoSpaceNotEmpty[0]))
                         {
-                            string[] extraParaOne = extraParametersColectionNoSpaceNotEmpty[0].Split('@');
+                            string[] extraParaOne = extraParametersColectionNoSpaceNotEmpty[0].Split(new[] { '@' }, 2);
                             extraParameterKeyNameOne = extraParaOne[0];
                             extraParameterKeyValueOne = extraParaOne[1];
                         }
                         if (extraParametersColectionNoSpaceNotEmpty.Count > 1 && !string.IsNullOrEmpty(extraParametersColectionNoSpaceNotEmpty[1]))
                         {
-                            string[] extraParaTwo = extraParametersColectionNoSpaceNotEmpty[1].Split('@');
+                            string[] extraParaTwo = extraParametersColectionNoSpaceNotEmpty[1].Split(new[] { '@' }, 2);
                             extraParameterKeyNameTwo = extraParaTwo[0];
                             extraParameterKeyValueTwo = extraParaTwo[1];
                         }
                         if (extraParametersColectionNoSpaceNotEmpty.Count > 2 && !string.IsNullOrEmpty(extraParametersColectionNoSpaceNotEmpty[2]))
                         {
-                            string[] extraParaThree = extraParametersColectionNoSpaceNotEmpty[2].Split('@');
+                            string[] extraParaThree = extraParametersColectionNoSpaceNotEmpty[2].Split(new[] { '@' }, 2);
                             extraParameterKeyNameThree = extraParaThree[0];
                             extraParameterKeyValueThree = extraParaThree[1];
                         }
@@ -519,19 +519,19 @@ namespace Galtezo.Model.CallEventPoster
                     {
                         if (!string.IsNullOrEmpty(extraParametersColectionNoSpaceNotEmpty[0]))
                         {
-                            string[] extraParaOne = extraParametersColectionNoSpaceNotEmpty[0].Split('@');
+                            string[] extraParaOne = extraParametersColectionNoSpaceNotEmpty[0].Split(new[] { '@' }, 2);
                             extraParameterKeyNameOne = extraParaOne[0];
                             extraParameterKeyValueOne = extraParaOne[1];
                         }
                         if (extraParametersColectionNoSpaceNotEmpty.Count > 1 && !string.IsNullOrEmpty(extraParametersColectionNoSpaceNotEmpty[1]))
                         {
-                            string[] extraParaTwo = extraParametersColectionNoSpaceNotEmpty[1].Split('@');
+                            string[] extraParaTwo = extraParametersColectionNoSpaceNotEmpty[1].Split(new[] { '@' }, 2);
                             extraParameterKeyNameTwo = extraParaTwo[0];
                             extraParameterKeyValueTwo = extraParaTwo[1];
                         }
                         if (extraParametersColectionNoSpaceNotEmpty.Count > 2 && !string.IsNullOrEmpty(extraParametersColectionNoSpaceNotEmpty[2]))
                         {
-                            string[] extraParaThree = extraParametersColectionNoSpaceNotEmpty[2].Split('@');
+                            string[] extraParaThree = extraParametersColectionNoSpaceNotEmpty[2].Split(new[] { '@' }, 2);
                             extraParameterKeyNameThree = extraParaThree[0];
                             extraParameterKeyValueThree = extraParaThree[1];
                         }
